@@ -1,0 +1,20 @@
+using System;
+using Core.Arch;
+using Core.Objects.ScriptableObjects;
+using UnityEngine;
+using Console = Core.Arch.Scripts.Console;
+using Core.Objects.Classes;
+
+namespace Core.Objects.Scripts
+{
+    /// <summary>
+    /// Visibility and choice stage of a line.
+    /// </summary>
+    public enum LineState
+    {
+        Hidden,
+        Potential,
+        Selected,
+        Taken
+    }
+}

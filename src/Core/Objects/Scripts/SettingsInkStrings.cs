@@ -1,0 +1,18 @@
+using System;
+using Core.Arch;
+using Core.Objects.ScriptableObjects;
+using UnityEngine;
+using Console = Core.Arch.Scripts.Console;
+using Core.Objects.Classes;
+
+
+namespace Core.Objects.Scripts
+{
+    /// <summary>
+    /// Ink lookup key for the settings title.
+    /// </summary>
+    public static class SettingsInkStrings
+    {
+        public const string SettingsTitle = "Settings";
+    }
+}
