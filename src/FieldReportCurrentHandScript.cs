@@ -387,7 +387,7 @@ public class FieldReportCurrentHandScript : MonoBehaviour
     }
 
     /// <summary>
-    /// The map sprite marks items with no owner; for any other owner, the owner enum's numeric
+    /// The map sprite marks the route's items; for any other owner, the owner enum's numeric
     /// value is shown as text on a postcard.
     /// </summary>
     private RectTransform CreateOwner(FieldReportItem.FieldReportOwnerTypes owner)
@@ -398,7 +398,7 @@ public class FieldReportCurrentHandScript : MonoBehaviour
         Image tempImage = tempGameObject.GetComponent<Image>();
         TextMeshProUGUI tempText = tempGameObject.GetComponentInChildren<TextMeshProUGUI>();
 
-        if (owner == FieldReportItem.FieldReportOwnerTypes.None)
+        if (owner == FieldReportItem.FieldReportOwnerTypes.Route)
         {
             tempImage.sprite = mapSprite;
             tempText.enabled = false;

@@ -3,14 +3,12 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections;
 using System.Collections.Generic;
-using Core.Control.UI;
 using Core.Objects.Scripts;
 using Core.Arch;
 using Core.Objects.Classes;
 using Core.Control.Controllers;
 using Core.Arch.Enums;
 using Core.Control;
-using Core.Objects.Scripts.Physics;
 using Rewired;
 using static LocalizationManager;
 

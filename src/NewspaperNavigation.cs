@@ -1,6 +1,5 @@
 using Core.Arch;
 using Core.Control.Controllers;
-using Core.Control.Managers;
 using Core.Objects.Scripts;
 using DG.Tweening;
 using Rewired;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Core.Arch;
 using Core.Control.Controllers;
-using Core.Control.Managers;
 using Core.Objects.Scripts;
 using DG.Tweening;
 using Sirenix.OdinInspector;

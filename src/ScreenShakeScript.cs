@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Core.Control.Controllers;
-using Core.UI;
 using UnityEngine;
 
 /// <summary>

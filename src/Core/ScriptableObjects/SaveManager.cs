@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Core.Arch;
 using Core.Arch.Utilities;
 using Core.Control.Directors;
-using Core.Objects.Classes.JournalData;
 using Core.Objects.Scripts;
 using FullSerializer;
 using Sirenix.OdinInspector;

@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 using Core.Arch.Enums;
-using Core.Arch.Scripts;
 
 // Plays the intro video, which can be skipped with the skip button
 namespace Core.Arch.Managers

@@ -117,6 +117,12 @@ namespace Core.Arch.Models
             get => _inkConstStory;
         }
 
+        /// <summary>
+        /// Raised after InkContinue moves the story on, since its lines may change variables; it
+        /// names no variable, so listeners read what they show again.
+        /// </summary>
+        public static event Action<string, object> VariableChanged;
+
 #endregion
 
         [HideInInspector] public UnityEvent OnLanguageChange; 
@@ -356,7 +362,9 @@ namespace Core.Arch.Models
         {
             if (InkStory.canContinue)
             {
-                return InkStory.Continue();
+                var line = InkStory.Continue();
+                VariableChanged?.Invoke(null, null);
+                return line;
             }
 
             // This assumes at least one current choice. When the story can neither continue nor

@@ -1,5 +1,4 @@
 using Core.Arch;
-using Core.Arch.Control;
 using Core.Arch.Managers;
 using Core.Arch.Models;
 using Core.Control.Directors;
@@ -20,7 +19,7 @@ using UnityEngine.Analytics;
 using UnityEngine.Events;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.UI;
-using static Core.Arch.Enums;
+using Core.Arch.Enums;
 
 
 namespace Core.Control.Controllers
@@ -338,7 +337,7 @@ namespace Core.Control.Controllers
                     
                     if(choiceToResumeAfterBreakout != null)
                     {
-                        MainDirector.Instance.RequestChoice(choiceToResumeAfterBreakout, null);
+                        MainDirector.Instance.RequestChoice(choiceToResumeAfterBreakout);
                         choiceToResumeAfterBreakout = null;
                     }
                 }

@@ -10,7 +10,6 @@ using Core.Arch.Models;
 using Core.Control.Directors;
 using Core.Extensions.TMProExtensions;
 using Core.Objects.Classes;
-using Core.Objects.DataStorage;
 using Core.Objects.Scripts;
 using DG.Tweening;
 using DG.Tweening.Plugins.Options;

@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine.Events;
 using Core.Arch;
 using Core.Arch.Models;
-using Core.Arch.Services;
 using UnityEngine.Assertions;
 using Sirenix.OdinInspector;
 

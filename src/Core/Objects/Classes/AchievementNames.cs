@@ -1,7 +1,6 @@
 using ArabicSupport;
 using System.Collections.Generic;
 using UnityEngine;
-using Core.Arch.Utility;
 using Core.Arch.Models;
 
 namespace Core.Objects.Classes

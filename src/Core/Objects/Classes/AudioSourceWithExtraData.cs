@@ -1,6 +1,4 @@
 using UnityEngine;
-using Core.Arch.Utility;
-using Core.Meta;
 using Core.Arch.Models;
 using Sirenix.OdinInspector;
 using Core.Control.Controllers;

@@ -215,7 +215,7 @@ namespace Core.Objects.Classes
         internal void SanityCheckTappablesAndRouteChoices()
         {
             //Only check if the player is in a stable state so the objects are likely to exist.
-            if((PostcardController.myState == PostcardController.States.Idle) && !TappableScript.ATappableIsPlaying && JournalPresenter.myState == JournalPresenter.States.Idle &&
+            if((PostcardController.myState == ControllerStates.Closed) && !TappableScript.ATappableIsPlaying && JournalPresenter.myState == ControllerStates.Closed &&
                 !LocationController.Instance.BackgroundTransition.inTransition && MapController.myState != ControllerStates.Busy
                 && FieldReportController.Instance == null && !ActTitleController.Open)               
             {
@@ -284,7 +284,7 @@ namespace Core.Objects.Classes
                                 errorLogData.AppendLine("If it is a route it will need to be named  : " + DataModel.Instance.AtLocation.Name + choiceNameNative.Trim());
                                 EndError();
                             }
-                            else if (MapController.myState >= ControllerStates.ControllerOpen)
+                            else if (MapController.myState >= ControllerStates.Open)
                             {
                                 if (route.lineScript == null)
                                 {

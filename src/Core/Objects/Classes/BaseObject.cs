@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Core.Audio.Classes;
 
 namespace Core.Objects.Classes
 {

@@ -389,7 +389,7 @@ namespace Core.Objects.Scripts
                         }
                         else
                         {
-                            Singleton<DataModel>.Instance.OpenMap(isPlayerRequested: true);
+                            Singleton<DataModel>.Instance.OpenMap(additional: true);
                         }
                     });
             }

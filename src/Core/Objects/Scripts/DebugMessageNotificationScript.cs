@@ -9,7 +9,7 @@ namespace Core.Objects.Scripts
 
         void Start()
         {
-            MessagePresenter.Instantiate();
+            MessagePresenter.Instantiate(null);
         }
 
         public void ShowDebugMessage(bool withImage)

@@ -1,13 +1,8 @@
 using Rewired;
 using Core.Arch;
 using Core.Control.Directors;
-using Core.Control.Logic;
-using Core.Interactable.InteractableActions;
 using Core.Objects.Scripts;
 using Core.Objects.Classes;
-using Core.Control.Features.Arcade;
-using Core.Control.Features.Tutorial.Logic;
-using Core.Control.Features.Tutorial.Logic.TutorialFlags;
 using Core.Arch.Enums;
 
 using Core.Arch.Utilities;

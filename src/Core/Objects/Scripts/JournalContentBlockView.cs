@@ -6,7 +6,6 @@ using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using TMPro;
 using Core.Objects.Classes;
-using Core.Control.Features.Story;
 
 using Sirenix.OdinInspector;
 using Sirenix.Utilities;

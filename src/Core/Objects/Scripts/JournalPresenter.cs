@@ -6,9 +6,7 @@ using UnityEngine.UI;
 using Core.Objects.Classes;
 using Core.Arch.Models;
 using Core.Arch.Enums;
-using Core.Control.Features.Story;
 using Core.Control.Directors;
-using Core.Control.Features.Arcade;
 
 namespace Core.Objects.Scripts
 {

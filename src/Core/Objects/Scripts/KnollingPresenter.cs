@@ -5,7 +5,7 @@ using Core.Arch;
 using Core.Arch.Enums;
 using Core.Arch.Managers;
 using Core.Arch.Models;
-using Core.Arch.UserInterface.Views;
+using Core.ScriptableObjects;
 using Core.Control.Controllers;
 using Core.Control.Directors;
 using Core.Extensions.TMProExtensions;

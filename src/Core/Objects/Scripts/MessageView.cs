@@ -1,8 +1,6 @@
 using System;
 using Core.Arch;
 using Core.Arch.Enums;
-using Core.Arch.GamepadInputManager;
-using Core.Arch.GamepadInputManager.Enums;
 using Core.Arch.Managers;
 using Core.Arch.Models;
 using DG.Tweening;

@@ -1,6 +1,4 @@
 using Core.Arch;
-using Core.Arch.GamepadInputManager;
-using Core.Arch.GamepadInputManager.Enums;
 using Core.Control.Directors;
 
 namespace Core.Objects.Scripts

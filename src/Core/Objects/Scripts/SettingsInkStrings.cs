@@ -1,8 +1,6 @@
 using System;
 using Core.Arch;
-using Core.Objects.ScriptableObjects;
 using UnityEngine;
-using Console = Core.Arch.Scripts.Console;
 using Core.Objects.Classes;
 
 

@@ -1,6 +1,4 @@
 using Core.Arch.Enums;
-using Core.Helpers;
-using Core.Singletons;
 using Rewired;
 using Steamworks;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Core.Arch.Enums;
-using Core.Helpers;
 using UnityEngine;
 
 namespace Core.Objects.Scripts

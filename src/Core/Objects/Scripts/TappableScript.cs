@@ -6,7 +6,6 @@ using Core.Arch.Enums;
 using Core.Arch.Managers;
 using Core.Arch.Models;
 using Core.Control.Controllers;
-using Core.Control.Controllers.MemoryScripts;
 using Core.Objects.Classes;
 using DG.Tweening;
 using TapticPlugin;
@@ -364,11 +363,11 @@ namespace Core.Objects.Scripts
             if (LocationController.Instance != null && LocationController.Instance.BackgroundTransition.inTransition == true) return;
             // Taps are ignored while any overlay controller is open, so a tap cannot pass through
             // a map, postcard, newspaper, journal or pause menu.
-            if (MapController.myState != MapController.State.Inactive) return;
-            if (PostcardController.myState != PostcardController.State.Inactive) return;
-            if (NewspaperController.myState != NewspaperController.State.Inactive) return;
-            if (JournalPresenter.myState != JournalPresenter.State.Inactive) return;
-            if (PauseMenuScript.myState != PauseMenuScript.State.Inactive) return;
+            if (MapController.myState != ControllerStates.Closed) return;
+            if (PostcardController.myState != ControllerStates.Closed) return;
+            if (NewspaperController.myState != ControllerStates.Closed) return;
+            if (JournalPresenter.myState != ControllerStates.Closed) return;
+            if (PauseMenuScript.myState != ControllerStates.Closed) return;
 
             // ATappableIsPlaying makes one tap sequence run at a time across all tappables.
             if (tappingEnabled && !ATappableIsPlaying)

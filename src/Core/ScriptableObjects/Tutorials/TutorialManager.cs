@@ -191,7 +191,7 @@ namespace Core.ScriptableObjects.Tutorials
                 // A normal Off either retires a play-once tutorial or puts it back in the backlog,
                 // and bumps TimesPlayed so less-seen tutorials win priority next time.
                 tutorial.State = tutorial.PlaysOnce
-                    ? TutorialState.OnceOnlyFinished
+                    ? TutorialState.Satisfied
                     : TutorialState.Backlog;
                 tutorial.TimesPlayed++;
             }

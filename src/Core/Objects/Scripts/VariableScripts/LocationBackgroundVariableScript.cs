@@ -1,7 +1,6 @@
 using Core.Arch;
 using Core.Arch.Models;
 using Core.Objects.Classes;
-using Core.VisualNovelToolkit.Utils;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

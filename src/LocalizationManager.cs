@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no members; Highlighter imports it with using static.
+/// </summary>
+public static class LocalizationManager
+{
+}

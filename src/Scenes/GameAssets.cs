@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using Core.ScriptableObjects;
+using Core.ScriptableObjects.MusicStringMapping;
+using Core.ScriptableObjects.Tutorials;
+using Core.Objects.Classes;
+using Core.Objects.Scripts;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+
+namespace Scenes
+{
+    /// <summary>
+    /// The ScriptableObject assets: what the Resources folders hold (Language Manager, Data Dump,
+    /// the TMP default style sheet) and the assets the main scene's objects reference.
+    /// </summary>
+    public static class GameAssets
+    {
+        public const string LanguageManagerPath = "Language Manager";
+        public const string DataDumpPath = "Data Dump";
+        public const string DefaultStyleSheetPath = "Style Sheets/Default Style Sheet";
+
+        public static SaveManager SaveManager { get; private set; }
+        public static TutorialManager TutorialManager { get; private set; }
+        public static MusicStingMapping MusicStingMapping { get; private set; }
+        public static Map MapA { get; private set; }
+        public static Map MapB { get; private set; }
+
+        /// <summary>The styles code asks for by name, in every sheet.</summary>
+        private static readonly string[][] Styles =
+        {
+            new[] { "Journal", "<size=90%>", "</size>" },
+            new[] { "Notification", "<size=90%>", "</size>" },
+            new[] { "NotificationHeader", "<b>", "</b>" },
+            new[] { "Italic", "<i>", "</i>" },
+        };
+
+        public static void Register()
+        {
+            SaveManager = ScriptableObject.CreateInstance<SaveManager>();
+            SaveManager.name = "Save Manager";
+            for (var i = 0; i < SaveManager.SaveGameSlots.Length; i++)
+            {
+                SaveManager.SaveGameSlots[i] = ScriptableObject.CreateInstance<SaveGame>();
+                SaveManager.SaveGameSlots[i].name = "SaveGame" + i;
+            }
+
+            TutorialManager = ScriptableObject.CreateInstance<TutorialManager>();
+            TutorialManager.name = "Tutorials";
+
+            MusicStingMapping = ScriptableObject.CreateInstance<MusicStingMapping>();
+            MusicStingMapping.name = "Music Stings";
+            MusicStingMapping.MusicStings = new List<MusicSting>();
+
+            MapA = Maps.BuildMapA();
+            MapB = Maps.BuildMapB();
+
+            var english = Language("English", Core.ScriptableObjects.Language.English, false, StoryFiles.English);
+            var arabic = Language("Arabic", Core.ScriptableObjects.Language.Arabic, true, StoryFiles.Arabic);
+
+            Host.RegisterAsset(LanguageManagerPath, () =>
+            {
+                var manager = ScriptableObject.CreateInstance<LanguageManager>();
+                manager.name = LanguageManagerPath;
+                manager.Languages = new[] { english, arabic };
+                return manager;
+            });
+            Host.RegisterAsset(DataDumpPath, () =>
+            {
+                var dump = ScriptableObject.CreateInstance<DataDump>();
+                dump.name = DataDumpPath;
+                return dump;
+            });
+            Host.RegisterAsset(DefaultStyleSheetPath, () => StyleSheet("Default Style Sheet"));
+        }
+
+        private static LanguageData Language(string name, Language language, bool arabicSupport, StoryFiles files)
+        {
+            var data = ScriptableObject.CreateInstance<LanguageData>();
+            data.name = name;
+            data.Language = language;
+            data.ArabicSupport = arabicSupport;
+            data.NoItalics = arabicSupport;
+            data.InkFileA = SceneKit.StoryFile(files.A);
+            data.InkFileB = files.B == null ? null : SceneKit.StoryFile(files.B);
+            data.InkConstFile = SceneKit.StoryFile(files.Const);
+            data.StyleSheet = StyleSheet(name + " Style Sheet");
+            data.Fonts = new List<TMP_FontAsset>();
+            return data;
+        }
+
+        private static TMP_StyleSheet StyleSheet(string name)
+        {
+            var sheet = ScriptableObject.CreateInstance<TMP_StyleSheet>();
+            sheet.name = name;
+            foreach (var style in Styles)
+            {
+                sheet.styles.Add(new TMP_Style(style[0], style[1], style[2]));
+            }
+            return sheet;
+        }
+
+        /// <summary>The master mixer with the groups AudioManager routes its sources through.</summary>
+        public static AudioMixer MasterMixer()
+        {
+            return new AudioMixer("Master", "Master/Music", "Master/Foley", "Master/UIEffect") { name = "Master" };
+        }
+    }
+
+    /// <summary>The story files of one language, as paths under src/Resources.</summary>
+    public class StoryFiles
+    {
+        public string A, B, Const;
+
+        public static readonly StoryFiles English = new StoryFiles
+        {
+            A = "Stories/StoryA", B = "Stories/StoryB", Const = "Stories/Const"
+        };
+
+        /// <summary>Arabic has no story B of its own and plays the English one.</summary>
+        public static readonly StoryFiles Arabic = new StoryFiles
+        {
+            A = "Stories/StoryA_ar", B = "Stories/StoryB", Const = "Stories/Const_ar"
+        };
+    }
+}

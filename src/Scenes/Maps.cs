@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using Core.Arch.Enums;
+using Core.Objects.Classes;
+using UnityEngine;
+
+namespace Scenes
+{
+    /// <summary>
+    /// The Map assets of stories A and B, with the locations, tappables and routes the story files
+    /// name. A location's asset name is its Addressables key for its layer sprites.
+    /// </summary>
+    public static class Maps
+    {
+        public static Map BuildMapA()
+        {
+            var map = ScriptableObject.CreateInstance<Map>();
+            map.name = "MapA";
+            map.Locations = new List<Location>
+            {
+                Location("Chiasso", "1Chiasso", GameStoryType.A, 1,
+                    new[] { Tappable("Wolff"), Tappable("Luggage") },
+                    Route("ChiassoRivaSanVitale")),
+                Location("RivaSanVitale", "2RivaSanVitale", GameStoryType.A, 1,
+                    new[] { Tappable("Boatman") },
+                    Route("RivaSanVitaleBellinzona")),
+                Location("Bellinzona", "3Bellinzona", GameStoryType.A, 1,
+                    new[] { Tappable("Guard") }),
+            };
+            return map;
+        }
+
+        public static Map BuildMapB()
+        {
+            var map = ScriptableObject.CreateInstance<Map>();
+            map.name = "MapB";
+            map.Locations = new List<Location>
+            {
+                Location("Rivera", "B1Rivera", GameStoryType.B, 1,
+                    new[] { Tappable("Fischer"), Tappable("Dog") },
+                    Route("RiveraMonteCeneri")),
+                Location("MonteCeneri", "B2MonteCeneri", GameStoryType.B, 1,
+                    new[] { Tappable("Shepherd") }),
+            };
+            return map;
+        }
+
+        private static Location Location(string name, string inkVarName, GameStoryType story, int act, Tappable[] tappables, params Route[] routes)
+        {
+            var location = ScriptableObject.CreateInstance<Location>();
+            location.name = name;
+            location.Name = name;
+            location.InkVarName = inkVarName;
+            location.Story = story;
+            location.ActNumber = act;
+            location.type = LocationType.Static;
+            location.BackgroundImages = new List<Background> { new Background(), new Background(), new Background(), new Background() };
+            location.BackgroundName = name + "_Background";
+            location.MidgroundName = name + "_Midground";
+            location.PlayerImageName = name + "_Player";
+            location.ForegroundName = name + "_Foreground";
+            location.FoleyClipName = name + "_foley";
+            location.MusicClipName = name + "_music";
+            location.Tappables = new List<Tappable>(tappables);
+            location.BackgroundTappables = new List<Tappable>();
+            location.Routes = new List<Route>(routes);
+            return location;
+        }
+
+        private static Tappable Tappable(string name)
+        {
+            var tappable = ScriptableObject.CreateInstance<Tappable>();
+            tappable.name = name;
+            tappable.Name = name;
+            tappable.ContentPrefabPath = name;
+            tappable.AudioClipName = name + "_tap";
+            tappable.Layer = ScenarioLayer.Midground;
+            return tappable;
+        }
+
+        private static Route Route(string inkLink)
+        {
+            return new Route { InkLink = inkLink };
+        }
+    }
+}

@@ -1,0 +1,6 @@
+// Stand-in for FullSerializer's test-support interface IListType (jacobdufault/fullserializer tests).
+using System.Collections.Generic;
+
+public interface IListType : IList<int>
+{
+}

@@ -1,0 +1,45 @@
+// Stand-in for UnityEngine's AudioSource (silent: playing lasts the clip's length in real time).
+using UnityEngine.Audio;
+
+namespace UnityEngine
+{
+    public sealed class AudioSource : Behaviour
+    {
+        private bool _playing;
+        private float _endTime;
+
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public bool mute { get; set; }
+        public AudioMixerGroup outputAudioMixerGroup { get; set; }
+
+        public bool isPlaying => _playing && clip != null && (loop || Time.unscaledTime < _endTime) && isActiveAndEnabled;
+
+        public void Play()
+        {
+            if (clip == null)
+            {
+                return;
+            }
+            _playing = true;
+            _endTime = Time.unscaledTime + clip.length;
+        }
+
+        public void Stop()
+        {
+            _playing = false;
+        }
+
+        public void Pause()
+        {
+            _playing = false;
+        }
+
+        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f)
+        {
+        }
+    }
+}

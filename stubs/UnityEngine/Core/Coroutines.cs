@@ -1,0 +1,240 @@
+// Stand-in for UnityEngine's yield instructions and Coroutine (Unity engine coroutine scheduling).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+        // Checked each frame by the coroutine runner; hook for other stand-ins' yield instructions.
+        internal virtual bool KeepWaiting => false;
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float _seconds;
+
+        public WaitForSeconds(float seconds)
+        {
+            _seconds = seconds;
+        }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+
+        public object Current => null;
+
+        public bool MoveNext() => keepWaiting;
+
+        public virtual void Reset()
+        {
+        }
+    }
+
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        private float _waitUntil = -1f;
+
+        public WaitForSecondsRealtime(float time)
+        {
+            waitTime = time;
+        }
+
+        public float waitTime { get; set; }
+
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (_waitUntil < 0f)
+                {
+                    _waitUntil = Time.unscaledTime + waitTime;
+                }
+                bool wait = Time.unscaledTime < _waitUntil;
+                if (!wait)
+                {
+                    _waitUntil = -1f;
+                }
+                return wait;
+            }
+        }
+
+        public override void Reset()
+        {
+            _waitUntil = -1f;
+        }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+
+        public WaitUntil(Func<bool> predicate)
+        {
+            _predicate = predicate;
+        }
+
+        public override bool keepWaiting => !_predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+
+        public WaitWhile(Func<bool> predicate)
+        {
+            _predicate = predicate;
+        }
+
+        public override bool keepWaiting => _predicate();
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour _owner;
+        internal readonly IEnumerator _root;
+        private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
+        internal bool _finished;
+        private object _waitingFor;
+        private int _yieldFrame;
+        private float _resumeAt;
+        internal bool _atEndOfFrame;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            _owner = owner;
+            _root = routine;
+            _stack.Push(routine);
+        }
+
+        internal override bool KeepWaiting => !_finished;
+
+        internal void Stop()
+        {
+            _finished = true;
+            _stack.Clear();
+            _owner?._coroutines.Remove(this);
+        }
+
+        // Whether the current yield is satisfied (never in the frame it was yielded).
+        internal bool Ready
+        {
+            get
+            {
+                if (_finished || Time.frameCount <= _yieldFrame)
+                {
+                    return false;
+                }
+                switch (_waitingFor)
+                {
+                    case WaitForEndOfFrame _:
+                        return false;
+                    case WaitForSeconds _:
+                        return Time.time >= _resumeAt;
+                    case YieldInstruction y:
+                        return !y.KeepWaiting;
+                    default:
+                        return true;
+                }
+            }
+        }
+
+        // Runs the routine until its next wait.
+        internal void Step()
+        {
+            while (!_finished)
+            {
+                if (_stack.Count == 0)
+                {
+                    Stop();
+                    return;
+                }
+                var top = _stack.Peek();
+                bool moved;
+                try
+                {
+                    moved = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    Stop();
+                    return;
+                }
+                if (!moved)
+                {
+                    _stack.Pop();
+                    continue;
+                }
+                object current = top.Current;
+                if (current is IEnumerator nested)
+                {
+                    _stack.Push(nested);
+                    continue;
+                }
+                _waitingFor = current;
+                _yieldFrame = Time.frameCount;
+                _atEndOfFrame = current is WaitForEndOfFrame;
+                if (current is WaitForSeconds wfs)
+                {
+                    _resumeAt = Time.time + wfs._seconds;
+                }
+                return;
+            }
+        }
+
+        internal void StepAtEndOfFrame()
+        {
+            _atEndOfFrame = false;
+            _yieldFrame = -1;
+            _waitingFor = null;
+            Step();
+        }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        private Action<AsyncOperation> _completed;
+
+        public bool isDone { get; private set; }
+
+        public float progress => isDone ? 1f : 0f;
+
+        public bool allowSceneActivation { get; set; } = true;
+
+        public int priority { get; set; }
+
+        public event Action<AsyncOperation> completed
+        {
+            add
+            {
+                if (isDone)
+                {
+                    value(this);
+                }
+                else
+                {
+                    _completed += value;
+                }
+            }
+            remove => _completed -= value;
+        }
+
+        internal override bool KeepWaiting => !isDone;
+
+        internal void Complete()
+        {
+            isDone = true;
+            var handlers = _completed;
+            _completed = null;
+            handlers?.Invoke(this);
+        }
+    }
+}

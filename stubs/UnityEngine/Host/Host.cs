@@ -1,0 +1,318 @@
+// Stand-in for the Unity player itself: the host-facing calls that boot, drive and look at the game.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        // Set by the UI / input stand-ins (e.g. from a [ModuleInitializer]); when null, Host falls back to
+        // EventSystem.HostClick / HostSlide / HostChoose and Rewired.ReInput.HostPress found by reflection.
+        internal static Func<GameObject, bool> ClickHandler;
+        internal static Func<GameObject, float, bool> SlideHandler;
+        internal static Func<GameObject, int, bool> ChooseHandler;
+        internal static Func<string, bool> PressHandler;
+
+        internal static readonly Dictionary<string, Func<GameObject>> PrefabBuilders = new Dictionary<string, Func<GameObject>>();
+        internal static readonly Dictionary<string, Func<Object>> AssetBuilders = new Dictionary<string, Func<Object>>();
+        private static readonly Dictionary<string, GameObject> _prefabs = new Dictionary<string, GameObject>();
+        private static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
+        private static readonly List<string> _errors = new List<string>();
+
+        public static event Action BeforeFrame;
+
+        // Raised by Application.Quit().
+        public static event Action QuitRaised;
+
+        public static bool QuitRequested { get; private set; }
+
+        // Every error and exception logged since Reset (Debug.LogError / LogException, failures in messages).
+        public static IReadOnlyList<string> Errors => _errors;
+
+        internal static void RecordError(string text)
+        {
+            _errors.Add(text);
+        }
+
+        internal static void RequestQuit()
+        {
+            QuitRequested = true;
+            QuitRaised?.Invoke();
+        }
+
+        public static void Reset()
+        {
+            Engine.Reset();
+            SceneManager.Reset();
+            PrefabBuilders.Clear();
+            AssetBuilders.Clear();
+            _prefabs.Clear();
+            _assets.Clear();
+            _errors.Clear();
+            BeforeFrame = null;
+            QuitRaised = null;
+            QuitRequested = false;
+            Time.Reset();
+            Input.Reset();
+            Debug.Reset();
+            Screen.Reset();
+            Application.Reset();
+            Cursor.visible = true;
+            Random.Reset();
+            Resources.Reset();
+            PlayerPrefs.Reload();
+            PlayerLoop.RaiseReset();
+        }
+
+        public static void RegisterScene(string path, Action build)
+        {
+            SceneManager.Builders[path] = build;
+        }
+
+        public static void RegisterPrefab(string key, Func<GameObject> build)
+        {
+            PrefabBuilders[key] = build;
+            _prefabs.Remove(key);
+        }
+
+        public static void RegisterAsset(string key, Func<Object> build)
+        {
+            AssetBuilders[key] = build;
+            _assets.Remove(key);
+        }
+
+        // The prefab's template: built once, kept out of every scene, never awake.
+        internal static GameObject GetPrefab(string key)
+        {
+            if (key == null)
+            {
+                return null;
+            }
+            if (_prefabs.TryGetValue(key, out var cached) && cached)
+            {
+                return cached;
+            }
+            if (!PrefabBuilders.TryGetValue(key, out var build))
+            {
+                return null;
+            }
+            var go = Engine.Build(Engine.AssetScene, build);
+            _prefabs[key] = go;
+            return go;
+        }
+
+        // The asset for a key: built once; its ScriptableObjects Awake after the builder has set their fields.
+        internal static Object GetAsset(string key)
+        {
+            if (key == null)
+            {
+                return null;
+            }
+            if (_assets.TryGetValue(key, out var cached) && cached)
+            {
+                return cached;
+            }
+            if (!AssetBuilders.TryGetValue(key, out var build))
+            {
+                return null;
+            }
+            var asset = Engine.Build(Engine.AssetScene, build);
+            _assets[key] = asset;
+            return asset;
+        }
+
+        public static void LoadFirstScene(string path)
+        {
+            Engine.UseContext();
+            string resolved = SceneManager.Resolve(path);
+            if (resolved == null)
+            {
+                throw new ArgumentException("No scene registered for " + path);
+            }
+            Engine.LoadScene(resolved, SceneManager.Builders[resolved], LoadSceneMode.Single);
+            Engine.Settle();
+        }
+
+        public static void Frame()
+        {
+            Engine.UseContext();
+            BeforeFrame?.Invoke();
+            Engine.Frame();
+        }
+
+        public static void RunFrames(int n)
+        {
+            for (int i = 0; i < n && !QuitRequested; i++)
+            {
+                Frame();
+            }
+        }
+
+        // Frames until that much game time has passed (unscaled time while the game is paused).
+        public static void Wait(float seconds)
+        {
+            float elapsed = 0f;
+            do
+            {
+                Frame();
+                elapsed += Time.deltaTime > 0f ? Time.deltaTime : Time.unscaledDeltaTime;
+            }
+            while (elapsed < seconds - 1e-4f && !QuitRequested);
+        }
+
+        public static bool Click(string nameOrPath)
+        {
+            var go = Target(nameOrPath);
+            var handler = ClickHandler ?? Fallback<Func<GameObject, bool>>("UnityEngine.EventSystems.EventSystem", "HostClick");
+            return go != null && handler != null && Deliver(() => handler(go));
+        }
+
+        public static bool Press(string action)
+        {
+            Engine.UseContext();
+            var handler = PressHandler ?? Fallback<Func<string, bool>>("Rewired.ReInput", "HostPress");
+            return handler != null && Deliver(() => handler(action));
+        }
+
+        public static bool Key(string keyCode)
+        {
+            if (!Enum.TryParse(keyCode, true, out KeyCode key) || key == KeyCode.None)
+            {
+                return false;
+            }
+            Input.PressKey(key);
+            return true;
+        }
+
+        public static bool Slide(string nameOrPath, float value)
+        {
+            var go = Target(nameOrPath);
+            var handler = SlideHandler ?? Fallback<Func<GameObject, float, bool>>("UnityEngine.EventSystems.EventSystem", "HostSlide");
+            return go != null && handler != null && Deliver(() => handler(go, value));
+        }
+
+        public static bool Choose(string nameOrPath, int index)
+        {
+            var go = Target(nameOrPath);
+            var handler = ChooseHandler ?? Fallback<Func<GameObject, int, bool>>("UnityEngine.EventSystems.EventSystem", "HostChoose");
+            return go != null && handler != null && Deliver(() => handler(go, index));
+        }
+
+        // One line per active object (hierarchy order, loaded scenes then DontDestroyOnLoad) whose enabled
+        // components describe something: "Root/Child/Name: part1 part2". Objects that are not drawn
+        // (see Hidden) are left out.
+        public static string Describe()
+        {
+            var sb = new StringBuilder();
+            foreach (var go in Engine.Hierarchy(true))
+            {
+                if (Hidden(go))
+                {
+                    continue;
+                }
+                var parts = new List<string>();
+                foreach (var c in go._components.ToArray())
+                {
+                    if (c._destroyed || (c is Behaviour b && !b.enabled))
+                    {
+                        continue;
+                    }
+                    string part = c.Describe();
+                    if (part != null)
+                    {
+                        parts.Add(part);
+                    }
+                }
+                if (parts.Count > 0)
+                {
+                    sb.Append(Engine.PathOf(go)).Append(": ").Append(string.Join(" ", parts)).Append('\n');
+                }
+            }
+            return sb.ToString().TrimEnd('\n');
+        }
+
+        // Not drawn: under a CanvasGroup at alpha 0, a disabled Canvas, or a transform scaled to zero.
+        private static bool Hidden(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t._parent)
+            {
+                if (t._localScale.x == 0f || t._localScale.y == 0f)
+                {
+                    return true;
+                }
+                var group = t._gameObject.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && group.alpha <= 0f)
+                {
+                    return true;
+                }
+                var canvas = t._gameObject.GetComponent<Canvas>();
+                if (canvas != null && !canvas.enabled)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        // The first visible match (not under a CanvasGroup at alpha 0), else the first match.
+        private static GameObject Target(string nameOrPath)
+        {
+            Engine.UseContext();
+            var matches = Engine.FindAll(nameOrPath).ToList();
+            return matches.FirstOrDefault(go => !Hidden(go)) ?? matches.FirstOrDefault();
+        }
+
+        // As Unity's event dispatch: an exception in the game's handler is logged and play goes on.
+        private static bool Deliver(Func<bool> deliver)
+        {
+            bool result;
+            try
+            {
+                result = deliver();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e);
+                result = true;
+            }
+            Engine.Settle();
+            return result;
+        }
+
+        private static T Fallback<T>(string typeName, string method) where T : Delegate
+        {
+            var type = typeof(Host).Assembly.GetType(typeName);
+            var mi = type?.GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            if (mi == null)
+            {
+                Debug.LogError($"Host: no {typeName}.{method} to deliver the input to.");
+                return null;
+            }
+            return (T)Delegate.CreateDelegate(typeof(T), mi, false) ?? CreateLoose<T>(mi);
+        }
+
+        // Wraps a method returning void (or other) as a bool-returning delegate.
+        private static T CreateLoose<T>(MethodInfo mi) where T : Delegate
+        {
+            if (typeof(T) == typeof(Func<GameObject, bool>))
+            {
+                return (T)(Delegate)new Func<GameObject, bool>(go => Truthy(mi.Invoke(null, new object[] { go })));
+            }
+            if (typeof(T) == typeof(Func<string, bool>))
+            {
+                return (T)(Delegate)new Func<string, bool>(s => Truthy(mi.Invoke(null, new object[] { s })));
+            }
+            if (typeof(T) == typeof(Func<GameObject, float, bool>))
+            {
+                return (T)(Delegate)new Func<GameObject, float, bool>((go, v) => Truthy(mi.Invoke(null, new object[] { go, v })));
+            }
+            return (T)(Delegate)new Func<GameObject, int, bool>((go, i) => Truthy(mi.Invoke(null, new object[] { go, i })));
+        }
+
+        private static bool Truthy(object result) => !(result is bool b) || b;
+    }
+}

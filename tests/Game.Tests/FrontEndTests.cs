@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using Scenes;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The front end from the start, as play runs it: splash, intro video, the knolling table,
+    /// story select and quit.
+    /// </summary>
+    public class FrontEndTests
+    {
+        public FrontEndTests()
+        {
+            var dataDir = Path.Combine(Path.GetTempPath(), "frontend-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dataDir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            Host.Reset();
+            GameScenes.Register();
+            Host.LoadFirstScene(GameScenes.MainScene);
+        }
+
+        private static bool Shows(string text) => Host.Describe().Contains(text);
+
+        /// <summary>Runs frames until the screen shows the text, for at most the given time.</summary>
+        private static bool WaitFor(string text, float seconds)
+        {
+            for (float waited = 0; waited < seconds; waited += 0.1f)
+            {
+                if (Shows(text)) return true;
+                Host.Wait(0.1f);
+            }
+            return Shows(text);
+        }
+
+        /// <summary>A Rewired action for one frame.</summary>
+        private static void Press(string action)
+        {
+            Assert.True(Host.Press(action));
+            Host.Frame();
+        }
+
+        private static void ToMenu()
+        {
+            Assert.True(WaitFor("IntroCanvas", 30));
+            Press("UISubmit");
+            Press("UISubmit");
+            Assert.True(WaitFor("MenuItem_PostCards", 10));
+            Host.Wait(2.5f);
+        }
+
+        [Fact]
+        public void SplashItemsPlayInTurnWithoutTheArcadeAndMobileItems()
+        {
+            Assert.True(WaitFor("Splash_Studio", 3));
+            Assert.False(Shows("Splash_Publisher"));
+            Assert.True(WaitFor("Splash_Publisher", 6));
+            Assert.False(Shows("Splash_Studio:"));
+            Assert.True(WaitFor("Splash_Engine", 6));
+            Assert.True(WaitFor("IntroCanvas", 6));
+            Assert.False(Shows("Splash_AppleArcade"));
+            Assert.False(Shows("Splash_MobileOnly"));
+        }
+
+        [Fact]
+        public void IntroVideoShowsSkipOnFirstSubmitAndSkipsOnSecond()
+        {
+            Assert.True(WaitFor("IntroCanvas", 30));
+            Host.Wait(1);
+            Assert.False(Shows("SkipButton"));
+            Press("UISubmit");
+            Host.Wait(0.5f);
+            Assert.True(Shows("SkipButton"));
+            Assert.False(Shows("MenuItem_PostCards"));
+            Press("UISubmit");
+            Assert.True(WaitFor("MenuItem_PostCards", 5));
+            Assert.False(Shows("IntroCanvas"));
+        }
+
+        [Fact]
+        public void FirstClickOnTheTableShowsTheLabelAndTheSecondRunsIt()
+        {
+            ToMenu();
+            Assert.True(Host.Click("MenuItem_PostCards"));
+            Host.Wait(0.5f);
+            Assert.True(Shows("\"New Game\""));
+            Assert.False(Shows("StorySelectCanvas"));
+
+            Assert.True(Host.Click("MenuItem_MatchBox"));
+            Host.Wait(0.5f);
+            Assert.True(Shows("\"Credits\""));
+
+            Assert.True(Host.Click("MenuItem_Glasses"));
+            Host.Wait(0.5f);
+            Assert.True(Shows("\"Settings\""));
+
+            Assert.True(Host.Click("MenuItem_PostCards"));
+            Host.Click("MenuItem_PostCards");
+            Host.Wait(0.5f);
+            Assert.True(Shows("StorySelectCanvas"));
+        }
+
+        [Fact]
+        public void WatchIsIdleWithoutASaveAndShowsContinueOnceAGameIsSaved()
+        {
+            ToMenu();
+            Host.Click("MenuItem_Watch");
+            Host.Wait(0.5f);
+            Assert.False(Shows("\"Continue\""));
+
+            Host.Click("MenuItem_PostCards");
+            Host.Click("MenuItem_PostCards");
+            Assert.True(WaitFor("StoryA", 2));
+            Host.Click("StoryA");
+            Assert.True(WaitFor("\"Chiasso\"", 20));
+            Host.Wait(10);
+            Host.Click("PauseButton");
+            Assert.True(WaitFor("SaveAndQuitButton", 5));
+            Host.Click("SaveAndQuitButton");
+            Assert.True(WaitFor("MenuItem_Watch", 10));
+            Host.Wait(2.5f);
+
+            Host.Click("MenuItem_Watch");
+            Host.Wait(0.5f);
+            Assert.True(Shows("\"Continue\""));
+        }
+
+        [Fact]
+        public void StorySelectShowsItsInfoPopupAndComingSoonForStoryC()
+        {
+            ToMenu();
+            Host.Click("MenuItem_PostCards");
+            Host.Click("MenuItem_PostCards");
+            Assert.True(WaitFor("StoryA", 2));
+
+            Assert.False(Shows("InfoPopupPanel"));
+            Host.Click("InfoButton");
+            Host.Wait(0.2f);
+            Assert.True(Shows("InfoPopupPanel"));
+            Host.Click("ClosePopupButton");
+            Host.Wait(0.2f);
+            Assert.False(Shows("InfoPopupPanel"));
+
+            Host.Click("StoryC");
+            Assert.True(WaitFor("\"Coming soon\"", 2));
+            Host.Click("OK");
+            Host.Wait(1);
+            Assert.False(Shows("Coming soon"));
+            Assert.True(Shows("StoryA"));
+        }
+
+        [Fact]
+        public void QuitOnTheTableEndsTheProgram()
+        {
+            ToMenu();
+            Assert.False(Host.QuitRequested);
+            Host.Click("QuitButton");
+            Assert.True(Host.QuitRequested);
+        }
+    }
+}

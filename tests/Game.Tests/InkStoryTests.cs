@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using Core.Arch.Enums;
+using Core.Arch.Models;
+using Core.Arch.Utilities;
+using Core.Control.Controllers;
+using Core.Control.Directors;
+using Core.ScriptableObjects;
+using Scenes;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The game's own story code (DataModel, MainDirector's ink loop, SaveManager) on the shipped
+    /// stories in src/Resources/Stories.
+    /// </summary>
+    public class InkStoryTests
+    {
+        private static readonly string[] ChiassoArrival = { "SetLocation(Chiasso)", "SetLocationTappables()", "SetRoutes()" };
+
+        public InkStoryTests()
+        {
+            var dataDir = Path.Combine(Path.GetTempPath(), "ink-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dataDir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            Host.Reset();
+            GameScenes.Register();
+            Host.LoadFirstScene(GameScenes.MainScene);
+        }
+
+        private static bool WaitFor(string text, float seconds)
+        {
+            for (float waited = 0; waited < seconds && !Host.Describe().Contains(text); waited += 0.1f)
+            {
+                Host.Wait(0.1f);
+            }
+            return Host.Describe().Contains(text);
+        }
+
+        private static void StartStoryAAtChiasso()
+        {
+            Assert.True(WaitFor("IntroCanvas", 30));
+            Host.Press("UISubmit");
+            Host.Frame();
+            Host.Press("UISubmit");
+            Host.Frame();
+            Assert.True(WaitFor("MenuItem_PostCards", 10));
+            Host.Wait(2.5f);
+            Host.Click("MenuItem_PostCards");
+            Host.Click("MenuItem_PostCards");
+            Assert.True(WaitFor("StoryA", 2));
+            Host.Click("StoryA");
+            Assert.True(WaitFor("LocationTitle: \"Chiasso\"", 30));
+            for (float waited = 0; waited < 30 && LocationController.Instance.BackgroundTransition.inTransition; waited += 0.1f)
+            {
+                Host.Wait(0.1f);
+            }
+            Assert.False(LocationController.Instance.BackgroundTransition.inTransition);
+        }
+
+        [Fact]
+        public void NewGameProcessesTheArrivalLineAndWaitsOnItsChoices()
+        {
+            StartStoryAAtChiasso();
+            var story = DataModel.Instance.InkStory;
+
+            Assert.False(story.canContinue);
+            Assert.Equal(ChiassoArrival, story.currentTags);
+            Assert.Equal(3, story.currentChoices.Count);
+            Assert.Contains("Wolff(Clone)", Host.Describe());
+            var route = Assert.Single(DataModel.Instance.PotentialRoutes);
+            Assert.Equal("ChiassoRivaSanVitale", route.InkLink);
+            Assert.Equal(2, route.Data.risks);
+            Assert.Same(story.currentChoices[2], route.RelatedInkChoice);
+        }
+
+        [Fact]
+        public void InkVarsComeFromTheMainStoryThenTheConstStoryOfTheLanguage()
+        {
+            var data = DataModel.Instance;
+
+            Assert.Equal(2, data.GetInkVar<int>("_Route1R"));
+            Assert.Equal("New Game", data.GetInkVar<string>("NewGame"));
+            Assert.Equal("Chiasso", data.GetInkVar<string>("1Chiasso"));
+            Assert.Equal(0, data.GetInkVar<int>("NewGame", true));
+            Assert.Null(data.GetInkVar<string>("NoSuchVar", true));
+
+            data.SetCurrentLanguageFromMenu(Language.Arabic);
+
+            Assert.Equal("لعبة جديدة", data.GetInkVar<string>("NewGame"));
+            Assert.Equal(2, data.GetInkVar<int>("_Route1R"));
+        }
+
+        [Fact]
+        public void ArrivalSaveRestoresTheStoryThroughTheGzipKey()
+        {
+            StartStoryAAtChiasso();
+            var story = DataModel.Instance.InkStory;
+            var saved = Convert.FromBase64String(PlayerPrefs.GetString(SaveManager.GetUserInkSaveKey(GameStoryType.A))).DecompressToString();
+            Assert.Equal(story.state.ToJson(), saved);
+
+            Assert.True(Host.Click("Luggage(Clone)"));
+            Host.Wait(1);
+            Assert.Equal("(@Complete)", DataModel.Instance.InkStory.currentChoices[0].text);
+
+            MainDirector.Instance.SaveManager.LoadGame();
+
+            var loaded = DataModel.Instance.InkStory;
+            Assert.NotSame(story, loaded);
+            Assert.Equal(ChiassoArrival, loaded.currentTags);
+            Assert.Equal(new[] { "(@Wolff)", "(@Luggage)" }, loaded.currentChoices.Take(2).Select(c => c.text));
+        }
+    }
+}

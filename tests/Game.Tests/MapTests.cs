@@ -1,0 +1,47 @@
+using Core.Objects.Classes;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MapTests
+    {
+        private static Location MakeLocation(string name, params string[] inkLinks)
+        {
+            var location = ScriptableObject.CreateInstance<Location>();
+            location.Name = name;
+            foreach (var link in inkLinks)
+            {
+                location.Routes.Add(new Route { InkLink = link });
+            }
+            return location;
+        }
+
+        [Fact]
+        public void LocationsAreFoundByNameAndByIdFromOne()
+        {
+            Host.Reset();
+            var map = ScriptableObject.CreateInstance<Map>();
+            var first = MakeLocation("Chiasso");
+            var second = MakeLocation("Lugano");
+            map.Locations.Add(first);
+            map.Locations.Add(second);
+
+            Assert.Same(second, map.ReturnLocationOfName("Lugano"));
+            Assert.Null(map.ReturnLocationOfName("Nowhere"));
+            Assert.Same(first, map.ReturnLocationOfId(1));
+            Assert.Same(second, map.ReturnLocationOfId(2));
+            Assert.Null(map.ReturnLocationOfId(3));
+        }
+
+        [Fact]
+        public void RoutesAreFoundByInkLink()
+        {
+            Host.Reset();
+            var location = MakeLocation("Lugano", "LuganoByTrain", "LuganoByPolice");
+
+            Assert.Same(location.Routes[1], location.GetRouteByInkLink("LuganoByPolice"));
+            Assert.Null(location.GetRouteByInkLink("LuganoByBoat"));
+        }
+    }
+}
