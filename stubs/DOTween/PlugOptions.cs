@@ -13,7 +13,6 @@ namespace DG.Tweening.Plugins.Options
 
     public struct FloatOptions
     {
-        internal bool snapping;
     }
 
     public struct QuaternionOptions

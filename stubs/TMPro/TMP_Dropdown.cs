@@ -16,9 +16,6 @@ namespace TMPro
             [SerializeField]
             private string m_Text;
 
-            [SerializeField]
-            private Sprite m_Image;
-
             public OptionData()
             {
             }
@@ -28,27 +25,10 @@ namespace TMPro
                 m_Text = text;
             }
 
-            public OptionData(Sprite image)
-            {
-                m_Image = image;
-            }
-
-            public OptionData(string text, Sprite image)
-            {
-                m_Text = text;
-                m_Image = image;
-            }
-
             public string text
             {
                 get => m_Text;
                 set => m_Text = value;
-            }
-
-            public Sprite image
-            {
-                get => m_Image;
-                set => m_Image = value;
             }
         }
 
@@ -99,11 +79,6 @@ namespace TMPro
         {
             get => m_Value;
             set => SetValue(value);
-        }
-
-        public void SetValueWithoutNotify(int input)
-        {
-            SetValue(input, false);
         }
 
         // As TMP while playing: the same value or no options is ignored, else the value is clamped to the options.

@@ -22,18 +22,6 @@ namespace TMPro
         [SerializeField]
         private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
-        public TMP_Text textComponent
-        {
-            get => m_TextComponent;
-            set => m_TextComponent = value;
-        }
-
-        public OnChangeEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
         public string text
         {
             get => m_Text;

@@ -114,16 +114,6 @@ namespace TMPro
             }
         }
 
-        public TMP_Style GetStyle(int hashCode)
-        {
-            return StyleDictionary.TryGetValue(hashCode, out var style) ? style : null;
-        }
-
-        public TMP_Style GetStyle(string name)
-        {
-            return GetStyle(TMP_TextUtilities.GetSimpleHashCode(name));
-        }
-
         public void RefreshStyles()
         {
             m_StyleDictionary = new Dictionary<int, TMP_Style>();

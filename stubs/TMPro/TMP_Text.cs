@@ -29,9 +29,6 @@ namespace TMPro
         [SerializeField]
         protected Vector4 m_margin = new Vector4(0f, 0f, 0f, 0f);
 
-        [SerializeField]
-        protected TMP_FontAsset m_fontAsset;
-
         [NonSerialized]
         private TMP_TextInfo _textInfo;
 
@@ -72,12 +69,6 @@ namespace TMPro
                 base.color = value;
                 ApplyColor();
             }
-        }
-
-        public TMP_FontAsset font
-        {
-            get => m_fontAsset;
-            set => m_fontAsset = value;
         }
 
         public float fontSize
@@ -122,12 +113,6 @@ namespace TMPro
                 }
                 return _textInfo;
             }
-        }
-
-        public void ForceMeshUpdate()
-        {
-            GenerateTextInfo();
-            TMPro_EventManager.ON_TEXT_CHANGED(this);
         }
 
         // Pushes the edited vertex data to the mesh; there is no mesh headless.

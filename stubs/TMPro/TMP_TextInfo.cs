@@ -7,28 +7,12 @@ namespace TMPro
     public enum FontStyles
     {
         Normal = 0x0,
-        Bold = 0x1,
-        Italic = 0x2,
-        Underline = 0x4,
-        LowerCase = 0x8,
-        UpperCase = 0x10,
-        SmallCaps = 0x20,
-        Strikethrough = 0x40,
-        Superscript = 0x80,
-        Subscript = 0x100,
-        Highlight = 0x200
     }
 
     [Flags]
     public enum TMP_VertexDataUpdateFlags
     {
-        None = 0x0,
-        Vertices = 0x1,
-        Uv0 = 0x2,
-        Uv2 = 0x4,
-        Uv4 = 0x8,
         Colors32 = 0x10,
-        All = 0xFF
     }
 
     public struct TMP_CharacterInfo

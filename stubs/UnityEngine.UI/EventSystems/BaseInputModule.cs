@@ -6,16 +6,5 @@ namespace UnityEngine.EventSystems
     {
         public abstract void Process();
 
-        // The navigation axes as a move event to the selected object.
-        protected bool SendMoveEvent(float x, float y)
-        {
-            return EventSystem.HostMove(x, y);
-        }
-
-        // The submit button as a submit event to the selected object.
-        protected bool SendSubmitEvent()
-        {
-            return EventSystem.HostSubmit();
-        }
     }
 }

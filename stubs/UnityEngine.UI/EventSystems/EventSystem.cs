@@ -139,49 +139,6 @@ namespace UnityEngine.EventSystems
             return true;
         }
 
-        // The submit button of the input module: a submit event to the selected object only.
-        internal static bool HostSubmit()
-        {
-            var eventSystem = current;
-            if (eventSystem == null || eventSystem.currentSelectedGameObject == null)
-            {
-                return false;
-            }
-            var data = new BaseEventData(eventSystem);
-            ExecuteEvents.Execute(eventSystem.currentSelectedGameObject, data, ExecuteEvents.submitHandler);
-            return true;
-        }
-
-        // The navigation axes of the input module: a move event to the selected object only.
-        internal static bool HostMove(float x, float y)
-        {
-            var eventSystem = current;
-            if (eventSystem == null || eventSystem.currentSelectedGameObject == null)
-            {
-                return false;
-            }
-            var data = new AxisEventData(eventSystem) { moveVector = new Vector2(x, y), moveDir = DetermineMoveDirection(x, y) };
-            if (data.moveDir == MoveDirection.None)
-            {
-                return false;
-            }
-            ExecuteEvents.Execute(eventSystem.currentSelectedGameObject, data, ExecuteEvents.moveHandler);
-            return true;
-        }
-
-        private static MoveDirection DetermineMoveDirection(float x, float y)
-        {
-            if (x * x + y * y < 0.6f * 0.6f)
-            {
-                return MoveDirection.None;
-            }
-            if (Mathf.Abs(x) > Mathf.Abs(y))
-            {
-                return x > 0 ? MoveDirection.Right : MoveDirection.Left;
-            }
-            return y > 0 ? MoveDirection.Up : MoveDirection.Down;
-        }
-
         // A CanvasGroup with blocksRaycasts off on the object or a parent lets the ray pass through.
         private static bool BlocksRaycasts(GameObject go)
         {

@@ -61,18 +61,6 @@ namespace UnityEngine.UI
             set => m_Viewport = value;
         }
 
-        public bool horizontal
-        {
-            get => m_Horizontal;
-            set => m_Horizontal = value;
-        }
-
-        public bool vertical
-        {
-            get => m_Vertical;
-            set => m_Vertical = value;
-        }
-
         public float scrollSensitivity
         {
             get => m_ScrollSensitivity;

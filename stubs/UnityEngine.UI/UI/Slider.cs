@@ -39,12 +39,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public Direction direction
-        {
-            get => m_Direction;
-            set => m_Direction = value;
-        }
-
         public float minValue
         {
             get => m_MinValue;
@@ -65,16 +59,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get => m_WholeNumbers;
-            set
-            {
-                m_WholeNumbers = value;
-                Set(m_Value);
-            }
-        }
-
         public virtual float value
         {
             get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
@@ -85,11 +69,6 @@ namespace UnityEngine.UI
         {
             get => m_OnValueChanged;
             set => m_OnValueChanged = value;
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
         }
 
         private float StepSize => m_WholeNumbers ? 1f : (m_MaxValue - m_MinValue) * 0.1f;
@@ -191,19 +170,10 @@ namespace UnityEngine.UI
         private float m_Value;
 
         [SerializeField]
-        private float m_Size = 0.2f;
-
-        [SerializeField]
         private int m_NumberOfSteps;
 
         [SerializeField]
         private ScrollEvent m_OnValueChanged = new ScrollEvent();
-
-        public Direction direction
-        {
-            get => m_Direction;
-            set => m_Direction = value;
-        }
 
         public float value
         {
@@ -217,29 +187,6 @@ namespace UnityEngine.UI
                 return val;
             }
             set => Set(Mathf.Clamp01(value));
-        }
-
-        public float size
-        {
-            get => m_Size;
-            set => m_Size = Mathf.Clamp01(value);
-        }
-
-        public int numberOfSteps
-        {
-            get => m_NumberOfSteps;
-            set => m_NumberOfSteps = value;
-        }
-
-        public ScrollEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(Mathf.Clamp01(input), false);
         }
 
         private float StepSize => m_NumberOfSteps > 1 ? 1f / (m_NumberOfSteps - 1) : 0.1f;

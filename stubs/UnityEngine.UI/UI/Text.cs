@@ -6,21 +6,6 @@ namespace UnityEngine.UI
         [SerializeField]
         protected string m_Text = string.Empty;
 
-        public virtual string text
-        {
-            get => m_Text;
-            set
-            {
-                if (m_Text == (value ?? string.Empty))
-                {
-                    return;
-                }
-                m_Text = value ?? string.Empty;
-                SetVerticesDirty();
-                SetLayoutDirty();
-            }
-        }
-
         protected internal override string Describe()
         {
             if (!enabled || string.IsNullOrEmpty(m_Text))

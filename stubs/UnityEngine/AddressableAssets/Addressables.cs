@@ -101,10 +101,6 @@ namespace UnityEngine.AddressableAssets
             }
         }
 
-        public static void Release<TObject>(TObject obj)
-        {
-        }
-
         public static bool ReleaseInstance(AsyncOperationHandle<GameObject> handle)
         {
             if (handle._op == null || !handle.IsDone)

@@ -90,16 +90,6 @@ namespace UnityEngine
             this.shader = shader;
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            _floats = new Dictionary<string, float>(source._floats);
-            _colors = new Dictionary<string, Color>(source._colors);
-            _textures = new Dictionary<string, Texture>(source._textures);
-            _offsets = new Dictionary<string, Vector2>(source._offsets);
-        }
-
         internal Material()
         {
         }
@@ -110,12 +100,6 @@ namespace UnityEngine
         {
             get => GetColor("_Color");
             set => SetColor("_Color", value);
-        }
-
-        public Texture mainTexture
-        {
-            get => GetTexture("_MainTex");
-            set => SetTexture("_MainTex", value);
         }
 
         public bool HasProperty(string name) =>
@@ -137,8 +121,6 @@ namespace UnityEngine
         {
             _colors[name] = value;
         }
-
-        public Texture GetTexture(string name) => _textures.TryGetValue(name, out var t) ? t : null;
 
         public void SetTexture(string name, Texture value)
         {
@@ -191,8 +173,6 @@ namespace UnityEngine
         {
             _text = text ?? "";
         }
-
-        public string text => _text;
 
         public override string ToString() => _text;
     }

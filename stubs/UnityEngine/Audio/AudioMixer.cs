@@ -28,8 +28,6 @@ namespace UnityEngine.Audio
 
         public bool GetFloat(string name, out float value) => _values.TryGetValue(name, out value);
 
-        public bool ClearFloat(string name) => _values.Remove(name);
-
         // Groups whose path contains the sub-path, as Unity matches.
         public AudioMixerGroup[] FindMatchingGroups(string subPath)
         {

@@ -42,31 +42,10 @@ namespace UnityEngine
             _parameters[id] = value;
         }
 
-        public bool GetBool(string name) => GetBool(StringToHash(name));
-
-        public bool GetBool(int id) => _parameters.TryGetValue(id, out var v) && v is bool b && b;
-
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-
         public void SetInteger(int id, int value)
         {
             _parameters[id] = value;
         }
-
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-
-        public int GetInteger(int id) => _parameters.TryGetValue(id, out var v) && v is int i ? i : 0;
-
-        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
-
-        public void SetFloat(int id, float value)
-        {
-            _parameters[id] = value;
-        }
-
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
-
-        public float GetFloat(int id) => _parameters.TryGetValue(id, out var v) && v is float f ? f : 0f;
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
 

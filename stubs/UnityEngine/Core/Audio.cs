@@ -10,10 +10,7 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public bool mute { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         public bool isPlaying => _playing && clip != null && (loop || Time.unscaledTime < _endTime) && isActiveAndEnabled;
@@ -33,13 +30,5 @@ namespace UnityEngine
             _playing = false;
         }
 
-        public void Pause()
-        {
-            _playing = false;
-        }
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f)
-        {
-        }
     }
 }

@@ -54,21 +54,9 @@ namespace UnityEngine
 
         public static void Log(object message) => _logger.Log(LogType.Log, message);
 
-        public static void Log(object message, Object context) => _logger.Log(LogType.Log, message);
-
         public static void LogWarning(object message) => _logger.Log(LogType.Warning, message);
 
-        public static void LogWarning(object message, Object context) => _logger.Log(LogType.Warning, message);
-
         public static void LogError(object message) => _logger.Log(LogType.Error, message);
-
-        public static void LogError(object message, Object context) => _logger.Log(LogType.Error, message);
-
-        public static void LogFormat(string format, params object[] args) => _logger.Log(LogType.Log, string.Format(format, args));
-
-        public static void LogErrorFormat(string format, params object[] args) => _logger.Log(LogType.Error, string.Format(format, args));
-
-        public static void LogWarningFormat(string format, params object[] args) => _logger.Log(LogType.Warning, string.Format(format, args));
 
         public static void LogException(Exception exception) => _logger.Log(LogType.Exception, exception);
     }

@@ -389,8 +389,6 @@ namespace UnityEngine
             }
         }
 
-        internal static int RootIndex(Transform t) => SceneOf(t._gameObject).Roots.IndexOf(t._gameObject);
-
         internal static void SetRootIndex(Transform t, int index)
         {
             var roots = SceneOf(t._gameObject).Roots;
@@ -524,8 +522,6 @@ namespace UnityEngine
             _messages[(type, name)] = mi;
             return mi;
         }
-
-        internal static bool HasMessage(Object target, string name) => FindMessage(target.GetType(), name) != null;
 
         // Calls a Unity message by reflection; as in Unity an exception is logged and the loop goes on.
         internal static void Call(Object target, string name)

@@ -8,24 +8,11 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
         public void StopCoroutine(Coroutine routine)
         {
             routine?.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in _coroutines.ToArray())
-            {
-                if (co._root == routine)
-                {
-                    co.Stop();
-                }
-            }
         }
 
         public void StopAllCoroutines()
@@ -34,11 +21,6 @@ namespace UnityEngine
             {
                 co.Stop();
             }
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

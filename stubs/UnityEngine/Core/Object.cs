@@ -19,16 +19,6 @@ namespace UnityEngine
             _instanceId = --_lastInstanceId;
         }
 
-        internal static void ResetIds()
-        {
-            _lastInstanceId = 0;
-        }
-
-        internal void NewInstanceId()
-        {
-            _instanceId = --_lastInstanceId;
-        }
-
         public string name
         {
             get => GetName();

@@ -10,11 +10,6 @@ namespace UnityEngine
             _random = new System.Random(0);
         }
 
-        public static void InitState(int seed)
-        {
-            _random = new System.Random(seed);
-        }
-
         public static float value => (float)_random.NextDouble();
 
         // Inclusive of both ends, as Unity's float Range.

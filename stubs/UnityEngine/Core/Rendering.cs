@@ -7,16 +7,12 @@ namespace UnityEngine
     {
         ScreenSpaceOverlay = 0,
         ScreenSpaceCamera = 1,
-        WorldSpace = 2,
     }
 
     public enum CameraClearFlags
     {
         Skybox = 1,
-        Color = 2,
         SolidColor = 2,
-        Depth = 3,
-        Nothing = 4,
     }
 
     public sealed class Camera : Behaviour
@@ -26,9 +22,6 @@ namespace UnityEngine
         }
 
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = Color.black;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
         public float aspect => (float)Screen.width / Screen.height;
@@ -56,8 +49,6 @@ namespace UnityEngine
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public float scaleFactor { get; set; } = 1f;
     }
 
     public sealed class CanvasRenderer : Component
@@ -67,11 +58,5 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material sharedMaterial { get; set; }
-        public Material material
-        {
-            get => sharedMaterial;
-            set => sharedMaterial = value;
-        }
-        public bool enabled { get; set; } = true;
     }
 }

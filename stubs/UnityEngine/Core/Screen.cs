@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public enum FullScreenMode
     {
-        ExclusiveFullScreen = 0,
         FullScreenWindow = 1,
-        MaximizedWindow = 2,
         Windowed = 3,
     }
 
@@ -40,7 +38,6 @@ namespace UnityEngine
         public static bool fullScreen { get; set; } = true;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static float dpi => 96f;
         public static Resolution[] resolutions => (Resolution[])_resolutions.Clone();
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 

@@ -30,9 +30,6 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; private set; }
 
-        // Every error and exception logged since Reset (Debug.LogError / LogException, failures in messages).
-        public static IReadOnlyList<string> Errors => _errors;
-
         internal static void RecordError(string text)
         {
             _errors.Add(text);
@@ -142,14 +139,6 @@ namespace UnityEngine
             Engine.UseContext();
             BeforeFrame?.Invoke();
             Engine.Frame();
-        }
-
-        public static void RunFrames(int n)
-        {
-            for (int i = 0; i < n && !QuitRequested; i++)
-            {
-                Frame();
-            }
         }
 
         // Frames until that much game time has passed (unscaled time while the game is paused).

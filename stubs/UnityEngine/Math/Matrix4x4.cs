@@ -55,7 +55,5 @@ namespace UnityEngine
             _m00 * v.x + _m01 * v.y + _m02 * v.z,
             _m10 * v.x + _m11 * v.y + _m12 * v.z,
             _m20 * v.x + _m21 * v.y + _m22 * v.z);
-
-        public Vector3 MultiplyPoint(Vector3 v) => MultiplyVector(v) + _t;
     }
 }

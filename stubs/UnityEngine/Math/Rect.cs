@@ -29,7 +29,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 position => new Vector2(x, y);
         public float xMin => x;
         public float yMin => y;
         public float xMax => x + width;

@@ -7,7 +7,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 {
     public enum AsyncOperationStatus
     {
-        None = 0,
         Succeeded = 1,
         Failed = 2,
     }
@@ -93,12 +92,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public bool IsDone => _op != null && _op.IsDone;
 
-        public AsyncOperationStatus Status => _op?.Status ?? AsyncOperationStatus.None;
-
-        public Exception OperationException => _op?.Error;
-
-        public float PercentComplete => IsDone ? 1f : 0f;
-
         public Task<TObject> Task
         {
             get
@@ -118,8 +111,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
                 return _op.Source.Task;
             }
         }
-
-        public bool IsValid() => _op != null && !_op.Released;
 
         object IEnumerator.Current => null;
 

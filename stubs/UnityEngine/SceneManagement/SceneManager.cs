@@ -23,11 +23,7 @@ namespace UnityEngine.SceneManagement
 
         public int handle => _data?.Handle ?? 0;
         public string path => _data?.Path;
-        public string name => _data?.Name;
         public bool isLoaded => _data != null && _data.IsLoaded;
-        public int rootCount => _data?.Roots.Count ?? 0;
-
-        public bool IsValid() => _data != null;
 
         public GameObject[] GetRootGameObjects()
         {
@@ -52,8 +48,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
-
-        public static int sceneCount => Engine.LoadedScenes.Count;
 
         internal static void Reset()
         {
@@ -104,13 +98,7 @@ namespace UnityEngine.SceneManagement
             Engine.LoadedScenes.FirstOrDefault(s => s.Path == pathOrName) ??
             Engine.LoadedScenes.FirstOrDefault(s => s.Name == pathOrName);
 
-        public static Scene GetActiveScene() => new Scene(Engine.ActiveScene);
-
         public static Scene GetSceneByPath(string scenePath) => new Scene(Engine.LoadedScenes.FirstOrDefault(s => s.Path == scenePath));
-
-        public static Scene GetSceneByName(string name) => new Scene(Engine.LoadedScenes.FirstOrDefault(s => s.Name == name));
-
-        public static Scene GetSceneAt(int index) => new Scene(Engine.LoadedScenes[index]);
 
         public static bool SetActiveScene(Scene scene)
         {
@@ -121,17 +109,6 @@ namespace UnityEngine.SceneManagement
             }
             Engine.ActiveScene = scene._data;
             return true;
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            string path = Resolve(sceneName);
-            if (path == null)
-            {
-                Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings.");
-                return;
-            }
-            Engine.NextFrame(() => Engine.LoadScene(path, Builders[path], mode));
         }
 
         // Completes on the next frame: the scene is built, its objects Awake, then sceneLoaded is raised.
@@ -167,16 +144,6 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             return Unload(data);
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            if (!scene.isLoaded)
-            {
-                Debug.LogError("Scene to unload is invalid");
-                return null;
-            }
-            return Unload(scene._data);
         }
 
         private static AsyncOperation Unload(SceneData data)

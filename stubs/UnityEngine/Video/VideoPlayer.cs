@@ -37,7 +37,6 @@ namespace UnityEngine.Video
         public bool playOnAwake { get; set; } = true;
         public bool isPrepared { get; private set; }
         public bool isPlaying { get; private set; }
-        public double time => isPlaying ? Time.unscaledTime - _startTime : 0.0;
 
         public Texture texture
         {
@@ -80,12 +79,6 @@ namespace UnityEngine.Video
         {
             isPlaying = false;
             isPrepared = false;
-            _playing.Remove(this);
-        }
-
-        public void Pause()
-        {
-            isPlaying = false;
             _playing.Remove(this);
         }
 
