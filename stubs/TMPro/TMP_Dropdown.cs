@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_Dropdown : Selectable, IPointerClickHandler, ISubmitHandler
+    public class TMP_Dropdown : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class OptionData
@@ -108,10 +108,6 @@ namespace TMPro
 
         // Opens the option list in Unity; headless a choice is made with the host's Choose.
         public virtual void OnPointerClick(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
         {
         }
 

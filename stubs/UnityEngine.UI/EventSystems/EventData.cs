@@ -1,15 +1,6 @@
-// Stand-in for UnityEngine.EventSystems' event data classes (Unity UI): BaseEventData, PointerEventData, AxisEventData.
+// Stand-in for UnityEngine.EventSystems' event data classes (Unity UI): BaseEventData, PointerEventData.
 namespace UnityEngine.EventSystems
 {
-    public enum MoveDirection
-    {
-        Left,
-        Up,
-        Right,
-        Down,
-        None
-    }
-
     public class BaseEventData
     {
         private readonly EventSystem _eventSystem;
@@ -24,18 +15,6 @@ namespace UnityEngine.EventSystems
         public void Reset()
         {
             used = false;
-        }
-
-        public GameObject selectedObject
-        {
-            get => _eventSystem != null ? _eventSystem.currentSelectedGameObject : null;
-            set
-            {
-                if (_eventSystem != null)
-                {
-                    _eventSystem.SetSelectedGameObject(value, this);
-                }
-            }
         }
     }
 
@@ -55,14 +34,5 @@ namespace UnityEngine.EventSystems
         public int clickCount { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-    }
-
-    public class AxisEventData : BaseEventData
-    {
-        public AxisEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
-
-        public MoveDirection moveDir { get; set; }
     }
 }

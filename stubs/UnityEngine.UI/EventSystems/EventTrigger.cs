@@ -16,7 +16,6 @@ namespace UnityEngine.EventSystems
         Drop = 6,
         Select = 9,
         Deselect = 10,
-        Move = 11,
         BeginDrag = 13,
         EndDrag = 14,
         Submit = 15,
@@ -25,7 +24,7 @@ namespace UnityEngine.EventSystems
     public class EventTrigger : MonoBehaviour,
         IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
         IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler,
-        ISelectHandler, IDeselectHandler, IMoveHandler, ISubmitHandler
+        ISelectHandler, IDeselectHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -79,7 +78,5 @@ namespace UnityEngine.EventSystems
         public virtual void OnDrop(PointerEventData eventData) => Execute(EventTriggerType.Drop, eventData);
         public virtual void OnSelect(BaseEventData eventData) => Execute(EventTriggerType.Select, eventData);
         public virtual void OnDeselect(BaseEventData eventData) => Execute(EventTriggerType.Deselect, eventData);
-        public virtual void OnMove(AxisEventData eventData) => Execute(EventTriggerType.Move, eventData);
-        public virtual void OnSubmit(BaseEventData eventData) => Execute(EventTriggerType.Submit, eventData);
     }
 }

@@ -1,11 +1,10 @@
-// Stand-in for UnityEngine.UI.Selectable (Unity UI): interactable state, selection on pointer down, and navigation on move.
-using System.Collections.Generic;
+// Stand-in for UnityEngine.UI.Selectable (Unity UI): interactable state, selection on pointer down.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour,
-        IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+        IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
         public enum Transition
         {
@@ -14,8 +13,6 @@ namespace UnityEngine.UI
             SpriteSwap,
             Animation
         }
-
-        private static readonly List<Selectable> s_Selectables = new List<Selectable>();
 
         [SerializeField]
         private Navigation m_Navigation = Navigation.defaultNavigation;
@@ -31,15 +28,6 @@ namespace UnityEngine.UI
 
         [SerializeField]
         private Graphic m_TargetGraphic;
-
-        public static Selectable[] allSelectablesArray
-        {
-            get
-            {
-                s_Selectables.RemoveAll(s => s == null);
-                return s_Selectables.ToArray();
-            }
-        }
 
         public Navigation navigation
         {
@@ -106,26 +94,6 @@ namespace UnityEngine.UI
             return true;
         }
 
-        internal static void ResetStatics()
-        {
-            s_Selectables.Clear();
-        }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            if (!s_Selectables.Contains(this))
-            {
-                s_Selectables.Add(this);
-            }
-        }
-
-        protected override void OnDisable()
-        {
-            s_Selectables.Remove(this);
-            base.OnDisable();
-        }
-
         public virtual void Select()
         {
             if (EventSystem.current == null || EventSystem.current.alreadySelecting)
@@ -133,100 +101,6 @@ namespace UnityEngine.UI
                 return;
             }
             EventSystem.current.SetSelectedGameObject(gameObject);
-        }
-
-        public virtual Selectable FindSelectableOnLeft()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit)
-            {
-                return m_Navigation.selectOnLeft;
-            }
-            return (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSelectable(-1f, 0f) : null;
-        }
-
-        public virtual Selectable FindSelectableOnRight()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit)
-            {
-                return m_Navigation.selectOnRight;
-            }
-            return (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSelectable(1f, 0f) : null;
-        }
-
-        public virtual Selectable FindSelectableOnUp()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit)
-            {
-                return m_Navigation.selectOnUp;
-            }
-            return (m_Navigation.mode & Navigation.Mode.Vertical) != 0 ? FindSelectable(0f, 1f) : null;
-        }
-
-        public virtual Selectable FindSelectableOnDown()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit)
-            {
-                return m_Navigation.selectOnDown;
-            }
-            return (m_Navigation.mode & Navigation.Mode.Vertical) != 0 ? FindSelectable(0f, -1f) : null;
-        }
-
-        // Automatic navigation: the interactable, navigable selectable that lies most in that
-        // direction, favouring near ones (Unity's score dot / distance², taken between centres).
-        private Selectable FindSelectable(float dirX, float dirY)
-        {
-            Vector3 from = transform.position;
-            float maxScore = float.NegativeInfinity;
-            Selectable best = null;
-            foreach (var sel in allSelectablesArray)
-            {
-                if (sel == this || !sel.IsInteractable() || sel.navigation.mode == Navigation.Mode.None || !sel.IsActive())
-                {
-                    continue;
-                }
-                Vector3 to = sel.transform.position;
-                float vx = to.x - from.x;
-                float vy = to.y - from.y;
-                float dot = dirX * vx + dirY * vy;
-                if (dot <= 0f)
-                {
-                    continue;
-                }
-                float score = dot / (vx * vx + vy * vy);
-                if (score > maxScore)
-                {
-                    maxScore = score;
-                    best = sel;
-                }
-            }
-            return best;
-        }
-
-        private void Navigate(AxisEventData eventData, Selectable sel)
-        {
-            if (sel != null && sel.IsActive())
-            {
-                eventData.selectedObject = sel.gameObject;
-            }
-        }
-
-        public virtual void OnMove(AxisEventData eventData)
-        {
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Right:
-                    Navigate(eventData, FindSelectableOnRight());
-                    break;
-                case MoveDirection.Up:
-                    Navigate(eventData, FindSelectableOnUp());
-                    break;
-                case MoveDirection.Left:
-                    Navigate(eventData, FindSelectableOnLeft());
-                    break;
-                case MoveDirection.Down:
-                    Navigate(eventData, FindSelectableOnDown());
-                    break;
-            }
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)

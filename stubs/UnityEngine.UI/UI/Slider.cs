@@ -8,21 +8,10 @@ namespace UnityEngine.UI
 {
     public class Slider : Selectable
     {
-        public enum Direction
-        {
-            LeftToRight,
-            RightToLeft,
-            BottomToTop,
-            TopToBottom
-        }
-
         [Serializable]
         public class SliderEvent : UnityEvent<float>
         {
         }
-
-        [SerializeField]
-        private Direction m_Direction = Direction.LeftToRight;
 
         [SerializeField]
         private float m_MinValue;
@@ -71,12 +60,6 @@ namespace UnityEngine.UI
             set => m_OnValueChanged = value;
         }
 
-        private float StepSize => m_WholeNumbers ? 1f : (m_MaxValue - m_MinValue) * 0.1f;
-
-        private bool Horizontal => m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft;
-
-        private bool Reverse => m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom;
-
         protected virtual void Set(float input, bool sendCallback = true)
         {
             float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
@@ -95,53 +78,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public override void OnMove(AxisEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                base.OnMove(eventData);
-                return;
-            }
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Left when Horizontal && FindSelectableOnLeft() == null:
-                    Set(Reverse ? value + StepSize : value - StepSize);
-                    break;
-                case MoveDirection.Right when Horizontal && FindSelectableOnRight() == null:
-                    Set(Reverse ? value - StepSize : value + StepSize);
-                    break;
-                case MoveDirection.Up when !Horizontal && FindSelectableOnUp() == null:
-                    Set(Reverse ? value - StepSize : value + StepSize);
-                    break;
-                case MoveDirection.Down when !Horizontal && FindSelectableOnDown() == null:
-                    Set(Reverse ? value + StepSize : value - StepSize);
-                    break;
-                default:
-                    base.OnMove(eventData);
-                    break;
-            }
-        }
-
-        public override Selectable FindSelectableOnLeft()
-        {
-            return navigation.mode == Navigation.Mode.Automatic && Horizontal ? null : base.FindSelectableOnLeft();
-        }
-
-        public override Selectable FindSelectableOnRight()
-        {
-            return navigation.mode == Navigation.Mode.Automatic && Horizontal ? null : base.FindSelectableOnRight();
-        }
-
-        public override Selectable FindSelectableOnUp()
-        {
-            return navigation.mode == Navigation.Mode.Automatic && !Horizontal ? null : base.FindSelectableOnUp();
-        }
-
-        public override Selectable FindSelectableOnDown()
-        {
-            return navigation.mode == Navigation.Mode.Automatic && !Horizontal ? null : base.FindSelectableOnDown();
-        }
-
         protected internal override string Describe()
         {
             return enabled ? "[Slider " + value.ToString("0.00", CultureInfo.InvariantCulture) + "]" : null;
@@ -150,21 +86,10 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        public enum Direction
-        {
-            LeftToRight,
-            RightToLeft,
-            BottomToTop,
-            TopToBottom
-        }
-
         [Serializable]
         public class ScrollEvent : UnityEvent<float>
         {
         }
-
-        [SerializeField]
-        private Direction m_Direction = Direction.LeftToRight;
 
         [SerializeField]
         private float m_Value;
@@ -189,12 +114,6 @@ namespace UnityEngine.UI
             set => Set(Mathf.Clamp01(value));
         }
 
-        private float StepSize => m_NumberOfSteps > 1 ? 1f / (m_NumberOfSteps - 1) : 0.1f;
-
-        private bool Horizontal => m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft;
-
-        private bool Reverse => m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom;
-
         private void Set(float input, bool sendCallback = true)
         {
             float currentValue = value;
@@ -207,53 +126,6 @@ namespace UnityEngine.UI
             {
                 m_OnValueChanged.Invoke(value);
             }
-        }
-
-        public override void OnMove(AxisEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                base.OnMove(eventData);
-                return;
-            }
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Left when Horizontal && FindSelectableOnLeft() == null:
-                    Set(Mathf.Clamp01(Reverse ? value + StepSize : value - StepSize));
-                    break;
-                case MoveDirection.Right when Horizontal && FindSelectableOnRight() == null:
-                    Set(Mathf.Clamp01(Reverse ? value - StepSize : value + StepSize));
-                    break;
-                case MoveDirection.Up when !Horizontal && FindSelectableOnUp() == null:
-                    Set(Mathf.Clamp01(Reverse ? value - StepSize : value + StepSize));
-                    break;
-                case MoveDirection.Down when !Horizontal && FindSelectableOnDown() == null:
-                    Set(Mathf.Clamp01(Reverse ? value + StepSize : value - StepSize));
-                    break;
-                default:
-                    base.OnMove(eventData);
-                    break;
-            }
-        }
-
-        public override Selectable FindSelectableOnLeft()
-        {
-            return navigation.mode == Navigation.Mode.Automatic && Horizontal ? null : base.FindSelectableOnLeft();
-        }
-
-        public override Selectable FindSelectableOnRight()
-        {
-            return navigation.mode == Navigation.Mode.Automatic && Horizontal ? null : base.FindSelectableOnRight();
-        }
-
-        public override Selectable FindSelectableOnUp()
-        {
-            return navigation.mode == Navigation.Mode.Automatic && !Horizontal ? null : base.FindSelectableOnUp();
-        }
-
-        public override Selectable FindSelectableOnDown()
-        {
-            return navigation.mode == Navigation.Mode.Automatic && !Horizontal ? null : base.FindSelectableOnDown();
         }
 
         protected internal override string Describe()
