@@ -16,8 +16,6 @@ namespace UnityEngine
     public interface ILogger
     {
         bool logEnabled { get; set; }
-
-        void Log(LogType logType, object message);
     }
 
     internal sealed class Logger : ILogger
