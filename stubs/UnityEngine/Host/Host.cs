@@ -10,8 +10,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        // Set by the UI / input stand-ins (e.g. from a [ModuleInitializer]); when null, Host falls back to
-        // EventSystem.HostClick / HostSlide / HostChoose and Rewired.ReInput.HostPress found by reflection.
+        // Set by the UI / input stand-ins from a [ModuleInitializer].
         internal static Func<GameObject, bool> ClickHandler;
         internal static Func<GameObject, float, bool> SlideHandler;
         internal static Func<GameObject, int, bool> ChooseHandler;
@@ -156,15 +155,13 @@ namespace UnityEngine
         public static bool Click(string nameOrPath)
         {
             var go = Target(nameOrPath);
-            var handler = ClickHandler ?? Fallback<Func<GameObject, bool>>("UnityEngine.EventSystems.EventSystem", "HostClick");
-            return go != null && handler != null && Deliver(() => handler(go));
+            return go != null && Deliver(() => ClickHandler(go));
         }
 
         public static bool Press(string action)
         {
             Engine.UseContext();
-            var handler = PressHandler ?? Fallback<Func<string, bool>>("Rewired.ReInput", "HostPress");
-            return handler != null && Deliver(() => handler(action));
+            return Deliver(() => PressHandler(action));
         }
 
         public static bool Key(string keyCode)
@@ -180,15 +177,13 @@ namespace UnityEngine
         public static bool Slide(string nameOrPath, float value)
         {
             var go = Target(nameOrPath);
-            var handler = SlideHandler ?? Fallback<Func<GameObject, float, bool>>("UnityEngine.EventSystems.EventSystem", "HostSlide");
-            return go != null && handler != null && Deliver(() => handler(go, value));
+            return go != null && Deliver(() => SlideHandler(go, value));
         }
 
         public static bool Choose(string nameOrPath, int index)
         {
             var go = Target(nameOrPath);
-            var handler = ChooseHandler ?? Fallback<Func<GameObject, int, bool>>("UnityEngine.EventSystems.EventSystem", "HostChoose");
-            return go != null && handler != null && Deliver(() => handler(go, index));
+            return go != null && Deliver(() => ChooseHandler(go, index));
         }
 
         // One line per active object (hierarchy order, loaded scenes then DontDestroyOnLoad) whose enabled
@@ -271,37 +266,5 @@ namespace UnityEngine
             Engine.Settle();
             return result;
         }
-
-        private static T Fallback<T>(string typeName, string method) where T : Delegate
-        {
-            var type = typeof(Host).Assembly.GetType(typeName);
-            var mi = type?.GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-            if (mi == null)
-            {
-                Debug.LogError($"Host: no {typeName}.{method} to deliver the input to.");
-                return null;
-            }
-            return (T)Delegate.CreateDelegate(typeof(T), mi, false) ?? CreateLoose<T>(mi);
-        }
-
-        // Wraps a method returning void (or other) as a bool-returning delegate.
-        private static T CreateLoose<T>(MethodInfo mi) where T : Delegate
-        {
-            if (typeof(T) == typeof(Func<GameObject, bool>))
-            {
-                return (T)(Delegate)new Func<GameObject, bool>(go => Truthy(mi.Invoke(null, new object[] { go })));
-            }
-            if (typeof(T) == typeof(Func<string, bool>))
-            {
-                return (T)(Delegate)new Func<string, bool>(s => Truthy(mi.Invoke(null, new object[] { s })));
-            }
-            if (typeof(T) == typeof(Func<GameObject, float, bool>))
-            {
-                return (T)(Delegate)new Func<GameObject, float, bool>((go, v) => Truthy(mi.Invoke(null, new object[] { go, v })));
-            }
-            return (T)(Delegate)new Func<GameObject, int, bool>((go, i) => Truthy(mi.Invoke(null, new object[] { go, i })));
-        }
-
-        private static bool Truthy(object result) => !(result is bool b) || b;
     }
 }
