@@ -3,12 +3,10 @@ namespace DG.Tweening.Plugins.Options
 {
     public struct VectorOptions
     {
-        internal bool snapping;
     }
 
     public struct ColorOptions
     {
-        internal bool alphaOnly;
     }
 
     public struct FloatOptions
@@ -17,6 +15,5 @@ namespace DG.Tweening.Plugins.Options
 
     public struct QuaternionOptions
     {
-        internal RotateMode rotateMode;
     }
 }

@@ -9,9 +9,9 @@ namespace DG.Tweening
     /// <summary>Makes playing tweens and the arithmetic the value plug-ins need.</summary>
     internal static class TweenFactory
     {
-        internal static TweenerCore<T1, T2, TPlugOptions> Make<T1, T2, TPlugOptions>(object target, T2 endValue, float duration, Func<T2> readStart, Action<T2, T2, float> apply, TPlugOptions options = default) where TPlugOptions : struct
+        internal static TweenerCore<T1, T2, TPlugOptions> Make<T1, T2, TPlugOptions>(object target, T2 endValue, float duration, Func<T2> readStart, Action<T2, T2, float> apply) where TPlugOptions : struct
         {
-            var tweener = new TweenerCore<T1, T2, TPlugOptions>(target, endValue, duration, readStart, apply, options);
+            var tweener = new TweenerCore<T1, T2, TPlugOptions>(target, endValue, duration, readStart, apply);
             DOTween.AddActive(tweener);
             return tweener;
         }
@@ -41,7 +41,7 @@ namespace DG.Tweening
                     value.y = Snap(Lerp(s.y, e.y, f), snapping);
                 }
                 setter(value);
-            }, new VectorOptions { snapping = snapping });
+            });
         }
 
         /// <summary>A Vector3 tween; axis 0 = all, 2 = y only.</summary>
@@ -57,7 +57,7 @@ namespace DG.Tweening
                 }
                 value.y = Lerp(s.y, e.y, f);
                 setter(value);
-            }, new VectorOptions());
+            });
         }
 
         /// <summary>A colour tween; alphaOnly leaves the current RGB alone.</summary>
@@ -74,12 +74,12 @@ namespace DG.Tweening
                 }
                 value.a = Lerp(s.a, e.a, f);
                 setter(value);
-            }, new ColorOptions { alphaOnly = alphaOnly });
+            });
         }
 
         internal static TweenerCore<float, float, FloatOptions> FloatTween(object target, Func<float> getter, Action<float> setter, float endValue, float duration)
         {
-            return Make<float, float, FloatOptions>(target, endValue, duration, getter, (s, e, f) => setter(Lerp(s, e, f)), new FloatOptions());
+            return Make<float, float, FloatOptions>(target, endValue, duration, getter, (s, e, f) => setter(Lerp(s, e, f)));
         }
 
         /// <summary>A rotation through Euler angles, the shortest way round (RotateMode.Fast).</summary>
@@ -91,7 +91,7 @@ namespace DG.Tweening
                     s.x + ShortestAngle(s.x, e.x) * f,
                     s.y + ShortestAngle(s.y, e.y) * f,
                     s.z + ShortestAngle(s.z, e.z) * f));
-            }, new QuaternionOptions { rotateMode = mode });
+            });
         }
 
         private static float ShortestAngle(float from, float to)

@@ -12,19 +12,17 @@ namespace DG.Tweening.Core
     {
         internal T2 startValue;
         internal T2 endValue;
-        internal TPlugOptions plugOptions;
         internal bool hasFromValue;
         internal Func<T2> readStart;
         internal Action<T2, T2, float> apply;
 
-        internal TweenerCore(object tweenTarget, T2 end, float tweenDuration, Func<T2> startReader, Action<T2, T2, float> applier, TPlugOptions options = default)
+        internal TweenerCore(object tweenTarget, T2 end, float tweenDuration, Func<T2> startReader, Action<T2, T2, float> applier)
         {
             target = tweenTarget;
             endValue = end;
             duration = Math.Max(0f, tweenDuration);
             readStart = startReader;
             apply = applier;
-            plugOptions = options;
         }
 
         internal override bool Startup()

@@ -108,7 +108,7 @@ namespace TMPro
             {
                 if (_textInfo == null)
                 {
-                    _textInfo = new TMP_TextInfo(this);
+                    _textInfo = new TMP_TextInfo();
                     GenerateTextInfo();
                 }
                 return _textInfo;
@@ -199,8 +199,6 @@ namespace TMPro
             {
                 _textInfo.characterInfo[i] = new TMP_CharacterInfo
                 {
-                    character = visible[i],
-                    index = i,
                     isVisible = !char.IsWhiteSpace(visible[i]),
                     vertexIndex = 4 * i,
                     materialReferenceIndex = 0,
@@ -208,7 +206,6 @@ namespace TMPro
                 };
             }
             _textInfo.characterCount = count;
-            _textInfo.meshInfo[0].vertexCount = 4 * count;
             _textInfo.meshInfo[0].colors32 = new Color32[4 * count];
             ApplyColor();
         }

@@ -17,8 +17,6 @@ namespace TMPro
 
     public struct TMP_CharacterInfo
     {
-        public char character;
-        public int index;
         public bool isVisible;
         public int vertexIndex;
         public int materialReferenceIndex;
@@ -27,13 +25,11 @@ namespace TMPro
 
     public struct TMP_MeshInfo
     {
-        public int vertexCount;
         public UnityEngine.Color32[] colors32;
     }
 
     public class TMP_TextInfo
     {
-        public TMP_Text textComponent;
         public int characterCount;
         public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[8];
         public TMP_MeshInfo[] meshInfo = new TMP_MeshInfo[1];
@@ -41,11 +37,6 @@ namespace TMPro
         public TMP_TextInfo()
         {
             meshInfo[0].colors32 = new UnityEngine.Color32[0];
-        }
-
-        public TMP_TextInfo(TMP_Text textComponent) : this()
-        {
-            this.textComponent = textComponent;
         }
     }
 }

@@ -97,7 +97,7 @@ namespace UnityEngine.EventSystems
             {
                 return false;
             }
-            var pointerEvent = new PointerEventData(eventSystem) { button = PointerEventData.InputButton.Left, clickCount = 1 };
+            var pointerEvent = new PointerEventData(eventSystem) { button = PointerEventData.InputButton.Left };
             eventSystem.HandlePointerExitAndEnter(pointerEvent, go);
 
             var selectHandler = ExecuteEvents.GetEventHandler<ISelectHandler>(go);
@@ -110,7 +110,6 @@ namespace UnityEngine.EventSystems
             {
                 pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
             }
-            pointerEvent.pointerPress = pressed;
 
             ExecuteEvents.Execute(pressed, pointerEvent, ExecuteEvents.pointerUpHandler);
             var clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
@@ -118,7 +117,6 @@ namespace UnityEngine.EventSystems
             {
                 ExecuteEvents.Execute(pressed, pointerEvent, ExecuteEvents.pointerClickHandler);
             }
-            pointerEvent.pointerPress = null;
             return true;
         }
 
@@ -163,7 +161,6 @@ namespace UnityEngine.EventSystems
                 }
             }
             _pointerEnter = newEnterTarget;
-            eventData.pointerEnter = newEnterTarget;
             foreach (var go in newChain)
             {
                 if (!_hovered.Contains(go))

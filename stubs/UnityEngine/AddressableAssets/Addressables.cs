@@ -95,10 +95,6 @@ namespace UnityEngine.AddressableAssets
 
         public static void Release<TObject>(AsyncOperationHandle<TObject> handle)
         {
-            if (handle._op != null)
-            {
-                handle._op.Released = true;
-            }
         }
 
         public static bool ReleaseInstance(AsyncOperationHandle<GameObject> handle)
@@ -107,7 +103,6 @@ namespace UnityEngine.AddressableAssets
             {
                 return false;
             }
-            handle._op.Released = true;
             return ReleaseInstance(handle.Result);
         }
 

@@ -5,27 +5,16 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    public enum AsyncOperationStatus
-    {
-        Succeeded = 1,
-        Failed = 2,
-    }
-
     internal sealed class AsyncOp<T>
     {
         internal T Result;
-        internal AsyncOperationStatus Status;
         internal bool IsDone;
-        internal bool Released;
-        internal Exception Error;
         internal Action<AsyncOperationHandle<T>> Completed;
         internal TaskCompletionSource<T> Source;
 
         internal void Finish(T result, Exception error)
         {
             Result = result;
-            Error = error;
-            Status = error == null ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
             IsDone = true;
             if (error != null)
             {
