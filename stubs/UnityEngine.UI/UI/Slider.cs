@@ -1,8 +1,7 @@
-// Stand-in for UnityEngine.UI.Slider and Scrollbar (Unity UI): a clamped value raising onValueChanged; the move keys step it.
+// Stand-in for UnityEngine.UI.Slider and Scrollbar (Unity UI): a clamped value raising onValueChanged.
 using System;
 using System.Globalization;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {

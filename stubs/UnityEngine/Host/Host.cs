@@ -82,43 +82,28 @@ namespace UnityEngine
         }
 
         // The prefab's template: built once, kept out of every scene, never awake.
-        internal static GameObject GetPrefab(string key)
-        {
-            if (key == null)
-            {
-                return null;
-            }
-            if (_prefabs.TryGetValue(key, out var cached) && cached)
-            {
-                return cached;
-            }
-            if (!PrefabBuilders.TryGetValue(key, out var build))
-            {
-                return null;
-            }
-            var go = Engine.Build(Engine.AssetScene, build);
-            _prefabs[key] = go;
-            return go;
-        }
+        internal static GameObject GetPrefab(string key) => GetBuilt(key, _prefabs, PrefabBuilders);
 
         // The asset for a key: built once; its ScriptableObjects Awake after the builder has set their fields.
-        internal static Object GetAsset(string key)
+        internal static Object GetAsset(string key) => GetBuilt(key, _assets, AssetBuilders);
+
+        private static T GetBuilt<T>(string key, Dictionary<string, T> built, Dictionary<string, Func<T>> builders) where T : Object
         {
             if (key == null)
             {
                 return null;
             }
-            if (_assets.TryGetValue(key, out var cached) && cached)
+            if (built.TryGetValue(key, out var cached) && cached)
             {
                 return cached;
             }
-            if (!AssetBuilders.TryGetValue(key, out var build))
+            if (!builders.TryGetValue(key, out var build))
             {
                 return null;
             }
-            var asset = Engine.Build(Engine.AssetScene, build);
-            _assets[key] = asset;
-            return asset;
+            var result = Engine.Build(Engine.AssetScene, build);
+            built[key] = result;
+            return result;
         }
 
         public static void LoadFirstScene(string path)
