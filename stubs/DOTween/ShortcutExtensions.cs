@@ -29,12 +29,12 @@ namespace DG.Tweening
 
         public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            return TweenFactory.RotationTween(target, () => target.localEulerAngles, x => target.localEulerAngles = x, endValue, duration, mode);
+            return TweenFactory.RotationTween(target, () => target.localEulerAngles, x => target.localEulerAngles = x, endValue, duration);
         }
 
         public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            return TweenFactory.RotationTween(target, () => target.eulerAngles, x => target.eulerAngles = x, endValue, duration, mode);
+            return TweenFactory.RotationTween(target, () => target.eulerAngles, x => target.eulerAngles = x, endValue, duration);
         }
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOScale(this Transform target, float endValue, float duration)

@@ -83,7 +83,7 @@ namespace DG.Tweening
         }
 
         /// <summary>A rotation through Euler angles, the shortest way round (RotateMode.Fast).</summary>
-        internal static TweenerCore<Quaternion, Vector3, QuaternionOptions> RotationTween(object target, Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration, RotateMode mode)
+        internal static TweenerCore<Quaternion, Vector3, QuaternionOptions> RotationTween(object target, Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration)
         {
             return Make<Quaternion, Vector3, QuaternionOptions>(target, endValue, duration, getter, (s, e, f) =>
             {

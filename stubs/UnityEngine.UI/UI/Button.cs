@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Button (Unity UI): onClick on a click or submit while active and interactable.
+// Stand-in for UnityEngine.UI.Button (Unity UI): onClick on a click while active and interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Toggle (Unity UI): isOn, flipped by a click or submit, raising onValueChanged.
+// Stand-in for UnityEngine.UI.Toggle (Unity UI): isOn, flipped by a click, raising onValueChanged.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
