@@ -82,7 +82,7 @@ namespace TMPro
         }
 
         // As TMP while playing: the same value or no options is ignored, else the value is clamped to the options.
-        private void SetValue(int input, bool sendCallback = true)
+        private void SetValue(int input)
         {
             if (input == m_Value || options.Count == 0)
             {
@@ -90,10 +90,7 @@ namespace TMPro
             }
             m_Value = Mathf.Clamp(input, 0, options.Count - 1);
             RefreshShownValue();
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(m_Value);
-            }
+            m_OnValueChanged.Invoke(m_Value);
         }
 
         private OptionData Selected => options.Count > 0 && m_Value >= 0 ? options[Mathf.Clamp(m_Value, 0, options.Count - 1)] : null;

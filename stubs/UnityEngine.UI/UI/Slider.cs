@@ -19,9 +19,6 @@ namespace UnityEngine.UI
         private float m_MaxValue = 1f;
 
         [SerializeField]
-        private bool m_WholeNumbers;
-
-        [SerializeField]
         protected float m_Value;
 
         [SerializeField]
@@ -49,7 +46,7 @@ namespace UnityEngine.UI
 
         public virtual float value
         {
-            get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
+            get => m_Value;
             set => Set(value);
         }
 
@@ -59,22 +56,15 @@ namespace UnityEngine.UI
             set => m_OnValueChanged = value;
         }
 
-        protected virtual void Set(float input, bool sendCallback = true)
+        protected virtual void Set(float input)
         {
             float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers)
-            {
-                newValue = Mathf.Round(newValue);
-            }
             if (m_Value == newValue)
             {
                 return;
             }
             m_Value = newValue;
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(newValue);
-            }
+            m_OnValueChanged.Invoke(newValue);
         }
 
         protected internal override string Describe()
@@ -94,26 +84,15 @@ namespace UnityEngine.UI
         private float m_Value;
 
         [SerializeField]
-        private int m_NumberOfSteps;
-
-        [SerializeField]
         private ScrollEvent m_OnValueChanged = new ScrollEvent();
 
         public float value
         {
-            get
-            {
-                float val = m_Value;
-                if (m_NumberOfSteps > 1)
-                {
-                    val = Mathf.Round(val * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1);
-                }
-                return val;
-            }
+            get => m_Value;
             set => Set(Mathf.Clamp01(value));
         }
 
-        private void Set(float input, bool sendCallback = true)
+        private void Set(float input)
         {
             float currentValue = value;
             m_Value = input;
@@ -121,10 +100,7 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(value);
-            }
+            m_OnValueChanged.Invoke(value);
         }
 
         protected internal override string Describe()

@@ -25,17 +25,14 @@ namespace UnityEngine.UI
             set => Set(value);
         }
 
-        private void Set(bool value, bool sendCallback = true)
+        private void Set(bool value)
         {
             if (m_IsOn == value)
             {
                 return;
             }
             m_IsOn = value;
-            if (sendCallback)
-            {
-                onValueChanged.Invoke(m_IsOn);
-            }
+            onValueChanged.Invoke(m_IsOn);
         }
 
         private void InternalToggle()

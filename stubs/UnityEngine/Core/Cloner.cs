@@ -140,12 +140,11 @@ namespace UnityEngine
             return fields;
         }
 
-        // As Unity (and Odin) serialize: public or [SerializeField]/[OdinSerialize] fields, not readonly,
+        // As Unity serializes: public or [SerializeField] fields, not readonly,
         // not delegates (C# events).
         private static bool IsSerialized(FieldInfo f) =>
             !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType) &&
-            (f.IsPublic || f.IsDefined(typeof(SerializeField), true) ||
-             f.GetCustomAttributes(true).Any(a => a.GetType().Name == "OdinSerializeAttribute"));
+            (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 
         // The engine's own bookkeeping is never copied.
         private static bool IsEngineState(FieldInfo f) =>

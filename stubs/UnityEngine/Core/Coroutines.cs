@@ -128,8 +128,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        private Action<AsyncOperation> _completed;
-
         public bool isDone { get; private set; }
 
         internal override bool KeepWaiting => !isDone;
@@ -137,9 +135,6 @@ namespace UnityEngine
         internal void Complete()
         {
             isDone = true;
-            var handlers = _completed;
-            _completed = null;
-            handlers?.Invoke(this);
         }
     }
 }
