@@ -130,7 +130,7 @@ namespace Rewired
         {
             if (!_players.TryGetValue(playerId, out Player player))
             {
-                player = new Player(playerId);
+                player = new Player();
                 _players[playerId] = player;
             }
             return player;
@@ -140,7 +140,7 @@ namespace Rewired
     /// <summary>One player's view of the actions; every player sees the host's presses.</summary>
     public class Player
     {
-        internal Player(int playerId)
+        internal Player()
         {
         }
 
