@@ -29,6 +29,5 @@ namespace UnityEngine
         {
             _playing = false;
         }
-
     }
 }

@@ -25,10 +25,6 @@ namespace UnityEngine
         public void Log(LogType logType, object message)
         {
             string text = message?.ToString() ?? "Null";
-            if (logType == LogType.Error || logType == LogType.Exception || logType == LogType.Assert)
-            {
-                Host.RecordError(text);
-            }
             if (!logEnabled)
             {
                 return;

@@ -20,7 +20,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Func<Object>> AssetBuilders = new Dictionary<string, Func<Object>>();
         private static readonly Dictionary<string, GameObject> _prefabs = new Dictionary<string, GameObject>();
         private static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
-        private static readonly List<string> _errors = new List<string>();
 
         public static event Action BeforeFrame;
 
@@ -28,11 +27,6 @@ namespace UnityEngine
         public static event Action QuitRaised;
 
         public static bool QuitRequested { get; private set; }
-
-        internal static void RecordError(string text)
-        {
-            _errors.Add(text);
-        }
 
         internal static void RequestQuit()
         {
@@ -48,7 +42,6 @@ namespace UnityEngine
             AssetBuilders.Clear();
             _prefabs.Clear();
             _assets.Clear();
-            _errors.Clear();
             BeforeFrame = null;
             QuitRaised = null;
             QuitRequested = false;
