@@ -1,7 +1,7 @@
 // Stands in for inkle's ink runtime: a choice offered by the story.
 namespace Ink.Runtime
 {
-    public class Choice : Object
+    public class Choice
     {
         public string text { get; internal set; }
         public int index { get; internal set; }

@@ -1,26 +1,13 @@
-// Stands in for inkle's ink runtime: InkList and InkListItem (ink LIST values).
+// Stands in for inkle's ink runtime: InkList (an ink LIST value, here the names of its items).
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Ink.Runtime
 {
-    public struct InkListItem
-    {
-        public readonly string originName;
-        public readonly string itemName;
-
-        public InkListItem(string originName, string itemName)
-        {
-            this.originName = originName;
-            this.itemName = itemName;
-        }
-    }
-
-    public class InkList : Dictionary<InkListItem, int>
+    public class InkList : HashSet<string>
     {
         public bool ContainsItemNamed(string itemName)
         {
-            return Keys.Any(item => item.itemName == itemName);
+            return Contains(itemName);
         }
     }
 }

@@ -19,12 +19,6 @@ namespace Ink
         End
     }
 
-    internal sealed class InkExpression
-    {
-        public object Literal;
-        public string Name;
-    }
-
     internal sealed class InkChoiceSource
     {
         public bool Sticky;
@@ -43,8 +37,8 @@ namespace Ink
         public string Text;
         public List<string> Tags = new List<string>();
         public string Name;
-        public List<InkExpression> Args = new List<InkExpression>();
-        public InkExpression Value;
+        public object[] Args;
+        public object Value;
         public string Target;
         public int TargetIndex;
         public List<InkChoiceSource> Choices = new List<InkChoiceSource>();
@@ -53,16 +47,8 @@ namespace Ink
     internal sealed class InkContainer
     {
         public string Path;
-        public string Knot;
         public int Start;
         public int Count;
-    }
-
-    internal sealed class InkFunction
-    {
-        public string Name;
-        public List<string> Parameters = new List<string>();
-        public InkExpression Return;
     }
 
     internal sealed class InkProgram
@@ -70,83 +56,63 @@ namespace Ink
         public const string EndPath = "END";
         public readonly List<InkStatement> Statements = new List<InkStatement>();
         public readonly Dictionary<string, InkContainer> Containers = new Dictionary<string, InkContainer>();
-        public readonly List<string> Knots = new List<string>();
-        public readonly List<KeyValuePair<string, object>> Globals = new List<KeyValuePair<string, object>>();
+        public readonly Dictionary<string, object> Globals = new Dictionary<string, object>();
         public readonly Dictionary<string, int> Externals = new Dictionary<string, int>();
-        public readonly Dictionary<string, InkFunction> Functions = new Dictionary<string, InkFunction>();
+        public readonly Dictionary<string, object> Functions = new Dictionary<string, object>();
         public int EndIndex;
 
         // "Knot" (its own content, else its first stitch) or "Knot.stitch"; -1 when unknown.
         public int ResolveAbsolute(string path)
         {
-            if (path == "END" || path == "DONE")
+            if (path == EndPath)
             {
                 return EndIndex;
             }
 
-            if (path.Contains('.'))
-            {
-                return Containers.TryGetValue(path, out var stitch) ? stitch.Start : -1;
-            }
-
-            if (!Knots.Contains(path))
+            if (!Containers.TryGetValue(path, out var container))
             {
                 return -1;
             }
 
-            var own = Containers[path];
-            if (own.Count > 1)
-            {
-                return own.Start;
-            }
-
-            var first = Containers.Values.FirstOrDefault(c => c.Knot == path && c.Path != path);
-            return first != null ? first.Start : own.Start;
+            var firstStitch = Containers.Values.FirstOrDefault(c => c.Path.StartsWith(path + ".", StringComparison.Ordinal));
+            return container.Count > 1 || firstStitch == null ? container.Start : firstStitch.Start;
         }
 
-        public int Resolve(string target, string knot)
+        // A stitch of the container's knot first, else an absolute path.
+        public int Resolve(string target, string container)
         {
-            if (knot != null && !target.Contains('.') && Containers.ContainsKey(knot + "." + target))
-            {
-                return Containers[knot + "." + target].Start;
-            }
-
-            return ResolveAbsolute(target);
+            return Containers.TryGetValue(container.Split('.')[0] + "." + target, out var stitch) ? stitch.Start : ResolveAbsolute(target);
         }
     }
 
     internal static class InkParser
     {
         private const string Id = @"[A-Za-z0-9_]+";
-        private static readonly Regex KnotHeader = new Regex(@"^={2,}\s*(function\s+)?(" + Id + @")\s*(\(([^)]*)\))?\s*=*$");
+        private static readonly Regex KnotHeader = new Regex(@"^={2,}\s*(function\s+)?(" + Id + @")\s*(\(\s*\))?\s*=*$");
         private static readonly Regex StitchHeader = new Regex(@"^=\s*(" + Id + @")\s*$");
         private static readonly Regex External = new Regex(@"^EXTERNAL\s+(" + Id + @")\s*\(([^)]*)\)\s*$");
         private static readonly Regex VarDecl = new Regex(@"^VAR\s+(" + Id + @")\s*=\s*(.+)$");
         private static readonly Regex CallStmt = new Regex(@"^~\s*(" + Id + @")\s*\((.*)\)\s*$");
         private static readonly Regex AssignStmt = new Regex(@"^~\s*(" + Id + @")\s*=\s*(.+)$");
-        private static readonly Regex ReturnStmt = new Regex(@"^~\s*return(\s+(.+))?$");
+        private static readonly Regex ReturnStmt = new Regex(@"^~\s*return\s+(.+)$");
         private static readonly Regex ChoiceLine = new Regex(@"^([*+])\s*\[([^\[\]]*)\]\s*->\s*(" + Id + @"(\." + Id + @")?)\s*$");
         private static readonly Regex DivertLine = new Regex(@"^->\s*(" + Id + @"(\." + Id + @")?)\s*$");
-        private static readonly Regex Identifier = new Regex(@"^" + Id + "$");
-        private static readonly Regex Number = new Regex(@"^-?\d+(\.\d+)?$");
 
         public static InkProgram Parse(string source)
         {
             var program = new InkProgram();
             string knot = null;
             string container = null;
-            InkFunction function = null;
+            string function = null;
             InkStatement choiceSet = null;
-            var choiceCount = 0;
-            var lines = StripComments(source ?? "").Split('\n');
+            var lines = source.Split('\n');
 
-            void Open(string path, string knotName)
+            void Open(string path)
             {
                 Close();
-                program.Containers[path] = new InkContainer { Path = path, Knot = knotName, Start = program.Statements.Count };
+                program.Containers[path] = new InkContainer { Path = path, Start = program.Statements.Count };
                 container = path;
                 choiceSet = null;
-                choiceCount = 0;
             }
 
             void Close()
@@ -179,11 +145,12 @@ namespace Ink
                 program.Statements.Add(statement);
             }
 
-            Open("", null);
+            Open("");
             for (var i = 0; i < lines.Length; i++)
             {
                 var line = i + 1;
-                var text = lines[i].Trim();
+                var comment = lines[i].IndexOf("//", StringComparison.Ordinal);
+                var text = (comment < 0 ? lines[i] : lines[i].Substring(0, comment)).Trim();
                 if (text.Length == 0)
                 {
                     continue;
@@ -193,7 +160,7 @@ namespace Ink
                 if ((m = KnotHeader.Match(text)).Success)
                 {
                     var name = m.Groups[2].Value;
-                    if (program.Knots.Contains(name) || program.Functions.ContainsKey(name))
+                    if (program.Containers.ContainsKey(name) || program.Functions.ContainsKey(name))
                     {
                         throw Error(line, $"knot '{name}' is defined twice");
                     }
@@ -201,28 +168,16 @@ namespace Ink
                     if (m.Groups[1].Success)
                     {
                         Close();
-                        function = new InkFunction { Name = name };
-                        function.Parameters.AddRange(SplitArgs(m.Groups[4].Value, line).Select(p => ParameterName(p, line)));
-                        program.Functions[name] = function;
+                        function = name;
+                        program.Functions[name] = null;
                         knot = null;
                         continue;
                     }
 
-                    if (m.Groups[3].Success)
-                    {
-                        throw Error(line, "knot parameters are not supported");
-                    }
-
                     function = null;
                     knot = name;
-                    program.Knots.Add(name);
-                    Open(name, name);
+                    Open(name);
                     continue;
-                }
-
-                if (text.StartsWith("==", StringComparison.Ordinal))
-                {
-                    throw Error(line, "malformed knot header");
                 }
 
                 if ((m = StitchHeader.Match(text)).Success)
@@ -238,13 +193,13 @@ namespace Ink
                         throw Error(line, $"stitch '{path}' is defined twice");
                     }
 
-                    Open(path, knot);
+                    Open(path);
                     continue;
                 }
 
                 if (text.StartsWith("=", StringComparison.Ordinal))
                 {
-                    throw Error(line, "malformed stitch header");
+                    throw Error(line, "malformed knot or stitch header");
                 }
 
                 if ((m = External.Match(text)).Success)
@@ -253,101 +208,79 @@ namespace Ink
                     continue;
                 }
 
-                if (text.StartsWith("EXTERNAL", StringComparison.Ordinal))
-                {
-                    throw Error(line, "malformed EXTERNAL declaration");
-                }
-
                 if ((m = VarDecl.Match(text)).Success)
                 {
-                    var name = ParameterName(m.Groups[1].Value, line);
-                    if (program.Globals.Any(g => g.Key == name))
+                    var name = m.Groups[1].Value;
+                    if (name.All(char.IsDigit) || program.Globals.ContainsKey(name))
                     {
-                        throw Error(line, $"VAR '{name}' is declared twice");
+                        throw Error(line, $"VAR '{name}' is not a valid name or is declared twice");
                     }
 
-                    var value = ParseExpression(m.Groups[2].Value, line);
-                    if (value.Name != null)
-                    {
-                        throw Error(line, "a VAR must be given a literal value");
-                    }
-
-                    program.Globals.Add(new KeyValuePair<string, object>(name, value.Literal));
+                    program.Globals[name] = ParseLiteral(m.Groups[2].Value, line);
                     continue;
                 }
 
-                if (Regex.IsMatch(text, @"^(VAR|CONST|LIST|INCLUDE|temp)\b"))
+                if (Regex.IsMatch(text, @"^(EXTERNAL|VAR|CONST|LIST|INCLUDE)\b"))
                 {
-                    throw Error(line, $"'{text.Split(' ')[0]}' is not supported here");
+                    throw Error(line, $"malformed or unsupported '{text.Split(' ')[0]}' line");
                 }
 
                 if (text.StartsWith("~", StringComparison.Ordinal))
                 {
-                    if ((m = ReturnStmt.Match(text)).Success)
+                    if (function != null && (m = ReturnStmt.Match(text)).Success)
                     {
-                        if (function == null)
-                        {
-                            throw Error(line, "'~ return' outside a function");
-                        }
-
-                        if (function.Return == null && m.Groups[2].Success)
-                        {
-                            function.Return = ParseExpression(m.Groups[2].Value, line);
-                        }
-
-                        continue;
+                        program.Functions[function] = ParseLiteral(m.Groups[1].Value, line);
+                    }
+                    else if ((m = CallStmt.Match(text)).Success)
+                    {
+                        var args = SplitArgs(m.Groups[2].Value, line).Select(a => ParseLiteral(a, line)).ToArray();
+                        Add(new InkStatement { Kind = InkStatementKind.Call, Name = m.Groups[1].Value, Args = args }, line);
+                    }
+                    else if ((m = AssignStmt.Match(text)).Success)
+                    {
+                        Add(new InkStatement { Kind = InkStatementKind.Assign, Name = m.Groups[1].Value, Value = ParseLiteral(m.Groups[2].Value, line) }, line);
+                    }
+                    else
+                    {
+                        throw Error(line, "unsupported logic line");
                     }
 
-                    if ((m = CallStmt.Match(text)).Success)
-                    {
-                        var call = new InkStatement { Kind = InkStatementKind.Call, Name = m.Groups[1].Value };
-                        call.Args.AddRange(SplitArgs(m.Groups[2].Value, line).Select(a => ParseExpression(a, line)));
-                        Add(call, line);
-                        continue;
-                    }
-
-                    if ((m = AssignStmt.Match(text)).Success && !m.Groups[2].Value.StartsWith("=", StringComparison.Ordinal))
-                    {
-                        Add(new InkStatement { Kind = InkStatementKind.Assign, Name = m.Groups[1].Value, Value = ParseExpression(m.Groups[2].Value, line) }, line);
-                        continue;
-                    }
-
-                    throw Error(line, "unsupported logic line");
+                    continue;
                 }
 
                 if (text.StartsWith("*", StringComparison.Ordinal) || text.StartsWith("+", StringComparison.Ordinal))
                 {
-                    if ((m = ChoiceLine.Match(text)).Success)
+                    if (!(m = ChoiceLine.Match(text)).Success)
                     {
-                        if (choiceSet == null)
-                        {
-                            choiceSet = new InkStatement { Kind = InkStatementKind.Choices };
-                            Add(choiceSet, line);
-                        }
-
-                        choiceSet.Choices.Add(new InkChoiceSource
-                        {
-                            Sticky = m.Groups[1].Value == "+",
-                            Text = m.Groups[2].Value.Trim(' ', '\t'),
-                            Target = m.Groups[3].Value,
-                            Path = ChoicePath(container, choiceCount++),
-                            Line = line
-                        });
-                        continue;
+                        throw Error(line, "a choice must read '* [text] -> target' or '+ [text] -> target'");
                     }
 
-                    throw Error(line, "a choice must read '* [text] -> target' or '+ [text] -> target'");
+                    if (choiceSet == null)
+                    {
+                        choiceSet = new InkStatement { Kind = InkStatementKind.Choices };
+                        Add(choiceSet, line);
+                    }
+
+                    choiceSet.Choices.Add(new InkChoiceSource
+                    {
+                        Sticky = m.Groups[1].Value == "+",
+                        Text = m.Groups[2].Value.Trim(' ', '\t'),
+                        Target = m.Groups[3].Value,
+                        Path = container + ".c-" + choiceSet.Choices.Count,
+                        Line = line
+                    });
+                    continue;
                 }
 
                 if (text.StartsWith("->", StringComparison.Ordinal))
                 {
-                    if ((m = DivertLine.Match(text)).Success)
+                    if (!(m = DivertLine.Match(text)).Success)
                     {
-                        Add(new InkStatement { Kind = InkStatementKind.Divert, Target = m.Groups[1].Value }, line);
-                        continue;
+                        throw Error(line, "malformed divert");
                     }
 
-                    throw Error(line, "malformed divert");
+                    Add(new InkStatement { Kind = InkStatementKind.Divert, Target = m.Groups[1].Value }, line);
+                    continue;
                 }
 
                 if (text.StartsWith("-", StringComparison.Ordinal))
@@ -373,28 +306,22 @@ namespace Ink
 
             foreach (var statement in program.Statements)
             {
-                var knotName = statement.Container == null ? null : program.Containers[statement.Container].Knot;
                 if (statement.Kind == InkStatementKind.Divert)
                 {
-                    statement.TargetIndex = ResolveOrThrow(program, statement.Target, knotName, statement.Line);
+                    statement.TargetIndex = ResolveOrThrow(program, statement.Target, statement.Container, statement.Line);
                 }
 
                 foreach (var choice in statement.Choices)
                 {
-                    choice.TargetIndex = ResolveOrThrow(program, choice.Target, knotName, choice.Line);
+                    choice.TargetIndex = ResolveOrThrow(program, choice.Target, statement.Container, choice.Line);
                 }
 
-                if (statement.Kind == InkStatementKind.Call && program.Externals.TryGetValue(statement.Name, out var arity) && arity != statement.Args.Count)
+                if (statement.Kind == InkStatementKind.Call && (!program.Externals.TryGetValue(statement.Name, out var arity) || arity != statement.Args.Length))
                 {
-                    throw Error(statement.Line, $"{statement.Name} takes {arity} argument(s)");
+                    throw Error(statement.Line, $"'{statement.Name}' is not declared EXTERNAL with {statement.Args.Length} argument(s)");
                 }
 
-                if (statement.Kind == InkStatementKind.Call && !program.Externals.ContainsKey(statement.Name))
-                {
-                    throw Error(statement.Line, $"'{statement.Name}' is not declared EXTERNAL");
-                }
-
-                if (statement.Kind == InkStatementKind.Assign && program.Globals.All(g => g.Key != statement.Name))
+                if (statement.Kind == InkStatementKind.Assign && !program.Globals.ContainsKey(statement.Name))
                 {
                     throw Error(statement.Line, $"'{statement.Name}' is not a declared VAR");
                 }
@@ -403,69 +330,32 @@ namespace Ink
             return program;
         }
 
-        public static InkExpression ParseExpression(string text, int line)
+        // A "string" (no escapes) or an int.
+        private static object ParseLiteral(string text, int line)
         {
             text = text.Trim();
-            if (text.Length >= 2 && text[0] == '"' && text[text.Length - 1] == '"' && text.IndexOf('"', 1) == text.Length - 1)
+            if (text.StartsWith("\"", StringComparison.Ordinal) && text.IndexOf('"', 1) == text.Length - 1)
             {
-                return new InkExpression { Literal = text.Substring(1, text.Length - 2) };
+                return text.Substring(1, text.Length - 2);
             }
 
-            if (text == "true" || text == "false")
+            if (int.TryParse(text, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out var number))
             {
-                return new InkExpression { Literal = text == "true" };
-            }
-
-            if (Number.IsMatch(text))
-            {
-                return text.Contains('.')
-                    ? new InkExpression { Literal = float.Parse(text, CultureInfo.InvariantCulture) }
-                    : new InkExpression { Literal = int.Parse(text, CultureInfo.InvariantCulture) };
-            }
-
-            if (IsIdentifier(text))
-            {
-                return new InkExpression { Name = text };
+                return number;
             }
 
             throw Error(line, $"unsupported value '{text}'");
         }
 
-        private static int ResolveOrThrow(InkProgram program, string target, string knot, int line)
+        private static int ResolveOrThrow(InkProgram program, string target, string container, int line)
         {
-            var index = program.Resolve(target, knot);
+            var index = program.Resolve(target, container);
             if (index < 0)
             {
                 throw Error(line, $"divert target '{target}' not found");
             }
 
             return index;
-        }
-
-        private static string ChoicePath(string container, int number)
-        {
-            if (container.Length == 0)
-            {
-                return "0.c-" + number;
-            }
-
-            return (container.Contains('.') ? container : container + ".0") + ".c-" + number;
-        }
-
-        private static bool IsIdentifier(string text)
-        {
-            return Identifier.IsMatch(text) && !text.All(char.IsDigit);
-        }
-
-        private static string ParameterName(string text, int line)
-        {
-            text = text.Trim();
-            if (!IsIdentifier(text))
-            {
-                throw Error(line, $"'{text}' is not a valid name");
-            }
-
-            return text;
         }
 
         private static List<string> SplitArgs(string text, int line)
@@ -487,7 +377,7 @@ namespace Ink
 
                 if (ch == ',' && !quoted)
                 {
-                    args.Add(current.ToString().Trim());
+                    args.Add(current.ToString());
                     current.Clear();
                     continue;
                 }
@@ -500,72 +390,8 @@ namespace Ink
                 throw Error(line, "unterminated string");
             }
 
-            args.Add(current.ToString().Trim());
+            args.Add(current.ToString());
             return args;
-        }
-
-        // Removes // and /* */ comments outside string literals, keeping the line breaks.
-        private static string StripComments(string source)
-        {
-            var result = new StringBuilder(source.Length);
-            var quoted = false;
-            var block = false;
-            for (var i = 0; i < source.Length; i++)
-            {
-                var ch = source[i];
-                var next = i + 1 < source.Length ? source[i + 1] : '\0';
-                if (block)
-                {
-                    if (ch == '*' && next == '/')
-                    {
-                        block = false;
-                        i++;
-                    }
-                    else if (ch == '\n')
-                    {
-                        result.Append('\n');
-                    }
-
-                    continue;
-                }
-
-                if (ch == '\n' || ch == '\r')
-                {
-                    quoted = false;
-                    if (ch == '\n')
-                    {
-                        result.Append('\n');
-                    }
-
-                    continue;
-                }
-
-                if (!quoted && ch == '/' && next == '/')
-                {
-                    while (i + 1 < source.Length && source[i + 1] != '\n')
-                    {
-                        i++;
-                    }
-
-                    continue;
-                }
-
-                if (!quoted && ch == '/' && next == '*')
-                {
-                    block = true;
-                    i++;
-                    continue;
-                }
-
-                if (ch == '"')
-                {
-                    quoted = !quoted;
-                }
-
-                result.Append(ch);
-            }
-
-            return result.ToString();
         }
 
         private static Exception Error(int line, string message)

@@ -1,5 +1,4 @@
 // Stands in for inkle's ink runtime: StoryState (save/load as JSON) and VariablesState (global VARs).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,21 +17,14 @@ namespace Ink.Runtime
 
         public string ToJson()
         {
-            var statement = _story.Program.Statements[_story.Pointer];
-            var container = _story.Program.Containers[statement.Container];
-            var variables = new JObject();
-            foreach (var name in _story.variablesState)
-            {
-                variables[name] = _story.Globals[name] is InkList ? null : JToken.FromObject(_story.Globals[name]);
-            }
-
+            var container = _story.Program.Containers[_story.Program.Statements[_story.Pointer].Container];
             var json = new JObject
             {
                 ["ended"] = _story.Ended,
                 ["container"] = container.Path,
                 ["offset"] = _story.Pointer - container.Start,
-                ["variables"] = variables,
-                ["onceOnlyChoicesTaken"] = new JArray(_story.OnceOnlyTaken.OrderBy(p => p, StringComparer.Ordinal)),
+                ["variables"] = JObject.FromObject(_story.Globals),
+                ["onceOnlyChoicesTaken"] = new JArray(_story.OnceOnlyTaken),
                 ["currentText"] = _story.Text,
                 ["currentTags"] = new JArray(_story.Tags),
                 ["currentChoices"] = new JArray(_story.Choices.Select(c => c.pathStringOnChoice))
@@ -43,55 +35,19 @@ namespace Ink.Runtime
         public void LoadJson(string json)
         {
             var data = JObject.Parse(json);
-            var path = (string)data["container"];
-            if (path == null || !_story.Program.Containers.TryGetValue(path, out var container) || (int)data["offset"] >= container.Count)
-            {
-                throw new ArgumentException($"ink: saved position '{path}' is not in this story");
-            }
-
-            _story.Pointer = container.Start + (int)data["offset"];
+            _story.Pointer = _story.Program.Containers[(string)data["container"]].Start + (int)data["offset"];
             _story.Ended = (bool)data["ended"];
             foreach (var variable in (JObject)data["variables"])
             {
-                if (_story.Globals.ContainsKey(variable.Key) && variable.Value.Type != JTokenType.Null)
-                {
-                    _story.Globals[variable.Key] = FromToken(variable.Value);
-                }
+                _story.Globals[variable.Key] = variable.Value.Type == JTokenType.Integer ? (object)(int)variable.Value : (string)variable.Value;
             }
 
             _story.OnceOnlyTaken.Clear();
             _story.OnceOnlyTaken.UnionWith(data["onceOnlyChoicesTaken"].Values<string>());
-            _story.Text = (string)data["currentText"] ?? "";
+            _story.Text = (string)data["currentText"];
             _story.Tags = data["currentTags"].Values<string>().ToList();
-            var choicePaths = data["currentChoices"].Values<string>().ToList();
-            var statement = _story.Program.Statements[_story.Pointer];
-            if (choicePaths.Count == 0)
-            {
-                _story.Choices = new List<Choice>();
-            }
-            else if (statement.Kind == InkStatementKind.Choices)
-            {
-                _story.SetChoices(statement, choicePaths.Select(p => statement.Choices.First(c => c.Path == p)));
-            }
-            else
-            {
-                throw new ArgumentException("ink: saved choices do not match this story");
-            }
-        }
-
-        private static object FromToken(JToken token)
-        {
-            switch (token.Type)
-            {
-                case JTokenType.Integer:
-                    return token.Value<int>();
-                case JTokenType.Float:
-                    return token.Value<float>();
-                case JTokenType.Boolean:
-                    return token.Value<bool>();
-                default:
-                    return token.Value<string>();
-            }
+            var saved = _story.Program.Statements[_story.Pointer].Choices;
+            _story.SetChoices(data["currentChoices"].Values<string>().Select(path => saved.First(c => c.Path == path)));
         }
     }
 
@@ -104,28 +60,11 @@ namespace Ink.Runtime
             _story = story;
         }
 
-        public object this[string variableName]
-        {
-            get => variableName != null && _story.Globals.TryGetValue(variableName, out var value) ? value : null;
-            set
-            {
-                if (variableName == null || !_story.Globals.ContainsKey(variableName))
-                {
-                    throw new ArgumentException($"ink: cannot set '{variableName}', it is not a declared VAR");
-                }
-
-                if (!(value is int || value is float || value is string || value is bool || value is InkList))
-                {
-                    throw new ArgumentException($"ink: a VAR cannot hold a {value?.GetType().Name ?? "null"}");
-                }
-
-                _story.Globals[variableName] = value;
-            }
-        }
+        public object this[string variableName] => _story.Globals.TryGetValue(variableName, out var value) ? value : null;
 
         public IEnumerator<string> GetEnumerator()
         {
-            return _story.Program.Globals.Select(g => g.Key).GetEnumerator();
+            return _story.Globals.Keys.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
