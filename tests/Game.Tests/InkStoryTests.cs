@@ -78,6 +78,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheRouteLeadsToANewspaperThatItsSaveShowsAgain()
+        {
+            StartStoryAAtChiasso();
+            foreach (var name in new[] { "Luggage(Clone)", "ContinueButton", "Wolff(Clone)", "Stamp_Aloof/StampImage", "ContinueButton", "MapButton", "Line_ChiassoRivaSanVitale", "Line_ChiassoRivaSanVitale/ConfirmCircle" })
+            {
+                Assert.True(Host.Click(name), name);
+                Host.Wait(4);
+            }
+
+            const string newspaper = "NewspaperText: \"SPY SEEN AT CHIASSO STATION\nPolice are searching every train to the north.\"";
+            Assert.True(WaitFor(newspaper, 30));
+            Host.Wait(3);
+            Assert.True(Host.Click("NewspaperButton"));
+            Host.Wait(5);
+            Assert.DoesNotContain(newspaper, Host.Describe());
+
+            MainDirector.Instance.SaveManager.LoadGame();
+
+            Assert.True(WaitFor(newspaper, 30));
+        }
+
+        [Fact]
         public void InkVarsComeFromTheMainStoryThenTheConstStoryOfTheLanguage()
         {
             var data = DataModel.Instance;
