@@ -48,7 +48,6 @@ namespace Ink
     {
         public string Path;
         public int Start;
-        public int Count;
     }
 
     internal sealed class InkProgram
@@ -75,13 +74,7 @@ namespace Ink
             }
 
             var firstStitch = Containers.Values.FirstOrDefault(c => c.Path.StartsWith(path + ".", StringComparison.Ordinal));
-            return container.Count > 1 || firstStitch == null ? container.Start : firstStitch.Start;
-        }
-
-        // A stitch of the container's knot first, else an absolute path.
-        public int Resolve(string target, string container)
-        {
-            return Containers.TryGetValue(container.Split('.')[0] + "." + target, out var stitch) ? stitch.Start : ResolveAbsolute(target);
+            return Statements[container.Start].Kind != InkStatementKind.End || firstStitch == null ? container.Start : firstStitch.Start;
         }
     }
 
@@ -123,8 +116,6 @@ namespace Ink
                 }
 
                 program.Statements.Add(new InkStatement { Kind = InkStatementKind.End, Container = container });
-                var c = program.Containers[container];
-                c.Count = program.Statements.Count - c.Start;
                 container = null;
             }
 
@@ -302,7 +293,7 @@ namespace Ink
             Close();
             program.EndIndex = program.Statements.Count;
             program.Statements.Add(new InkStatement { Kind = InkStatementKind.End, Container = InkProgram.EndPath });
-            program.Containers[InkProgram.EndPath] = new InkContainer { Path = InkProgram.EndPath, Start = program.EndIndex, Count = 1 };
+            program.Containers[InkProgram.EndPath] = new InkContainer { Path = InkProgram.EndPath, Start = program.EndIndex };
 
             foreach (var statement in program.Statements)
             {
@@ -347,9 +338,10 @@ namespace Ink
             throw Error(line, $"unsupported value '{text}'");
         }
 
+        // A stitch of the container's knot first, else an absolute path.
         private static int ResolveOrThrow(InkProgram program, string target, string container, int line)
         {
-            var index = program.Resolve(target, container);
+            var index = program.Containers.TryGetValue(container.Split('.')[0] + "." + target, out var stitch) ? stitch.Start : program.ResolveAbsolute(target);
             if (index < 0)
             {
                 throw Error(line, $"divert target '{target}' not found");
