@@ -156,7 +156,7 @@ namespace Scenes
             line.route = route;
             line.dynamicImage = Image("DynamicLine", lineGo.transform, "Line_" + route.InkLink + "_Chosen");
             line.alphaMaskSprite = Placeholders.Sprite("LineAlphaMask");
-            line.lineState = LineState.Hidden;
+            line.lineState = LineState.Remote;
             line.myButton = lineGo.AddComponent<Button>();
             line.audioClipSelected = Placeholders.Clip("line_selected");
             line.audioClipChosen = Placeholders.Clip("line_chosen");

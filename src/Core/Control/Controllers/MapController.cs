@@ -428,7 +428,7 @@ namespace Core.Control.Controllers
                 // Selected, is hidden.
                 if (lineScript.lineState < LineState.Taken)
                 {
-                    lineScript.SetState(LineState.Hidden);
+                    lineScript.SetState(LineState.Remote);
                 }
             }
         }

@@ -21,7 +21,7 @@ namespace Core.Objects.Scripts
     public class LineScript : MonoBehaviour {
         public AnimationCurve animationCurve = new AnimationCurve(new[] { new Keyframe(0.0f, 0.0f), new Keyframe(1f, 1f) });
         /// <summary>
-        /// These arrays are indexed by (int)LineState, so they assume the four states run Hidden,
+        /// These arrays are indexed by (int)LineState, so they assume the four states run Remote,
         /// Potential, Selected, Taken as 0 to 3.
         /// </summary>
         private Sprite[] spriteByState  = new Sprite[4];
@@ -88,11 +88,11 @@ namespace Core.Objects.Scripts
             dynamicImage.enabled = false;
             chosenSprite = dynamicImage.sprite;
             inactiveSprite = staticImage.sprite;
-            if (lineState == LineState.Hidden) {
+            if (lineState == LineState.Remote) {
                 SetHitBoxesActive(false);
             }
 
-            spriteByState[(int)LineState.Hidden] = inactiveSprite;
+            spriteByState[(int)LineState.Remote] = inactiveSprite;
             spriteByState[(int)LineState.Potential] = inactiveSprite;
             spriteByState[(int)LineState.Selected] = inactiveSprite;
             spriteByState[(int)LineState.Taken] = chosenSprite;
@@ -198,13 +198,13 @@ namespace Core.Objects.Scripts
                     cutOffMaterial.color = colorByState[(int)lineState];
 
                     //set nextStates color to static
-                    if (nextLineState > LineState.Hidden) {
+                    if (nextLineState > LineState.Remote) {
                         this.staticImage.enabled = true;
                         staticImage.sprite = spriteByState[(int)nextLineState];
                         staticImage.color = colorByState[(int)nextLineState];
                     } else {
                         staticImage.enabled = false;
-                        // Going down to Hidden leaves no static image, so the dynamic one carries
+                        // Going down to Remote leaves no static image, so the dynamic one carries
                         // the colour while it wipes away.
                         dynamicImage.color = staticImage.color;
                     }
@@ -229,7 +229,7 @@ namespace Core.Objects.Scripts
                     dynamicImage.sprite = spriteByState[(int)nextLineState];
                     cutOffMaterial.color = colorByState[(int)nextLineState];
 
-                    this.staticImage.enabled = (lineState != LineState.Hidden);
+                    this.staticImage.enabled = (lineState != LineState.Remote);
                     staticImage.sprite = spriteByState[(int)lineState];
                     staticImage.color = colorByState[(int)lineState];
 
@@ -322,7 +322,7 @@ namespace Core.Objects.Scripts
                         staticImage.sprite = dynamicImage.sprite;
                         staticImage.color = cutOffMaterial.color;
                         dynamicImage.enabled = false;
-                        staticImage.enabled = (lineState > LineState.Hidden);
+                        staticImage.enabled = (lineState > LineState.Remote);
                     }
 
                     // Reaching Selected announces the route and shows the circle to confirm it.

@@ -10,7 +10,7 @@ namespace Core.Objects.Scripts
     /// </summary>
     public enum LineState
     {
-        Hidden,
+        Remote,
         Potential,
         Selected,
         Taken
