@@ -1,7 +1,6 @@
 using Core.Extensions.TMProExtensions;
 using Core.Objects.Scripts;
 using UnityEngine;
-using UnityEngine.UI;
 using static Scenes.SceneKit;
 
 namespace Scenes
@@ -21,22 +20,13 @@ namespace Scenes
             LocationPrefabs.Register();
         }
 
-        private static GameObject PrefabCanvas(string name)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.AddComponent<Canvas>();
-            go.AddComponent<CanvasScaler>();
-            go.AddComponent<GraphicRaycaster>();
-            return go;
-        }
-
         /// <summary>
         /// A dialog box: a title and (for two choices) a content text from Ink variables, OK and
         /// Cancel. Its object names matter: StorySelectNavigation finds the "OK" button by name.
         /// </summary>
         private static GameObject ConfirmationDialogue(string name, bool twoChoices)
         {
-            var canvas = PrefabCanvas(name);
+            var canvas = Canvas(name, true);
             var t = canvas.transform;
             var fadeOut = Image("BackgroundFadeOut", t);
             fadeOut.color = new Color(0, 0, 0, 0.6f);
@@ -68,7 +58,7 @@ namespace Scenes
         /// </summary>
         private static GameObject MessageSystemCanvas()
         {
-            var canvas = PrefabCanvas("MessageSystemCanvas");
+            var canvas = Canvas("MessageSystemCanvas", true);
             var t = canvas.transform;
             var overlay = Image("Overlay", t, "Overlay");
             overlay.color = new Color(0, 0, 0, 0.4f);
@@ -96,7 +86,7 @@ namespace Scenes
         /// <summary>The credits roll at the end of a story.</summary>
         private static GameObject CreditsCanvas()
         {
-            var canvas = PrefabCanvas("CreditsCanvas");
+            var canvas = Canvas("CreditsCanvas", true);
             MenuScenes.BuildCreditsContent(canvas.transform, out _);
             return canvas;
         }
