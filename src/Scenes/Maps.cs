@@ -13,10 +13,7 @@ namespace Scenes
     {
         public static Map BuildMapA()
         {
-            var map = ScriptableObject.CreateInstance<Map>();
-            map.name = "MapA";
-            map.Locations = new List<Location>
-            {
+            return Map("MapA",
                 Location("Chiasso", "1Chiasso", GameStoryType.A, 1,
                     new[] { Tappable("Wolff"), Tappable("Luggage") },
                     Route("ChiassoRivaSanVitale")),
@@ -24,23 +21,24 @@ namespace Scenes
                     new[] { Tappable("Boatman") },
                     Route("RivaSanVitaleBellinzona")),
                 Location("Bellinzona", "3Bellinzona", GameStoryType.A, 1,
-                    new[] { Tappable("Guard") }),
-            };
-            return map;
+                    new[] { Tappable("Guard") }));
         }
 
         public static Map BuildMapB()
         {
-            var map = ScriptableObject.CreateInstance<Map>();
-            map.name = "MapB";
-            map.Locations = new List<Location>
-            {
+            return Map("MapB",
                 Location("Rivera", "B1Rivera", GameStoryType.B, 1,
                     new[] { Tappable("Fischer"), Tappable("Dog") },
                     Route("RiveraMonteCeneri")),
                 Location("MonteCeneri", "B2MonteCeneri", GameStoryType.B, 1,
-                    new[] { Tappable("Shepherd") }),
-            };
+                    new[] { Tappable("Shepherd") }));
+        }
+
+        private static Map Map(string name, params Location[] locations)
+        {
+            var map = ScriptableObject.CreateInstance<Map>();
+            map.name = name;
+            map.Locations = new List<Location>(locations);
             return map;
         }
 
@@ -52,7 +50,6 @@ namespace Scenes
             location.InkVarName = inkVarName;
             location.Story = story;
             location.ActNumber = act;
-            location.type = LocationType.Static;
             location.BackgroundImages = new List<Background> { new Background(), new Background(), new Background(), new Background() };
             location.BackgroundName = name + "_Background";
             location.MidgroundName = name + "_Midground";
@@ -61,7 +58,6 @@ namespace Scenes
             location.FoleyClipName = name + "_foley";
             location.MusicClipName = name + "_music";
             location.Tappables = new List<Tappable>(tappables);
-            location.BackgroundTappables = new List<Tappable>();
             location.Routes = new List<Route>(routes);
             return location;
         }
