@@ -34,20 +34,15 @@ namespace Core.Control.Controllers
         {
             if (Instance != null)
             {
-                onCreated?.Invoke();
+                onCreated();
                 return;
             }
 
             Addressables.InstantiateAsync("FieldReportCanvas").Completed += handle =>
             {
                 Instance = handle.Result.GetComponentInChildren<FieldReportController>(true);
-                onCreated?.Invoke();
+                onCreated();
             };
-        }
-
-        private void Awake()
-        {
-            Instance = this;
         }
 
         private void OnDestroy()
