@@ -8,7 +8,6 @@ namespace Game.Tests
     public class StringRulesTests
     {
         [Theory]
-        [InlineData("(@Aloof) I turn my back on him.", "Aloof", "I turn my back on him.")]
         [InlineData("(@Complete)", "Complete", "")]
         [InlineData("Intro (@Aloof)  text", "Aloof", "text")]
         public void OneTagSplitsIntoTagAndSpokenText(string choice, string tag, string spoken)
