@@ -15,7 +15,7 @@ namespace Scenes
         public string ShowTrigger;
         public string HideTrigger;
 
-        public static AnimatorStates ShowOnTrigger(Animator animator, GameObject target, string show, string hide)
+        public static void ShowOnTrigger(Animator animator, GameObject target, string show, string hide)
         {
             var states = animator.gameObject.AddComponent<AnimatorStates>();
             states.Animator = animator;
@@ -23,7 +23,6 @@ namespace Scenes
             states.ShowTrigger = show;
             states.HideTrigger = hide;
             target.SetActive(false);
-            return states;
         }
 
         private void Update()

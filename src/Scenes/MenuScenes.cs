@@ -157,16 +157,16 @@ namespace Scenes
         public static void BuildCredits()
         {
             var canvas = Canvas("CreditsCanvas");
-            BuildCreditsContent(canvas.transform, out _);
+            BuildCreditsContent(canvas.transform);
         }
 
         /// <summary>
         /// The credits roll (scene and end-of-story prefab share it): a fading scroll view whose
         /// blocks come from the credits asset.
         /// </summary>
-        public static CreditsMenuPresenter BuildCreditsContent(Transform parent, out GameObject root)
+        public static void BuildCreditsContent(Transform parent)
         {
-            root = Ui("Credits", parent);
+            var root = Ui("Credits", parent);
             Group(root, 1);
             var fade = root.AddComponent<FadeScript>();
             fade.SmoothSpeed = 5;
@@ -214,7 +214,6 @@ namespace Scenes
             Set(presenter, "_scrollRect", scroll);
             Set(presenter, "_fadeScript", fade);
             Set(presenter, "_initialSpacer", spacer);
-            return presenter;
         }
 
         private static CreditsContainer.CreditBlock Block(string inkTitle, params string[] names)

@@ -87,7 +87,7 @@ namespace Scenes
         private static GameObject CreditsCanvas()
         {
             var canvas = Canvas("CreditsCanvas", true);
-            MenuScenes.BuildCreditsContent(canvas.transform, out _);
+            MenuScenes.BuildCreditsContent(canvas.transform);
             return canvas;
         }
     }
