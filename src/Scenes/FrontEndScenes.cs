@@ -29,7 +29,6 @@ namespace Scenes
                 SplashItem(canvas.transform, "Splash_MobileOnly", 1.5f, mobileOnly: true),
                 SplashItem(canvas.transform, "Splash_Engine", 1.5f),
             };
-            splash.SplashScreenNumber = 0;
 
             // The Apple Arcade artwork by aspect ratio; its item is removed before play.
             var arcade = splash.SplashItems[1].FadeScript.transform;
