@@ -82,7 +82,7 @@ namespace Scenes
             data.ArabicSupport = arabicSupport;
             data.NoItalics = arabicSupport;
             data.InkFileA = SceneKit.StoryFile(files.A);
-            data.InkFileB = files.B == null ? null : SceneKit.StoryFile(files.B);
+            data.InkFileB = SceneKit.StoryFile(files.B);
             data.InkConstFile = SceneKit.StoryFile(files.Const);
             data.StyleSheet = StyleSheet(name + " Style Sheet");
             data.Fonts = new List<TMP_FontAsset>();
