@@ -247,6 +247,10 @@ namespace Scenes
             Set(presenter, "_cloudDate", Text("CloudDate", d));
             Set(presenter, "_cloudSaveDevice", Text("CloudDevice", d));
             Set(presenter, "_cloudGameLocation", Text<InkTextMeshProUGUI>("CloudLocation", d));
+            var cloudSave = Button("CloudSaveButton", d);
+            Set(presenter, "_cloudSaveButton", cloudSave);
+            Set(presenter, "_localSaveButton", Button("LocalSaveButton", d));
+            presenter.firstSelection = cloudSave;
         }
     }
 }
