@@ -1,8 +1,6 @@
-using System;
-using System.IO;
-using Scenes;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -14,41 +12,7 @@ namespace Game.Tests
     {
         public FrontEndTests()
         {
-            var dataDir = Path.Combine(Path.GetTempPath(), "frontend-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataDir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            Host.Reset();
-            GameScenes.Register();
-            Host.LoadFirstScene(GameScenes.MainScene);
-        }
-
-        private static bool Shows(string text) => Host.Describe().Contains(text);
-
-        /// <summary>Runs frames until the screen shows the text, for at most the given time.</summary>
-        private static bool WaitFor(string text, float seconds)
-        {
-            for (float waited = 0; waited < seconds; waited += 0.1f)
-            {
-                if (Shows(text)) return true;
-                Host.Wait(0.1f);
-            }
-            return Shows(text);
-        }
-
-        /// <summary>A Rewired action for one frame.</summary>
-        private static void Press(string action)
-        {
-            Assert.True(Host.Press(action));
-            Host.Frame();
-        }
-
-        private static void ToMenu()
-        {
-            Assert.True(WaitFor("IntroCanvas", 30));
-            Press("UISubmit");
-            Press("UISubmit");
-            Assert.True(WaitFor("MenuItem_PostCards", 10));
-            Host.Wait(2.5f);
+            Boot();
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Core.Arch.Enums;
 using Core.Arch.Models;
@@ -7,9 +6,9 @@ using Core.Arch.Utilities;
 using Core.Control.Controllers;
 using Core.Control.Directors;
 using Core.ScriptableObjects;
-using Scenes;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -23,32 +22,12 @@ namespace Game.Tests
 
         public InkStoryTests()
         {
-            var dataDir = Path.Combine(Path.GetTempPath(), "ink-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataDir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            Host.Reset();
-            GameScenes.Register();
-            Host.LoadFirstScene(GameScenes.MainScene);
-        }
-
-        private static bool WaitFor(string text, float seconds)
-        {
-            for (float waited = 0; waited < seconds && !Host.Describe().Contains(text); waited += 0.1f)
-            {
-                Host.Wait(0.1f);
-            }
-            return Host.Describe().Contains(text);
+            Boot();
         }
 
         private static void StartStoryAAtChiasso()
         {
-            Assert.True(WaitFor("IntroCanvas", 30));
-            Host.Press("UISubmit");
-            Host.Frame();
-            Host.Press("UISubmit");
-            Host.Frame();
-            Assert.True(WaitFor("MenuItem_PostCards", 10));
-            Host.Wait(2.5f);
+            ToMenu();
             Host.Click("MenuItem_PostCards");
             Host.Click("MenuItem_PostCards");
             Assert.True(WaitFor("StoryA", 2));
