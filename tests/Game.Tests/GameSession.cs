@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
+using Core.Objects.Scripts;
+using Core.Control.Controllers;
 using Scenes;
 using UnityEngine;
 using Xunit;
@@ -18,6 +21,9 @@ namespace Game.Tests
             Directory.CreateDirectory(dataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
             Host.Reset();
+            // As in a new process: the message canvas's "loading started" flag outlives the canvas
+            // that the reset destroys, and would drop every message of the next session.
+            typeof(MessagePresenter).GetField("_startedInstantiation", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             GameScenes.Register();
             Host.LoadFirstScene(GameScenes.MainScene);
         }
@@ -50,6 +56,38 @@ namespace Game.Tests
             Press("UISubmit");
             Assert.True(WaitFor("MenuItem_PostCards", 10));
             Host.Wait(2.5f);
+        }
+
+        /// <summary>Starts a new game of a story from the table and waits until its first location has arrived.</summary>
+        public static void StartStory(string storyButton, string firstLocation)
+        {
+            ToMenu();
+            Host.Click("MenuItem_PostCards");
+            Host.Click("MenuItem_PostCards");
+            Assert.True(WaitFor(storyButton, 2));
+            Host.Click(storyButton);
+            Assert.True(WaitFor("LocationTitle: \"" + firstLocation + "\"", 30));
+            for (float waited = 0; waited < 30 && LocationController.Instance.BackgroundTransition.inTransition; waited += 0.1f)
+            {
+                Host.Wait(0.1f);
+            }
+            Assert.False(LocationController.Instance.BackgroundTransition.inTransition);
+        }
+
+        /// <summary>Clicks each object in turn, giving each click time to play out.</summary>
+        public static void Walk(params string[] names)
+        {
+            foreach (var name in names)
+            {
+                Assert.True(Host.Click(name), name);
+                Host.Wait(4);
+            }
+        }
+
+        /// <summary>Opens the map, picks the route's line and confirms it.</summary>
+        public static void TakeRoute(string line)
+        {
+            Walk("MapButton", line, line + "/ConfirmCircle");
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using Core.Arch.Enums;
 using Core.Arch.Models;
 using Core.Arch.Utilities;
-using Core.Control.Controllers;
 using Core.Control.Directors;
 using Core.ScriptableObjects;
 using UnityEngine;
@@ -25,25 +24,10 @@ namespace Game.Tests
             Boot();
         }
 
-        private static void StartStoryAAtChiasso()
-        {
-            ToMenu();
-            Host.Click("MenuItem_PostCards");
-            Host.Click("MenuItem_PostCards");
-            Assert.True(WaitFor("StoryA", 2));
-            Host.Click("StoryA");
-            Assert.True(WaitFor("LocationTitle: \"Chiasso\"", 30));
-            for (float waited = 0; waited < 30 && LocationController.Instance.BackgroundTransition.inTransition; waited += 0.1f)
-            {
-                Host.Wait(0.1f);
-            }
-            Assert.False(LocationController.Instance.BackgroundTransition.inTransition);
-        }
-
         [Fact]
         public void NewGameProcessesTheArrivalLineAndWaitsOnItsChoices()
         {
-            StartStoryAAtChiasso();
+            StartStory("StoryA", "Chiasso");
             var story = DataModel.Instance.InkStory;
 
             Assert.False(story.canContinue);
@@ -59,12 +43,9 @@ namespace Game.Tests
         [Fact]
         public void TheRouteLeadsToANewspaperThatItsSaveShowsAgain()
         {
-            StartStoryAAtChiasso();
-            foreach (var name in new[] { "Luggage(Clone)", "ContinueButton", "Wolff(Clone)", "Stamp_Aloof/StampImage", "ContinueButton", "MapButton", "Line_ChiassoRivaSanVitale", "Line_ChiassoRivaSanVitale/ConfirmCircle" })
-            {
-                Assert.True(Host.Click(name), name);
-                Host.Wait(4);
-            }
+            StartStory("StoryA", "Chiasso");
+            Walk("Luggage(Clone)", "ContinueButton", "Wolff(Clone)", "Stamp_Aloof/StampImage", "ContinueButton");
+            TakeRoute("Line_ChiassoRivaSanVitale");
 
             const string newspaper = "NewspaperText: \"SPY SEEN AT CHIASSO STATION\nPolice are searching every train to the north.\"";
             Assert.True(WaitFor(newspaper, 30));
@@ -98,7 +79,7 @@ namespace Game.Tests
         [Fact]
         public void ArrivalSaveRestoresTheStoryThroughTheGzipKey()
         {
-            StartStoryAAtChiasso();
+            StartStory("StoryA", "Chiasso");
             var story = DataModel.Instance.InkStory;
             var saved = Convert.FromBase64String(PlayerPrefs.GetString(SaveManager.GetUserInkSaveKey(GameStoryType.A))).DecompressToString();
             Assert.Equal(story.state.ToJson(), saved);

@@ -1,0 +1,202 @@
+using System.Linq;
+using Core.Arch;
+using Core.Control.Directors;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.GameSession;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The jobs of a running story, as play drives them: tappables, postcards, the map and its
+    /// field report, the journal, notifications, achievements, pause, the purchase gate, the end
+    /// credits and continuing a saved game.
+    /// </summary>
+    public class InGameTests
+    {
+        private const string DemoEnd = "DemoEndCanvas";
+        private const string ControlsShown = "MapButton: [Image MapButton] [Button]";
+
+        public InGameTests()
+        {
+            Boot();
+        }
+
+        /// <summary>From Chiasso along both routes to Bellinzona, the first location outside the free ones.</summary>
+        private static void TravelToBellinzona()
+        {
+            StartStory("StoryA", "Chiasso");
+            TakeRoute("Line_ChiassoRivaSanVitale");
+            Assert.True(WaitFor("NewspaperButton", 30));
+            Host.Wait(3);
+            Walk("NewspaperButton");
+            Assert.True(WaitFor(ControlsShown, 20));
+            TakeRoute("Line_RivaSanVitaleBellinzona");
+            Assert.True(WaitFor("LocationTitle: \"Bellinzona\"", 30));
+        }
+
+        [Fact]
+        public void TappingATappableOpensItsPostcardWithItsStamps()
+        {
+            StartStory("StoryA", "Chiasso");
+            Assert.False(Shows("PostcardCanvas"));
+
+            Walk("Wolff(Clone)");
+
+            Assert.True(Shows("BranchText: \"\nA man in a grey coat watches the platform.\n\nHe asks where I am headed.\n\""));
+            Assert.True(Shows("Sketch: [Image wolff_neutral]"));
+            Assert.True(Shows("Stamp_Aloof/StampImage: [Image Stamp_Aloof] [Button]"));
+            Assert.True(Shows("Stamp_Sly/StampImage"));
+        }
+
+        [Fact]
+        public void AChosenStampWritesItsBranchAndContinueSendsThePostcard()
+        {
+            StartStory("StoryA", "Chiasso");
+            Walk("Wolff(Clone)", "Stamp_Aloof/StampImage");
+            Assert.True(Shows("<i>\nI turn my back on him.</i>\n\nHe shrugs and walks away.\n\nI keep my face to the timetable."));
+
+            Walk("ContinueButton");
+
+            Assert.False(Shows("PostcardCanvas"));
+            Assert.True(Shows("JournalButton: [Image JournalButton] [Button]"));
+            Assert.True(Shows("Wolff(Clone): [Image Wolff]\n"));
+        }
+
+        [Fact]
+        public void TheMapShowsTheRouteAndTakesItToTheNextLocation()
+        {
+            StartStory("StoryA", "Chiasso");
+            Walk("MapButton", "Line_ChiassoRivaSanVitale");
+            Assert.True(Shows("NoteText: \"Take the lakeside road north.\""));
+            Assert.True(Shows("RiskCount: \"2\""));
+
+            Walk("Line_ChiassoRivaSanVitale/ConfirmCircle");
+
+            Assert.True(Shows("Line_ChiassoRivaSanVitale_Chosen"));
+            Assert.True(WaitFor("LocationTitle: \"Riva San Vitale\"", 30));
+            Assert.False(Shows("MapCanvas"));
+        }
+
+        [Fact]
+        public void TheFieldReportFollowsTheRouteAndHandsBack()
+        {
+            StartStory("StoryA", "Chiasso");
+            TakeRoute("Line_ChiassoRivaSanVitale");
+
+            Assert.True(WaitFor("FieldReportCanvas", 10));
+            Assert.True(Shows("PaperDate: \"Aug_29\""));
+            Assert.True(Shows("FromRoute: \"Chiasso\""));
+            Assert.True(Shows("ToRoute: \"Safe\""));
+            Assert.True(Shows("ChaseBoard/PlayerPiece"));
+            Assert.True(WaitFor("LocationTitle: \"Riva San Vitale\"", 30));
+            Assert.False(Shows("FieldReportCanvas"));
+        }
+
+        [Fact]
+        public void TheJournalShowsTheSnippetTheStoryAddedAndCloses()
+        {
+            StartStory("StoryA", "Chiasso");
+            Walk("Wolff(Clone)", "Stamp_Aloof/StampImage", "ContinueButton", "JournalButton");
+
+            Assert.True(Shows("Block_text(Clone)/Text: \"<style=\"Journal\">A man called Wolff watched me at Chiasso. I gave him nothing.</style>\""));
+            Assert.True(Shows("PageTitle: \"Story\""));
+
+            Walk("CloseJournal");
+            Assert.False(Shows("JournalCanvas"));
+        }
+
+        [Fact]
+        public void AMessageFromTheStoryIsShownAndClosesByItself()
+        {
+            StartStory("StoryA", "Chiasso");
+            Walk("Luggage(Clone)");
+
+            Assert.True(Shows("InfoText: \"<style=\"Notification\"><style=\"NotificationHeader\">Wolff</style> : Someone at the station is asking about you.</style>\""));
+            Assert.True(Shows("MedalImage: [Image Footprint]"));
+            Host.Wait(5);
+            Assert.False(Shows("MessageSystemCanvas(Clone)/Message"));
+        }
+
+        [Fact]
+        public void AnUnlockedStampReachesSteamWhenTheGameIsOwned()
+        {
+            SteamApps.Subscribed = true;
+            StartStory("StoryA", "Chiasso");
+            Assert.DoesNotContain(SteamUserStats.Achievements, a => a.Identifier == "ACH_MeetWolff" && a.State);
+
+            Walk("Wolff(Clone)", "Stamp_Aloof/StampImage");
+
+            Assert.Contains(SteamUserStats.Achievements, a => a.Identifier == "ACH_MeetWolff" && a.State);
+        }
+
+        [Fact]
+        public void PauseShowsTheLocationAndResumeClosesIt()
+        {
+            StartStory("StoryA", "Chiasso");
+            Walk("PauseButton");
+            Assert.True(Shows("PauseMenu/LocationName: \"Chiasso\""));
+
+            Walk("ResumeButton");
+
+            Assert.False(Shows("PauseCanvas"));
+            Assert.True(Shows("PauseButton: [Image PauseButton] [Button]"));
+        }
+
+        [Fact]
+        public void ArrivingOutsideTheFreeLocationsUnpaidEndsTheDemo()
+        {
+            TravelToBellinzona();
+
+            Assert.True(WaitFor(DemoEnd, 20));
+            Assert.Equal("DemoEndState", Singleton<SceneDirector>.Instance.CurrentState.name);
+            Assert.False(Shows("Guard(Clone)"));
+        }
+
+        [Fact]
+        public void ArrivingOutsideTheFreeLocationsOwnedStaysThere()
+        {
+            SteamApps.Subscribed = true;
+            TravelToBellinzona();
+
+            Assert.True(WaitFor("Guard(Clone)", 20));
+            Host.Wait(10);
+            Assert.False(Shows(DemoEnd));
+            Assert.True(Shows("LocationTitle: \"Bellinzona\""));
+        }
+
+        [Fact]
+        public void TheEndOfStoryBRollsTheCreditsAndReturnsToTheTable()
+        {
+            StartStory("StoryB", "Rivera");
+            TakeRoute("Line_RiveraMonteCeneri");
+            Assert.True(WaitFor("NewspaperButton", 30));
+            Host.Wait(3);
+            Walk("NewspaperButton");
+            Assert.True(WaitFor(ControlsShown, 20));
+            Walk("Shepherd(Clone)", "Stamp_Charismatic/StampImage", "ContinueButton");
+
+            Assert.True(WaitFor("CreditsCanvas(Clone)/Credits/CloseCredits", 10));
+            Walk("CloseCredits");
+            Assert.True(Shows("KnollingCanvas/MenuItem_Watch"));
+            Assert.False(Shows("LocationCanvas"));
+        }
+
+        [Fact]
+        public void TheWatchContinuesTheSavedGame()
+        {
+            StartStory("StoryA", "Chiasso");
+            Walk("PauseButton", "SaveAndQuitButton");
+            Assert.True(WaitFor("MenuItem_Watch", 10));
+            Host.Wait(2.5f);
+
+            Host.Click("MenuItem_Watch");
+            Host.Click("MenuItem_Watch");
+
+            Assert.True(WaitFor("LocationTitle: \"Chiasso\"", 30));
+            Assert.True(WaitFor("Wolff(Clone)", 30));
+            Assert.False(Shows("KnollingCanvas"));
+        }
+    }
+}
