@@ -20,6 +20,12 @@ namespace Game.Tests
             var dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            Restart();
+        }
+
+        /// <summary>Starts the game again on the data folder of the last boot, as a second run of play.</summary>
+        public static void Restart()
+        {
             Host.Reset();
             // As in a new process: the message canvas's "loading started" flag outlives the canvas
             // that the reset destroys, and would drop every message of the next session.
