@@ -61,7 +61,8 @@ namespace Game.Tests
 
             Assert.False(Shows("PostcardCanvas"));
             Assert.True(Shows("JournalButton: [Image JournalButton] [Button]"));
-            Assert.True(Shows("Wolff(Clone): [Image Wolff]\n"));
+            Walk("Luggage(Clone)");
+            Assert.True(Shows("My case is where I left it."));
         }
 
         [Fact]

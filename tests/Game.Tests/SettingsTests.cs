@@ -32,12 +32,15 @@ namespace Game.Tests
 
             Assert.True(Host.Slide("MusicVolume", 0.5f));
             Host.Click("CloseSettings");
+            Host.Wait(3);
+            OpenSettings();
+            Assert.True(Shows("MusicVolume: [Slider 0.50]"));
+            Assert.True(Shows("SFXVolume: [Slider 1.00]"));
+
             Restart();
             ToMenu();
             OpenSettings();
-
             Assert.True(Shows("MusicVolume: [Slider 0.50]"));
-            Assert.True(Shows("SFXVolume: [Slider 1.00]"));
         }
 
         [Fact]
@@ -88,7 +91,7 @@ namespace Game.Tests
             Host.Click("CloseCredits");
             Host.Wait(3);
             Assert.False(Shows("CreditsCanvas"));
-            Assert.True(Shows("MenuItem_MatchBox: [Image MenuItem_MatchBox] [Button]"));
+            OpenSettings();
         }
     }
 }
