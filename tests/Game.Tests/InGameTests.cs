@@ -11,7 +11,7 @@ namespace Game.Tests
     /// <summary>
     /// The jobs of a running story, as play drives them: tappables, postcards, the map and its
     /// field report, the journal, notifications, achievements, pause, the purchase gate, the end
-    /// credits and continuing a saved game.
+    /// credits, the debug skip key and continuing a saved game.
     /// </summary>
     public class InGameTests
     {
@@ -133,6 +133,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnUnlockedStampStaysOffSteamWhenTheGameIsNotOwned()
+        {
+            StartStory("StoryA", "Chiasso");
+
+            Walk("Wolff(Clone)", "Stamp_Aloof/StampImage");
+
+            Assert.DoesNotContain(SteamUserStats.Achievements, a => a.Identifier == "ACH_MeetWolff");
+        }
+
+        [Fact]
         public void PauseShowsTheLocationAndResumeClosesIt()
         {
             StartStory("StoryA", "Chiasso");
@@ -182,6 +192,17 @@ namespace Game.Tests
             Walk("CloseCredits");
             Assert.True(Shows("KnollingCanvas/MenuItem_Watch"));
             Assert.False(Shows("LocationCanvas"));
+        }
+
+        [Fact]
+        public void TheSKeySkipsTheRestOfChiasso()
+        {
+            StartStory("StoryA", "Chiasso");
+
+            Assert.True(Host.Key("S"));
+
+            Assert.True(WaitFor("LocationTitle: \"Riva San Vitale\"", 30));
+            Assert.True(WaitFor("NewspaperButton", 30));
         }
 
         [Fact]
