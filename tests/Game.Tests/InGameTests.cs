@@ -1,4 +1,3 @@
-using System.Linq;
 using Core.Arch;
 using Core.Control.Directors;
 using Steamworks;

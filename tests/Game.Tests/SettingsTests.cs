@@ -1,4 +1,3 @@
-using Core.Objects.Classes;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
