@@ -43,6 +43,7 @@ namespace Scenes
             var vibration = Toggle("VibrationToggle", vibrationRow.transform);
             vibration.onValueChanged.AddListener(_ => view.OnVibrationToggle());
             var fullScreen = Toggle("FullScreenToggle", c);
+            fullScreen.isOn = true;
             fullScreen.onValueChanged.AddListener(_ => view.ToggleWindowed());
 
             var dropdownGo = Ui("ResolutionDropdown", c);

@@ -43,6 +43,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFullScreenToggleSwitchesToWindowedAndStoresIt()
+        {
+            OpenSettings();
+            Assert.True(Shows("FullScreenToggle: [Toggle on]"));
+            Assert.False(PlayerPrefs.HasKey("ScreenMode"));
+
+            Assert.True(Host.Click("FullScreenToggle"));
+            Assert.True(Shows("FullScreenToggle: [Toggle off]"));
+            Assert.Equal((int)FullScreenMode.Windowed, PlayerPrefs.GetInt("ScreenMode"));
+            Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
+        }
+
+        [Fact]
         public void AChosenResolutionIsStoredAndShownOnTheNextOpening()
         {
             OpenSettings();
