@@ -64,6 +64,7 @@ namespace UnityEngine.UI
         private static void ResetStatics()
         {
             EventSystem.ResetStatics();
+            Selectable.ResetStatics();
             TMP_StyleSheet.ResetStatics();
             TMPro_EventManager.TEXT_CHANGED_EVENT.Clear();
         }

@@ -1,6 +1,15 @@
-// Stand-in for UnityEngine.EventSystems' event data classes (Unity UI): BaseEventData, PointerEventData.
+// Stand-in for UnityEngine.EventSystems' event data classes (Unity UI): BaseEventData, PointerEventData, AxisEventData.
 namespace UnityEngine.EventSystems
 {
+    public enum MoveDirection
+    {
+        Left,
+        Up,
+        Right,
+        Down,
+        None
+    }
+
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem)
@@ -21,5 +30,14 @@ namespace UnityEngine.EventSystems
 
         public InputButton button { get; set; }
         public Vector2 position { get; set; }
+    }
+
+    public class AxisEventData : BaseEventData
+    {
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+
+        public MoveDirection moveDir { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem (Unity UI): selection, and a host click delivered as Unity's input module does.
+// Stand-in for UnityEngine.EventSystems.EventSystem (Unity UI): selection, its input module run each frame, and a host click delivered as Unity's input module does.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -63,6 +63,23 @@ namespace UnityEngine.EventSystems
             _currentSelected = selected;
             ExecuteEvents.Execute(_currentSelected, pointer, ExecuteEvents.selectHandler);
             _selectionGuard = false;
+        }
+
+        // As Unity's EventSystem.Update: the current system lets its input module (on the same object) process input.
+        protected virtual void Update()
+        {
+            if (current != this)
+            {
+                return;
+            }
+            foreach (var module in GetComponents<BaseInputModule>())
+            {
+                if (module.isActiveAndEnabled)
+                {
+                    module.Process();
+                    break;
+                }
+            }
         }
 
         protected override void OnEnable()

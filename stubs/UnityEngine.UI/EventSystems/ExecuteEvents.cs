@@ -14,6 +14,8 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
         public static readonly EventFunction<ISelectHandler> selectHandler = (h, d) => h.OnSelect(d);
         public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, d) => h.OnDeselect(d);
+        public static readonly EventFunction<IMoveHandler> moveHandler = (h, d) => h.OnMove((AxisEventData)d);
+        public static readonly EventFunction<ISubmitHandler> submitHandler = (h, d) => h.OnSubmit(d);
 
         // As Unity: a handler counts only if it is a component implementing T and, if a Behaviour, active and enabled.
         private static List<T> GetHandlers<T>(GameObject target) where T : IEventSystemHandler

@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine.UI.Button (Unity UI): onClick on a click while active and interactable.
+// Stand-in for UnityEngine.UI.Button (Unity UI): onClick on a click or submit while active and interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -36,6 +36,11 @@ namespace UnityEngine.UI
             {
                 return;
             }
+            Press();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
             Press();
         }
 

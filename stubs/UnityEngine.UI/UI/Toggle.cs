@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine.UI.Toggle (Unity UI): isOn, flipped by a click, raising onValueChanged.
+// Stand-in for UnityEngine.UI.Toggle (Unity UI): isOn, flipped by a click or submit, raising onValueChanged.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -50,6 +50,11 @@ namespace UnityEngine.UI
             {
                 return;
             }
+            InternalToggle();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
             InternalToggle();
         }
 
