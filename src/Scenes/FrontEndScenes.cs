@@ -105,6 +105,13 @@ namespace Scenes
             var watch = Button("MenuItem_Watch", t, view.OnWatchClicked);
             var matchbox = Button("MenuItem_MatchBox", t, view.OnMatchboxClicked);
             var glasses = Button("MenuItem_Glasses", t, view.OnGlassesClicked);
+            // The table's layout, which the EventSystem's automatic navigation follows: postcard and
+            // watch above, matchbox and glasses below. The background is not navigated to.
+            postcard.transform.localPosition = new Vector3(-300, 150);
+            watch.transform.localPosition = new Vector3(300, 150);
+            matchbox.transform.localPosition = new Vector3(-300, -150);
+            glasses.transform.localPosition = new Vector3(300, -150);
+            background.navigation = new Navigation { mode = Navigation.Mode.None };
 
             var menuTextButton = Button("MenuText", t, view.OnMenuTextButtonClicked);
             var menuText0 = Text<InkTextMeshProUGUI>("MenuText0", menuTextButton.transform);
@@ -114,6 +121,8 @@ namespace Scenes
             reveal0.Speed = reveal1.Speed = 0.1f;
 
             var quit = Button("QuitButton", t, view.OnQuitButtonClicked);
+            menuTextButton.transform.localPosition = new Vector3(0, -480);
+            quit.transform.localPosition = new Vector3(850, 480);
 
             var popup = Ui("Popup", t);
             var popupAnimator = Animator(popup);

@@ -36,9 +36,11 @@ namespace Scenes
                 return go;
             }
 
-            // Input: the Unity event system and Rewired's input manager with the project's actions.
+            // Input: the Unity event system with Rewired's input module, and Rewired's input manager
+            // with the project's actions.
             var eventSystemGo = Root("EventSystem");
             eventSystemGo.AddComponent<EventSystem>();
+            eventSystemGo.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>();
 
             var rewiredGo = Root("Rewired Input Manager");
             var inputManager = rewiredGo.AddComponent<Rewired.InputManager>();
@@ -149,6 +151,11 @@ namespace Scenes
             Button("AlignLeft", panel.transform, debug.AlignLeft, "<");
             Button("AlignRight", panel.transform, debug.AlignRight, ">");
             Button("CloseDebug", panel.transform, debug.Close, "X");
+            // Mouse only: the gamepad's navigation never lands on the hidden menu.
+            foreach (var selectable in panel.GetComponentsInChildren<Selectable>(true))
+            {
+                selectable.navigation = new Navigation { mode = Navigation.Mode.None };
+            }
             return menu;
         }
     }
