@@ -188,6 +188,12 @@ namespace Scenes
             var storyC = Button("StoryC", panel.transform, presenter.ComingSoonPopup);
             var info = Button("InfoButton", panel.transform, presenter.ShowPopup);
             var close = Button("CloseStorySelect", panel.transform, presenter.CloseStorySelect);
+            // The Inspector's explicit navigation: one row, close, the three stories, info.
+            close.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnRight = storyA };
+            storyA.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnLeft = close, selectOnRight = storyB };
+            storyB.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnLeft = storyA, selectOnRight = storyC };
+            storyC.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnLeft = storyB, selectOnRight = info };
+            info.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnLeft = storyC };
 
             var popup = Ui("InfoPopup", t);
             var popupAnimator = Animator(popup);

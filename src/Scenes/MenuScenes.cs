@@ -55,6 +55,14 @@ namespace Scenes
             var language = Button("LanguageButton", c, view.RequestOpenLanguageMenu);
             var achievements = Button("AchievementsButton", c, view.OnAchievements);
             var close = Button("CloseSettings", background.transform, view.OnCloseButtonPressed);
+            // The Inspector's explicit navigation, top to bottom: tutorials, SFX, music, (vibration,)
+            // language, (achievements,) full screen, resolution; close to the right. The view links
+            // music and language itself.
+            tutorials.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnDown = sfx, selectOnRight = close };
+            sfx.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = tutorials, selectOnDown = music };
+            fullScreen.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = language, selectOnDown = dropdown, selectOnRight = close };
+            dropdown.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = fullScreen, selectOnRight = close };
+            close.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnLeft = language };
 
             Set(view, "_scrollRect", scroll);
             Set(view, "_sfxSlider", sfx);

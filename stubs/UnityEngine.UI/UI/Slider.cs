@@ -1,7 +1,8 @@
-// Stand-in for UnityEngine.UI.Slider and Scrollbar (Unity UI): a clamped value raising onValueChanged.
+// Stand-in for UnityEngine.UI.Slider and Scrollbar (Unity UI): a clamped value raising onValueChanged; the move keys step it.
 using System;
 using System.Globalization;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -65,6 +66,20 @@ namespace UnityEngine.UI
             }
             m_Value = newValue;
             m_OnValueChanged.Invoke(newValue);
+        }
+
+        // As Unity's for a left-to-right slider: left or right with no neighbour that way steps the
+        // value by a tenth of the range; other moves navigate.
+        public override void OnMove(AxisEventData eventData)
+        {
+            bool left = eventData.moveDir == MoveDirection.Left;
+            if (IsActive() && IsInteractable() && (left || eventData.moveDir == MoveDirection.Right)
+                && (left ? FindSelectableOnLeft() : FindSelectableOnRight()) == null)
+            {
+                Set(value + (left ? -0.1f : 0.1f) * (m_MaxValue - m_MinValue));
+                return;
+            }
+            base.OnMove(eventData);
         }
 
         protected internal override string Describe()
