@@ -77,6 +77,11 @@ namespace Scenes
             var journal = Button("JournalButton", container.transform, view.OnJournalButtonPressed);
             var map = Button("MapButton", container.transform, view.OnMapButtonPressed);
             var pause = Button("PauseButton", container.transform, view.OnPauseButtonPressed);
+            // Top right, in screen pixels as the overlay canvas places them: navigation compares them
+            // with the tappables in screen space.
+            journal.transform.localPosition = new Vector3(1640, 1000);
+            map.transform.localPosition = new Vector3(1760, 1000);
+            pause.transform.localPosition = new Vector3(1880, 1000);
             Group(journal.gameObject);
             Set(presenter, "_view", view);
             Set(presenter, "_journalButton", journal.gameObject.AddComponent<JournalButtonScript>());
@@ -474,6 +479,8 @@ namespace Scenes
             var pause = panel.gameObject.AddComponent<PauseMenuScript>();
             var resume = Button("ResumeButton", panel.transform, pause.Resume);
             var saveAndQuit = Button("SaveAndQuitButton", panel.transform, pause.SaveAndQuit);
+            resume.transform.localPosition = new Vector3(0, 60);
+            saveAndQuit.transform.localPosition = new Vector3(0, -60);
             Set(pause, "_centrePosition", Ui("CentrePosition", t).GetComponent<RectTransform>());
             Set(pause, "_resumePinkSquare", Image("ResumePinkSquare", resume.transform));
             Set(pause, "_saveAndQuitPinkSquare", Image("SaveAndQuitPinkSquare", saveAndQuit.transform));

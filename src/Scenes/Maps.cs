@@ -15,7 +15,7 @@ namespace Scenes
         {
             return Map("MapA",
                 Location("Chiasso", "1Chiasso", GameStoryType.A, 1,
-                    new[] { Tappable("Wolff"), Tappable("Luggage") },
+                    new[] { Tappable("Wolff", -400, 300), Tappable("Luggage", 300, 250) },
                     Route("ChiassoRivaSanVitale")),
                 Location("RivaSanVitale", "2RivaSanVitale", GameStoryType.A, 1,
                     new[] { Tappable("Boatman") },
@@ -62,7 +62,7 @@ namespace Scenes
             return location;
         }
 
-        private static Tappable Tappable(string name)
+        private static Tappable Tappable(string name, float x = 0, float y = 0)
         {
             var tappable = ScriptableObject.CreateInstance<Tappable>();
             tappable.name = name;
@@ -70,6 +70,8 @@ namespace Scenes
             tappable.ContentPrefabPath = name;
             tappable.AudioClipName = name + "_tap";
             tappable.Layer = ScenarioLayer.Midground;
+            tappable.PositionX = x;
+            tappable.PositionY = y;
             return tappable;
         }
 
