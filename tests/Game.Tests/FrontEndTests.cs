@@ -67,6 +67,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GamepadMovesAlongTheTableOpeningEachItemAndSubmitRunsIt()
+        {
+            ToMenu();
+            Press("UIVertical-");
+            Host.Wait(0.5f);
+            Assert.True(Shows("\"Credits\""));
+            Assert.False(Shows("\"New Game\""));
+
+            Press("UIHorizontal+");
+            Host.Wait(0.5f);
+            Assert.True(Shows("\"Settings\""));
+            Assert.False(Shows("SettingsCanvas"));
+
+            Press("UISubmit");
+            Assert.True(WaitFor("SettingsCanvas", 3));
+        }
+
+        [Fact]
         public void WatchIsIdleWithoutASaveAndShowsContinueOnceAGameIsSaved()
         {
             ToMenu();
