@@ -50,6 +50,10 @@ internal static class Program
                 return Report(SplitLast(rest, out string chooseName, out string chooseIndex) &&
                               int.TryParse(chooseIndex, NumberStyles.Integer, CultureInfo.InvariantCulture, out int index) &&
                               Host.Choose(chooseName, index), "chose " + rest, "cannot choose: " + rest, true);
+            case "type":
+                string typeName = rest.Split(' ')[0];
+                string typed = rest.Substring(typeName.Length).Trim();
+                return Report(typeName.Length > 0 && Host.Type(typeName, typed), "typed " + rest, "cannot type: " + rest, true);
             case "wait":
                 if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds) || seconds < 0f)
                 {

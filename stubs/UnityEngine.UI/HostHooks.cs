@@ -1,4 +1,4 @@
-// Stand-in glue for Unity UI / TextMesh Pro: connects the host's click, slide and choose to the UI and clears the UI statics on reset.
+// Stand-in glue for Unity UI / TextMesh Pro: connects the host's click, slide, choose and type to the UI and clears the UI statics on reset.
 using System.Runtime.CompilerServices;
 using TMPro;
 using UnityEngine.EventSystems;
@@ -15,6 +15,7 @@ namespace UnityEngine.UI
             Host.ClickHandler = EventSystem.HostClick;
             Host.SlideHandler = HostSlide;
             Host.ChooseHandler = HostChoose;
+            Host.TypeHandler = HostType;
             PlayerLoop.Reset += ResetStatics;
         }
 
@@ -57,6 +58,21 @@ namespace UnityEngine.UI
             if (dropdown.IsInteractable())
             {
                 dropdown.value = index;
+            }
+            return true;
+        }
+
+        // Text typed into an active, interactable input field.
+        internal static bool HostType(GameObject go, string text)
+        {
+            var field = go != null && go.activeInHierarchy ? go.GetComponent<TMP_InputField>() : null;
+            if (field == null || !field.IsActive())
+            {
+                return false;
+            }
+            if (field.IsInteractable())
+            {
+                field.text = text;
             }
             return true;
         }

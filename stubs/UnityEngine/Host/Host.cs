@@ -14,6 +14,7 @@ namespace UnityEngine
         internal static Func<GameObject, bool> ClickHandler;
         internal static Func<GameObject, float, bool> SlideHandler;
         internal static Func<GameObject, int, bool> ChooseHandler;
+        internal static Func<GameObject, string, bool> TypeHandler;
         internal static Func<string, bool> PressHandler;
 
         internal static readonly Dictionary<string, Func<GameObject>> PrefabBuilders = new Dictionary<string, Func<GameObject>>();
@@ -164,6 +165,12 @@ namespace UnityEngine
             return go != null && Deliver(() => ChooseHandler(go, index));
         }
 
+        public static bool Type(string nameOrPath, string text)
+        {
+            var go = Target(nameOrPath);
+            return go != null && Deliver(() => TypeHandler(go, text));
+        }
+
         // One line per active object (hierarchy order, loaded scenes then DontDestroyOnLoad) whose enabled
         // components describe something: "Root/Child/Name: part1 part2". Objects that are not drawn
         // (see Hidden) are left out.
@@ -198,7 +205,8 @@ namespace UnityEngine
         }
 
         // Not drawn: under a CanvasGroup at alpha 0, a disabled Canvas, or a transform scaled to zero.
-        private static bool Hidden(GameObject go)
+        // Without the alpha: what a raycast can still reach (Unity's raycaster ignores a group's alpha).
+        private static bool Hidden(GameObject go, bool countAlpha = true)
         {
             for (var t = go.transform; t != null; t = t._parent)
             {
@@ -207,7 +215,7 @@ namespace UnityEngine
                     return true;
                 }
                 var group = t._gameObject.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled && group.alpha <= 0f)
+                if (countAlpha && group != null && group.enabled && group.alpha <= 0f)
                 {
                     return true;
                 }
@@ -220,12 +228,13 @@ namespace UnityEngine
             return false;
         }
 
-        // The first visible match (not under a CanvasGroup at alpha 0), else the first match.
+        // The first visible match (not under a CanvasGroup at alpha 0), else the first match a pointer
+        // can reach; none when every match is scaled to zero or under a disabled Canvas.
         private static GameObject Target(string nameOrPath)
         {
             Engine.UseContext();
             var matches = Engine.FindAll(nameOrPath).ToList();
-            return matches.FirstOrDefault(go => !Hidden(go)) ?? matches.FirstOrDefault();
+            return matches.FirstOrDefault(go => !Hidden(go)) ?? matches.FirstOrDefault(go => !Hidden(go, false));
         }
 
         // As Unity's event dispatch: an exception in the game's handler is logged and play goes on.
