@@ -44,6 +44,8 @@ namespace Scenes
                 SaveManager.SaveGameSlots[i] = ScriptableObject.CreateInstance<SaveGame>();
                 SaveManager.SaveGameSlots[i].name = "SaveGame" + i;
             }
+            SaveManager.tempSavePrefsOnly = ScriptableObject.CreateInstance<SaveGame>();
+            SaveManager.tempSavePrefsOnly.name = "SaveGamePrefsOnly";
 
             TutorialManager = ScriptableObject.CreateInstance<TutorialManager>();
             TutorialManager.name = "Tutorials";

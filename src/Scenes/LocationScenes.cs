@@ -179,6 +179,14 @@ namespace Scenes
             var content = Ui("Content", viewport.transform);
             scroll.content = content.GetComponent<RectTransform>();
             var branchText = Text<InkTextMeshProUGUI>("BranchText", content.transform);
+            // The Inspector's layout: the content spans the viewport's width from its top, the text the content.
+            scroll.viewport.sizeDelta = new Vector2(800, 500);
+            scroll.content.anchorMin = new Vector2(0, 1);
+            scroll.content.anchorMax = Vector2.one;
+            scroll.content.pivot = new Vector2(0.5f, 1);
+            branchText.rectTransform.anchorMin = Vector2.zero;
+            branchText.rectTransform.anchorMax = Vector2.one;
+            branchText.rectTransform.sizeDelta = Vector2.zero;
             branchText.gameObject.AddComponent<TextReveal>().Speed = 0.1f;
             controller.BranchTextTMP = branchText;
             controller.postcardScrollRect = scroll;
@@ -248,6 +256,11 @@ namespace Scenes
             Set(navigation, "scrollViewButton", scrollGo.AddComponent<Button>());
             Set(navigation, "postcardScrollRect", scroll);
             Set(navigation, "content", scroll.content);
+            // PostcardNavigation alone moves the selection here.
+            foreach (var selectable in canvas.GetComponentsInChildren<Selectable>(true))
+            {
+                selectable.navigation = new Navigation { mode = Navigation.Mode.None };
+            }
         }
 
         private static StampScript Stamp(string type, Transform parent, bool odd)
@@ -481,6 +494,10 @@ namespace Scenes
             var saveAndQuit = Button("SaveAndQuitButton", panel.transform, pause.SaveAndQuit);
             resume.transform.localPosition = new Vector3(0, 60);
             saveAndQuit.transform.localPosition = new Vector3(0, -60);
+            // Mouse only, as the page navigation links just Resume and Save & Quit.
+            var debug = Button("DebugButton", panel.transform, pause.OpenDebugMenu, "Debug");
+            debug.transform.localPosition = new Vector3(0, -180);
+            debug.navigation = new Navigation { mode = Navigation.Mode.None };
             Set(pause, "_centrePosition", Ui("CentrePosition", t).GetComponent<RectTransform>());
             Set(pause, "_resumePinkSquare", Image("ResumePinkSquare", resume.transform));
             Set(pause, "_saveAndQuitPinkSquare", Image("SaveAndQuitPinkSquare", saveAndQuit.transform));

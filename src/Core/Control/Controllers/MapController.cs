@@ -99,7 +99,7 @@ namespace Core.Control.Controllers
         public LineScript GetSelectedLine() => selectedLine;
         public void UpdateMap(List<Route> newRoutesUnlocked = null)
         {
-            ActivateContentForAct();
+            StartCoroutine(ActivateContentForAct());
             UpdateVisitedLines();
         }
         private IEnumerator ActivateContentForAct()
