@@ -55,14 +55,17 @@ namespace Scenes
             MapA = Maps.BuildMapA();
             MapB = Maps.BuildMapB();
 
-            var english = Language("English", Core.ScriptableObjects.Language.English, false, StoryFiles.English);
-            var arabic = Language("Arabic", Core.ScriptableObjects.Language.Arabic, true, StoryFiles.Arabic);
+            var languages = new List<LanguageData>();
+            foreach (Language language in System.Enum.GetValues(typeof(Language)))
+            {
+                languages.Add(Language(language));
+            }
 
             Host.RegisterAsset(LanguageManagerPath, () =>
             {
                 var manager = ScriptableObject.CreateInstance<LanguageManager>();
                 manager.name = LanguageManagerPath;
-                manager.Languages = new[] { english, arabic };
+                manager.Languages = languages.ToArray();
                 return manager;
             });
             Host.RegisterAsset(DataDumpPath, () =>
@@ -74,13 +77,20 @@ namespace Scenes
             Host.RegisterAsset(DefaultStyleSheetPath, () => StyleSheet("Default Style Sheet"));
         }
 
-        private static LanguageData Language(string name, Language language, bool arabicSupport, StoryFiles files)
+        /// <summary>
+        /// One language's data. Until a language has its own translation it plays the English
+        /// story files; Arabic and the Chinese, Japanese and Korean scripts have no italics.
+        /// </summary>
+        private static LanguageData Language(Language language)
         {
+            var name = language.ToString();
+            var files = language == Core.ScriptableObjects.Language.Arabic ? StoryFiles.Arabic : StoryFiles.English;
             var data = ScriptableObject.CreateInstance<LanguageData>();
             data.name = name;
             data.Language = language;
-            data.ArabicSupport = arabicSupport;
-            data.NoItalics = arabicSupport;
+            data.ArabicSupport = language == Core.ScriptableObjects.Language.Arabic;
+            data.NoItalics = language is Core.ScriptableObjects.Language.Arabic or Core.ScriptableObjects.Language.ChineseSimp
+                or Core.ScriptableObjects.Language.ChineseTrad or Core.ScriptableObjects.Language.Japanese or Core.ScriptableObjects.Language.Korean;
             data.InkFileA = SceneKit.StoryFile(files.A);
             data.InkFileB = SceneKit.StoryFile(files.B);
             data.InkConstFile = SceneKit.StoryFile(files.Const);

@@ -117,11 +117,11 @@ namespace Scenes
             var scrollGo = Ui("LanguageScroll", background.transform);
             var content = Ui("Content", scrollGo.transform);
             var scrollbar = Ui("Scrollbar", scrollGo.transform).AddComponent<Scrollbar>();
-            view.LanguageButtons = new List<LanguageButtonScript>
+            view.LanguageButtons = new List<LanguageButtonScript>();
+            foreach (var language in LanguageNames)
             {
-                LanguageButton("English", Core.ScriptableObjects.Language.English, content.transform, view),
-                LanguageButton("العربية", Core.ScriptableObjects.Language.Arabic, content.transform, view),
-            };
+                view.LanguageButtons.Add(LanguageButton(language.Value, language.Key, content.transform, view));
+            }
             Set(view, "_languageButtonResource", view.LanguageButtons[0].gameObject);
 
             Set(presenter, "_view", view);
@@ -133,6 +133,26 @@ namespace Scenes
             Set(navigation, "closeButton", view.CloseButton);
             return root;
         }
+
+        /// <summary>Each language's button label, in that language; English first.</summary>
+        private static readonly (Core.ScriptableObjects.Language Key, string Value)[] LanguageNames =
+        {
+            (Core.ScriptableObjects.Language.English, "English"),
+            (Core.ScriptableObjects.Language.Arabic, "العربية"),
+            (Core.ScriptableObjects.Language.ChineseSimp, "简体中文"),
+            (Core.ScriptableObjects.Language.ChineseTrad, "繁體中文"),
+            (Core.ScriptableObjects.Language.Dutch, "Nederlands"),
+            (Core.ScriptableObjects.Language.French, "Français"),
+            (Core.ScriptableObjects.Language.FrenchCanadian, "Français (Canada)"),
+            (Core.ScriptableObjects.Language.German, "Deutsch"),
+            (Core.ScriptableObjects.Language.Italian, "Italiano"),
+            (Core.ScriptableObjects.Language.Japanese, "日本語"),
+            (Core.ScriptableObjects.Language.Korean, "한국어"),
+            (Core.ScriptableObjects.Language.Spanish, "Español"),
+            (Core.ScriptableObjects.Language.PortugueseBrazilian, "Português (Brasil)"),
+            (Core.ScriptableObjects.Language.Russian, "Русский"),
+            (Core.ScriptableObjects.Language.Turkish, "Türkçe"),
+        };
 
         private static LanguageButtonScript LanguageButton(string label, Core.ScriptableObjects.Language language, Transform parent, LanguageMenuView view)
         {
