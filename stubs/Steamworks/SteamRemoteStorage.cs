@@ -1,4 +1,5 @@
-// Stand-in for Facepunch.Steamworks' SteamRemoteStorage: cloud files in a folder under persistentDataPath.
+// Stand-in for Facepunch.Steamworks' SteamRemoteStorage: cloud files in a folder under persistentDataPath, off with GAME_STEAM_CLOUD=0.
+using System;
 using System.IO;
 using UnityEngine;
 
@@ -9,7 +10,8 @@ namespace Steamworks
         /// <summary>The folder standing in for the user's Steam Cloud: persistentDataPath/steam-cloud.</summary>
         internal static string Folder => Path.Combine(Application.persistentDataPath, "steam-cloud");
 
-        public static bool IsCloudEnabledForAccount => true;
+        /// <summary>Whether the user has Steam Cloud on: yes, unless GAME_STEAM_CLOUD is 0.</summary>
+        public static bool IsCloudEnabledForAccount => Environment.GetEnvironmentVariable("GAME_STEAM_CLOUD") != "0";
 
         public static bool FileExists(string filename)
         {
