@@ -353,8 +353,10 @@ namespace Scenes
             Set(presenter, "_view", view);
             presenter.openingScale = new Vector3(1, 0.1f, 1);
 
-            view.containerLeft = Ui("ColumnLeft", b).GetComponent<RectTransform>();
-            view.containerRight = Ui("ColumnRight", b).GetComponent<RectTransform>();
+            // Only the main columns' content is named ColumnContent: the achievement item view there
+            // becomes the one that stamp clicks reach.
+            view.containerLeft = Ui("ColumnContent", Ui("ColumnLeft", b).transform).GetComponent<RectTransform>();
+            view.containerRight = Ui("ColumnContent", Ui("ColumnRight", b).transform).GetComponent<RectTransform>();
             view.pageTitleTMP = Text("PageTitle", b);
             view.pageNumTMP = Text("PageNumber", b);
             var foreground = Ui("TurningPage", b).transform;
@@ -363,6 +365,10 @@ namespace Scenes
             view.pageTitleTMPFG = Text("PageTitle", foreground);
             view.pageNumTMPFG = Text("PageNumber", foreground);
             view.anim = Animator(book.gameObject);
+            foreground.gameObject.SetActive(false);
+            AnimationEvents.Watch(view.anim)
+                .Add("TurnNext", 1f, foreground.gameObject, foreground.gameObject, new[] { "CloneFromMainToFGLayerAndGenerateBlocksInMain" }, "OnPageReady")
+                .Add("TurnPrev", 1f, foreground.gameObject, foreground.gameObject, new[] { "GenerateBlockViewsForCurrentPageTempContainers" }, "CloneFromFGLayerToMainAndClear", "OnPageReady");
             view.multipageZoom = Image("MultipageZoom", b, "MultipageZoom");
             view.multipageZoom.enabled = false;
             view.PagePrevButton = PageTurnButton("PagePrev", b);
@@ -379,6 +385,15 @@ namespace Scenes
                 tabs[i] = tabButtons[i].gameObject.AddComponent<JournalTabView>();
                 tabs[i].topTabPositionTransform = topTab;
                 tabs[i].anim = Animator(tabButtons[i].gameObject);
+                // Tabs start hidden (the controller's first state) and show or hide by their states.
+                tabs[i].anim.Play("TabExitIdle");
+                var tab = tabButtons[i].gameObject;
+                AnimationEvents.Watch(tabs[i].anim, book.gameObject)
+                    .Add("TabEnter", 0f, tab, null, null)
+                    .Add("TabTopEnter", 0f, tab, null, null)
+                    .Add("TabExit", 0f, null, tab, null)
+                    .Add("TabTopExit", 0f, null, tab, null)
+                    .Add("TabExitIdle", 0f, null, tab, null);
             }
             view.tabViews = tabs;
 
@@ -427,15 +442,20 @@ namespace Scenes
             Set(block, "rectTransform", go.GetComponent<RectTransform>());
             Set(block, "visibleTextColor", Color.black);
             Set(block, "visibleImageColor", Color.white);
+            // A serialized field, so in Unity an empty block rather than null.
+            block._blockData = new JournalContentBlockData();
             switch (type)
             {
                 case JournalContentBlockData.JournalContentBlockTypes.text:
                 case JournalContentBlockData.JournalContentBlockTypes.Header:
                     block.textField = Text("Text", go.transform);
+                    block.textField.rectTransform.sizeDelta = new Vector2(650, 100);
                     break;
                 case JournalContentBlockData.JournalContentBlockTypes.textWithImageRight:
                 case JournalContentBlockData.JournalContentBlockTypes.textWithImageLeft:
+                    // The column's width less the image beside the text.
                     block.textField = Text("Text", go.transform);
+                    block.textField.rectTransform.sizeDelta = new Vector2(650 - 136, 100);
                     block.myImage = Image("Image", go.transform);
                     break;
                 case JournalContentBlockData.JournalContentBlockTypes.image:
@@ -448,11 +468,18 @@ namespace Scenes
                     for (var i = 0; i < list.stampImages.Length; i++)
                     {
                         list.stampImages[i] = Image("Stamp" + i, go.transform, "StampThumb");
-                        list.stampImages[i].gameObject.AddComponent<Button>();
+                        // Enabled by the list only for earned stamps.
+                        var stamp = list.stampImages[i].gameObject.AddComponent<Button>();
+                        var slot = i;
+                        stamp.onClick.AddListener(() => list.OnStampClicked(slot));
+                        stamp.enabled = false;
                     }
                     var flyIn = Image("StampFlyIn", go.transform).gameObject.AddComponent<JournalAchievementStampThumbFlyIn>();
                     flyIn.mainImage = flyIn.GetComponent<Image>();
                     flyIn.rectTran = flyIn.GetComponent<RectTransform>();
+                    var flyInAnimator = Animator(flyIn.gameObject);
+                    flyInAnimator.Play("StampFlyIn");
+                    AnimationEvents.Watch(flyInAnimator).Add("StampFlyIn", 0.5f, null, null, null, "OnReadyForImage");
                     flyIn.gameObject.SetActive(false);
                     list.flyInResource = flyIn;
                     list.pageNumberTextField = Text("PageNumber", go.transform);
@@ -463,8 +490,10 @@ namespace Scenes
                     item.textMesh = Text("StampTitle", go.transform);
                     item.descriptionTextMesh = Text("StampDescription", go.transform);
                     item.mainStampImage = Image("MainStamp", go.transform);
-                    item.animStampImage = Image("AnimStamp", go.transform);
+                    var animStampHolder = Ui("AnimStampHolder", go.transform);
+                    item.animStampImage = Image("AnimStamp", animStampHolder.transform);
                     item.anim = Animator(go);
+                    AnimationEvents.Watch(item.anim).Add("AchievementStampExitEnter", 1f, animStampHolder, animStampHolder, null, "OnReadyForNext", "OnFinalPlacement");
                     block.achievementItemView = item;
                     break;
             }
