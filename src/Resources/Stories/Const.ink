@@ -65,6 +65,13 @@ VAR J_A_3 = "An old boatman took me across the lake."
 VAR J_B_1 = "Fischer at Rivera knows the mountain roads."
 VAR J_B_2 = "A shepherd on the pass showed me the way down."
 
+// Journal pages: what the case holds runs the Story section past one spread; a Diary and a Lyrics entry
+VAR J_A_Case_1 = "Under the shirts the false bottom of the case is still sewn shut. The papers are there: a railway pass, a letter of credit and the photograph of a woman I have never met. I am to know her face by heart before Zurich, so I look at it until the whistle blows."
+VAR J_A_Case_2 = "The shirts still smell of the hotel in Como. I fold them again the way my mother taught me, sleeves first, so that a customs man who opens the case sees only a careful traveller. Careful travellers are dull, and dull is what I must be until the border is far behind me."
+VAR J_A_Case_3 = "At the bottom, wrapped in a scarf, is the notebook in which I write these pages. Whoever reads it will find the weather, the trains and the price of coffee. The rest I keep in my head, where no guard can search, and where it grows heavier every day."
+VAR J_A_Diary_1 = "Slept badly on the night train. The coffee at Chiasso station is worse than the war."
+VAR J_A_Lyrics_1 = "Oh the lake is wide and the night is long, and the boatman sings an old, old song."
+
 // Credits headings
 VAR GameDirection = "Game Direction"
 VAR TechnicalDirection = "Technical Direction"

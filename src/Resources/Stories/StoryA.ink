@@ -43,6 +43,11 @@ The whistle blows.
 * [(@Complete)] -> hub
 
 = luggage
+~ JournalSnippet("Lyrics", "J_A_Lyrics_1")
+~ JournalSnippet("Diary", "J_A_Diary_1")
+~ JournalSnippet("Story", "J_A_Case_1")
+~ JournalSnippet("Story", "J_A_Case_2")
+~ JournalSnippet("Story", "J_A_Case_3")
 My case is where I left it. Nobody has opened it. #SetPostcard() #SetImage(spy_Neutral) #SendMessage(Wolff^Someone at the station is asking about you.^Footprint)
 * [(@Complete)] -> hub
 

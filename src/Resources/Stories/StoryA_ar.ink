@@ -43,6 +43,11 @@ VAR _Route1T = 1
 * [(@Complete)] -> hub
 
 = luggage
+~ JournalSnippet("Lyrics", "J_A_Lyrics_1")
+~ JournalSnippet("Diary", "J_A_Diary_1")
+~ JournalSnippet("Story", "J_A_Case_1")
+~ JournalSnippet("Story", "J_A_Case_2")
+~ JournalSnippet("Story", "J_A_Case_3")
 حقيبتي حيث تركتها. لم يفتحها أحد. #SetPostcard() #SetImage(spy_Neutral) #SendMessage(فولف^شخص في المحطة يسأل عنك.^Footprint)
 * [(@Complete)] -> hub
 
