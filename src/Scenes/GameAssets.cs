@@ -81,7 +81,7 @@ namespace Scenes
 
         /// <summary>
         /// One language's data. Until a language has its own translation it plays the English
-        /// story files; Arabic and the Chinese, Japanese and Korean scripts have no italics.
+        /// story files; Arabic has no italics.
         /// </summary>
         private static LanguageData Language(Language language)
         {
@@ -91,8 +91,7 @@ namespace Scenes
             data.name = name;
             data.Language = language;
             data.ArabicSupport = language == Core.ScriptableObjects.Language.Arabic;
-            data.NoItalics = language is Core.ScriptableObjects.Language.Arabic or Core.ScriptableObjects.Language.ChineseSimp
-                or Core.ScriptableObjects.Language.ChineseTrad or Core.ScriptableObjects.Language.Japanese or Core.ScriptableObjects.Language.Korean;
+            data.NoItalics = data.ArabicSupport;
             data.InkFileA = SceneKit.StoryFile(files.A);
             data.InkFileB = SceneKit.StoryFile(files.B);
             data.InkConstFile = SceneKit.StoryFile(files.Const);
