@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Core.Arch;
 using Core.ScriptableObjects;
 using Core.ScriptableObjects.MusicStringMapping;
 using Core.ScriptableObjects.Tutorials;
@@ -45,8 +46,7 @@ namespace Scenes
                 SaveManager.SaveGameSlots[i].name = "SaveGame" + i;
             }
 
-            TutorialManager = ScriptableObject.CreateInstance<TutorialManager>();
-            TutorialManager.name = "Tutorials";
+            TutorialManager = Tutorials();
 
             MusicStingMapping = ScriptableObject.CreateInstance<MusicStingMapping>();
             MusicStingMapping.name = "Music Stings";
@@ -72,6 +72,61 @@ namespace Scenes
                 return dump;
             });
             Host.RegisterAsset(DefaultStyleSheetPath, () => StyleSheet("Default Style Sheet"));
+        }
+
+        /// <summary>
+        /// The tutorial container: one play-once prompt per step of the first journey, each
+        /// started by its On event and ended by its Off events. A scene's prompt (a TutorialScript)
+        /// names its instance.
+        /// </summary>
+        private static TutorialManager Tutorials()
+        {
+            var manager = ScriptableObject.CreateInstance<TutorialManager>();
+            manager.name = "Tutorials";
+            Tutorial(manager, "TapTappable", 0, GlobalEvent.TappableAvailable, GlobalEvent.SelectTappable);
+            Tutorial(manager, "PickStamp", 1, GlobalEvent.SelectStamp, GlobalEvent.ConfirmStamp, GlobalEvent.EndOfPostcard);
+            // Off on ChangeRoute, the click on a line, so the confirm prompt can start on SelectRoute.
+            Tutorial(manager, "PickRoute", 2, GlobalEvent.MapReady, GlobalEvent.ChangeRoute, GlobalEvent.SelectRoute);
+            Tutorial(manager, "ConfirmRoute", 3, GlobalEvent.SelectRoute, GlobalEvent.ConfirmRoute);
+            return manager;
+        }
+
+        private static void Tutorial(TutorialManager manager, string name, int order, GlobalEvent on, params GlobalEvent[] off)
+        {
+            var tutorial = ScriptableObject.CreateInstance<TutorialInstance>();
+            tutorial.name = name;
+            tutorial.Name = name;
+            tutorial.Order = order;
+            tutorial.SecondsBeforeShowing = 3;
+            tutorial.PlaysOnce = true;
+            tutorial.OnTriggerEvents.Add(on);
+            tutorial.OffTriggerEvents.AddRange(off);
+            manager.Tutorials.Add(tutorial);
+            AddToGroup(manager.OnEventTriggers, on, tutorial);
+            foreach (var globalEvent in off)
+            {
+                AddToGroup(manager.OffEventTriggers, globalEvent, tutorial);
+            }
+        }
+
+        /// <summary>One group per event, listing every tutorial the event moves.</summary>
+        private static void AddToGroup(List<TutorialEventGroup> groups, GlobalEvent globalEvent, TutorialInstance tutorial)
+        {
+            var group = groups.Find(g => g.GlobalEvent == globalEvent);
+            if (group == null)
+            {
+                groups.Add(new TutorialEventGroup(globalEvent, tutorial));
+            }
+            else
+            {
+                group.Tutorials.Add(tutorial, null);
+            }
+        }
+
+        /// <summary>The tutorial instance of that name, for a scene's prompt.</summary>
+        public static TutorialInstance Tutorial(string name)
+        {
+            return TutorialManager.Tutorials.Find(t => t.Name == name);
         }
 
         private static LanguageData Language(string name, Language language, bool arabicSupport, StoryFiles files)

@@ -50,6 +50,7 @@ namespace Scenes
                 Ui("PlayerTappables", location.PlayerImage.transform),
                 Ui("ForegroundTappables", location.ForegroundImage.transform),
             };
+            TutorialPrompt("TapPrompt", t, "TapTappable");
             location.Title = Text<InkTextMeshProUGUI>("LocationTitle", t);
 
             var scrollers = Ui("Scrollers", t).AddComponent<ScrollersController>();
@@ -209,6 +210,7 @@ namespace Scenes
             carousel.content = stamps.GetComponent<RectTransform>();
             controller.StampCarouselRect = carouselGo.GetComponent<RectTransform>();
             controller.stampCarousel = carousel;
+            TutorialPrompt("StampPrompt", p, "PickStamp");
             controller.stampScriptsByType = new StampScript[(int)StampTypes.Count];
             for (var i = 0; i < (int)StampTypes.Count; i++)
             {
@@ -305,6 +307,9 @@ namespace Scenes
             map.scrollScript = scroll;
             map.viewPortRect = scroll.viewport;
             Set(map, "_mapContent", content.transform);
+            // Beside the act map's lines: the prompt to pick a route and the one to confirm it.
+            TutorialPrompt("RoutePrompt", viewport.transform, "PickRoute");
+            TutorialPrompt("ConfirmPrompt", viewport.transform, "ConfirmRoute");
 
             var noteBox = Image("NoteBox", rollGo.transform, "NoteBox");
             map.NoteBoxTMP = Text<InkTextMeshProUGUI>("NoteText", noteBox.transform);

@@ -42,6 +42,8 @@ namespace UnityEngine
             _parameters[id] = value;
         }
 
+        public bool GetBool(string name) => _parameters.TryGetValue(StringToHash(name), out var value) && (bool)value;
+
         public void SetInteger(int id, int value)
         {
             _parameters[id] = value;

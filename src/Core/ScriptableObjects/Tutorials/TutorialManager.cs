@@ -156,10 +156,6 @@ namespace Core.ScriptableObjects.Tutorials
             {
                 BeginTutorial(nextTutorial);
             }
-            else
-            {
-                CurrentTutorial = null;
-            }
         }
 
         /// <summary>
