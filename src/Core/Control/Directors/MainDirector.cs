@@ -100,7 +100,10 @@ namespace Core.Control.Directors
             AnalyticsEvent.TutorialStart();
             SaveManager.ClearSave();
 
-            TutorialManager.SubscribeEvents();
+            if (!DataModel.Instance.disableTutorials)
+            {
+                TutorialManager.SubscribeEvents();
+            }
 
             //temporary stuff until we can make this saveable
             Postcard.CurrentPostcardIndex = -1;
