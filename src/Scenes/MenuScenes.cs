@@ -33,25 +33,31 @@ namespace Scenes
             var c = content.transform;
 
             Text<InkVarTextMeshProUGUI>("SettingsTitle", c).InkVariable = "Settings";
+            Label("Sound", c);
             var sfx = Slider("SFXVolume", c);
             sfx.onValueChanged.AddListener(_ => view.OnVolumeSFXChange());
+            Label("Music", c);
             var music = Slider("MusicVolume", c);
             music.onValueChanged.AddListener(_ => view.OnVolumeMusicChange());
+            Label("Tutorials", c);
             var tutorials = Toggle("TutorialsToggle", c);
             tutorials.onValueChanged.AddListener(view.OnTutorialsToggleChange);
             var vibrationRow = Ui("VibrationSetting", c);
             var vibration = Toggle("VibrationToggle", vibrationRow.transform);
             vibration.onValueChanged.AddListener(_ => view.OnVibrationToggle());
+            Label("Fullscreen", c);
             var fullScreen = Toggle("FullScreenToggle", c);
             fullScreen.isOn = true;
             fullScreen.onValueChanged.AddListener(_ => view.ToggleWindowed());
 
+            Label("Resolution", c);
             var dropdownGo = Ui("ResolutionDropdown", c);
             dropdownGo.AddComponent<Image>();
             var dropdown = dropdownGo.AddComponent<TMP_Dropdown>();
             dropdown.captionText = Text("Label", dropdownGo.transform);
             var dropdownScroll = Ui("Template", dropdownGo.transform).AddComponent<ScrollRect>();
 
+            Label("Language", c);
             var language = Button("LanguageButton", c, view.RequestOpenLanguageMenu);
             var achievements = Button("AchievementsButton", c, view.OnAchievements);
             var close = Button("CloseSettings", background.transform, view.OnCloseButtonPressed);
@@ -143,6 +149,12 @@ namespace Scenes
             var script = go.AddComponent<LanguageButtonScript>();
             script.Language = language;
             return script;
+        }
+
+        /// <summary>A control's label: the const story's text of that ink variable.</summary>
+        private static void Label(string inkVariable, Transform parent)
+        {
+            Text<InkVarTextMeshProUGUI>(inkVariable + "Label", parent).InkVariable = inkVariable;
         }
 
         private static Slider Slider(string name, Transform parent)
