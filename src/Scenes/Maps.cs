@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Core.Arch.Enums;
 using Core.Objects.Classes;
 using UnityEngine;
@@ -39,6 +40,11 @@ namespace Scenes
             var map = ScriptableObject.CreateInstance<Map>();
             map.name = name;
             map.Locations = new List<Location>(locations);
+            // The first location of each act opens with the act's title card.
+            foreach (var act in map.Locations.GroupBy(location => location.ActNumber))
+            {
+                act.First().TriggerAct = true;
+            }
             return map;
         }
 

@@ -97,7 +97,7 @@ namespace Game.Tests
             Assert.True(WaitFor("StoryA", 2));
             Host.Click("StoryA");
             Assert.True(WaitFor("\"Chiasso\"", 20));
-            Host.Wait(10);
+            Host.Wait(15);
             Host.Click("PauseButton");
             Assert.True(WaitFor("SaveAndQuitButton", 5));
             Host.Click("SaveAndQuitButton");

@@ -30,6 +30,8 @@ namespace Game.Tests
             // As in a new process: the message canvas's "loading started" flag outlives the canvas
             // that the reset destroys, and would drop every message of the next session.
             typeof(MessagePresenter).GetField("_startedInstantiation", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            // Likewise an act title card still loading when the last session ended.
+            typeof(ActTitleController).GetProperty("Open").SetValue(null, false);
             GameScenes.Register();
             Host.LoadFirstScene(GameScenes.MainScene);
         }

@@ -46,6 +46,10 @@ VAR 3Bellinzona = "Bellinzona"
 VAR B1Rivera = "Rivera"
 VAR B2MonteCeneri = "Monte Ceneri"
 
+// Act title cards: ActTitle<Story><Act>
+VAR ActTitleA1 = "Act One: The Border"
+VAR ActTitleB1 = "Act One: The Pass"
+
 // Achievement stamps: <Name>Stamp and Desc<Name>Stamp (OnboardingComplete uses Onboarding2)
 VAR Onboarding2 = "First Steps"
 VAR DescOnboarding2 = "You left Chiasso."

@@ -46,6 +46,10 @@ VAR 3Bellinzona = "بيلينزونا"
 VAR B1Rivera = "ريفيرا"
 VAR B2MonteCeneri = "مونتي تشينيري"
 
+// Act title cards: ActTitle<Story><Act>
+VAR ActTitleA1 = "الفصل الأول: الحدود"
+VAR ActTitleB1 = "الفصل الأول: الممر"
+
 // Achievement stamps: <Name>Stamp and Desc<Name>Stamp (OnboardingComplete uses Onboarding2)
 VAR Onboarding2 = "الخطوات الأولى"
 VAR DescOnboarding2 = "غادرتَ كياسو."

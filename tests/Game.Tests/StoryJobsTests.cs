@@ -1,0 +1,36 @@
+using UnityEngine;
+using Xunit;
+using static Game.Tests.GameSession;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// What the story content sets going: the act title card, ink audio and music stings, the
+    /// story opening the map, and capture by the spycatcher after a risky route.
+    /// </summary>
+    public class StoryJobsTests
+    {
+        private const string ControlsShown = "MapButton: [Image MapButton] [Button]";
+
+        public StoryJobsTests()
+        {
+            Boot();
+        }
+
+        [Fact]
+        public void TheFirstLocationOfAnActShowsItsTitleCardAndHandsBack()
+        {
+            ToMenu();
+            Host.Click("MenuItem_PostCards");
+            Host.Click("MenuItem_PostCards");
+            Assert.True(WaitFor("StoryA", 2));
+            Host.Click("StoryA");
+
+            Assert.True(WaitFor("ActTitle: \"Act One: The Border\"", 30));
+            Assert.True(WaitFor(ControlsShown, 20));
+            Assert.False(Shows("ActTitleCanvas"));
+            Walk("Wolff(Clone)");
+            Assert.True(Shows("A man in a grey coat watches the platform."));
+        }
+    }
+}
