@@ -32,5 +32,16 @@ namespace Game.Tests
             Walk("Wolff(Clone)");
             Assert.True(Shows("A man in a grey coat watches the platform."));
         }
+
+        [Fact]
+        public void TheStoryOpensTheMapByItselfAndItsRouteCanBeTaken()
+        {
+            StartStory("StoryB", "Rivera");
+            Walk("Fischer(Clone)", "Stamp_Honorable/StampImage", "ContinueButton");
+
+            Assert.True(Shows("ActMapB1(Clone)/Line_RiveraMonteCeneri"));
+            Walk("Line_RiveraMonteCeneri", "Line_RiveraMonteCeneri/ConfirmCircle");
+            Assert.True(WaitFor("LocationTitle: \"Monte Ceneri\"", 30));
+        }
     }
 }

@@ -33,7 +33,12 @@ She asks if I know the mountain roads.
 She draws me a map on the back of a ticket. #UnlockStamp(MeetFischer)
 ~ JournalSnippet("Story", "J_B_1")
 I fold the ticket into my boot.
-* [(@Complete)] -> hub
+* [(@Complete)] -> ticket
+
+// The ticket's map: the story opens the map by itself.
+= ticket
+#OpenMap()
+-> hub
 
 = fischer_lie
 She names three flowers I have never heard of. #UnlockStamp(MeetFischer)
