@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Core.ScriptableObjects;
 using Core.ScriptableObjects.MusicStringMapping;
 using Core.ScriptableObjects.Tutorials;
@@ -50,10 +51,20 @@ namespace Scenes
 
             MusicStingMapping = ScriptableObject.CreateInstance<MusicStingMapping>();
             MusicStingMapping.name = "Music Stings";
-            MusicStingMapping.MusicStings = new List<MusicSting>();
+            // A sting on the stamps of Fischer's postcard at Rivera (ChoiceName is the choice's stitch).
+            MusicStingMapping.MusicStings = new List<MusicSting>
+            {
+                new MusicSting { LocationName = "Rivera", ChoiceName = "fischer", AudioClip = Placeholders.Clip("sting_fischer", 4) }
+            };
 
             MapA = Maps.BuildMapA();
             MapB = Maps.BuildMapB();
+            // The foley loop and the music each location names.
+            foreach (var location in MapA.Locations.Concat(MapB.Locations))
+            {
+                Host.RegisterAsset(location.FoleyClipName, () => Placeholders.Clip(location.FoleyClipName, 30));
+                Host.RegisterAsset(location.MusicClipName, () => Placeholders.Clip(location.MusicClipName, 90));
+            }
 
             var english = Language("English", Core.ScriptableObjects.Language.English, false, StoryFiles.English);
             var arabic = Language("Arabic", Core.ScriptableObjects.Language.Arabic, true, StoryFiles.Arabic);

@@ -34,6 +34,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InkAudioPlaysOnceOrLoopingAndAStampPlaysItsSting()
+        {
+            StartStory("StoryB", "Rivera");
+            Host.Click("Dog(Clone)");
+            Host.Wait(0.5f);
+            Assert.True(Shows("[Audio dog_bark]"));
+            Host.Wait(2);
+            Assert.False(Shows("[Audio dog_bark]"));
+
+            Walk("ContinueButton", "Fischer(Clone)");
+            Host.Click("Stamp_Honorable/StampImage");
+            Host.Wait(0.5f);
+            Assert.True(Shows("[Audio sting_fischer]"));
+
+            Host.Wait(4);
+            Walk("ContinueButton", "Line_RiveraMonteCeneri", "Line_RiveraMonteCeneri/ConfirmCircle");
+            Assert.True(WaitFor("NewspaperButton", 30));
+            Host.Wait(3);
+            Walk("NewspaperButton");
+            Assert.True(WaitFor(ControlsShown, 20));
+            Walk("Shepherd(Clone)");
+            Host.Wait(10);
+            Assert.True(Shows("[Audio fire_crackle loop]"));
+        }
+
+        [Fact]
         public void TheStoryOpensTheMapByItselfAndItsRouteCanBeTaken()
         {
             StartStory("StoryB", "Rivera");

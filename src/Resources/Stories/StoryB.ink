@@ -47,7 +47,7 @@ I leave before she names a fourth.
 * [(@Complete)] -> hub
 
 = dog
-A thin dog follows me along the platform. #SetPostcard() #SetImage(dog) #UnlockStamp(PetTheDog)
+A thin dog follows me along the platform. #SetPostcard() #SetImage(dog) #UnlockStamp(PetTheDog) #PlayAudio(dog_bark)
 * [(@Complete)] -> hub
 
 === MonteCeneri ===
@@ -62,7 +62,7 @@ Travellers are told to wait for the morning train.
 * [(@Shepherd)] -> shepherd
 
 = shepherd
-A shepherd shares his fire with me. #SetPostcard() #SetImage(shepherd)
+A shepherd shares his fire with me. #SetPostcard() #SetImage(shepherd) #PlayAudio(fire_crackle, loop)
 * [(@Charismatic) I tell him stories of the city.] -> shepherd_end
 * [(@Aloof) I sleep with my back to him.] -> shepherd_end
 

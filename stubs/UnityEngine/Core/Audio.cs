@@ -29,5 +29,8 @@ namespace UnityEngine
         {
             _playing = false;
         }
+
+        // The speakers' stand-in: a playing clip is listed on its object's line of the screen.
+        protected internal override string Describe() => isPlaying ? "[Audio " + clip.name + (loop ? " loop]" : "]") : null;
     }
 }
