@@ -30,7 +30,7 @@ namespace Scenes
             return Map("MapB",
                 Location("Rivera", "B1Rivera", GameStoryType.B, 1,
                     new[] { Tappable("Fischer"), Tappable("Dog") },
-                    Route("RiveraMonteCeneri")),
+                    Route("RiveraMonteCeneri"), Route("RiveraSmugglers")),
                 Location("MonteCeneri", "B2MonteCeneri", GameStoryType.B, 1,
                     new[] { Tappable("Shepherd") }));
         }

@@ -15,6 +15,7 @@ namespace Ink
         Call,
         Assign,
         Divert,
+        Branch,
         Choices,
         End
     }
@@ -90,6 +91,7 @@ namespace Ink
         private static readonly Regex ReturnStmt = new Regex(@"^~\s*return\s+(.+)$");
         private static readonly Regex ChoiceLine = new Regex(@"^([*+])\s*\[([^\[\]]*)\]\s*->\s*(" + Id + @"(\." + Id + @")?)\s*$");
         private static readonly Regex DivertLine = new Regex(@"^->\s*(" + Id + @"(\." + Id + @")?)\s*$");
+        private static readonly Regex BranchLine = new Regex(@"^\{\s*(" + Id + @")\s*\((.*)\)\s*:\s*->\s*(" + Id + @"(\." + Id + @")?)\s*\}$");
 
         public static InkProgram Parse(string source)
         {
@@ -279,6 +281,14 @@ namespace Ink
                     throw Error(line, "gathers are not supported");
                 }
 
+                // "{ Ext(args): -> target }": diverts when the external function returns true.
+                if ((m = BranchLine.Match(text)).Success)
+                {
+                    var args = SplitArgs(m.Groups[2].Value, line).Select(a => ParseLiteral(a, line)).ToArray();
+                    Add(new InkStatement { Kind = InkStatementKind.Branch, Name = m.Groups[1].Value, Args = args, Target = m.Groups[3].Value }, line);
+                    continue;
+                }
+
                 var hash = text.IndexOf('#');
                 var body = (hash < 0 ? text : text.Substring(0, hash)).Trim();
                 var tags = hash < 0 ? new List<string>() : text.Substring(hash + 1).Split('#').Select(t => t.Trim()).Where(t => t.Length > 0).ToList();
@@ -297,7 +307,7 @@ namespace Ink
 
             foreach (var statement in program.Statements)
             {
-                if (statement.Kind == InkStatementKind.Divert)
+                if (statement.Kind == InkStatementKind.Divert || statement.Kind == InkStatementKind.Branch)
                 {
                     statement.TargetIndex = ResolveOrThrow(program, statement.Target, statement.Container, statement.Line);
                 }
@@ -307,7 +317,7 @@ namespace Ink
                     choice.TargetIndex = ResolveOrThrow(program, choice.Target, statement.Container, choice.Line);
                 }
 
-                if (statement.Kind == InkStatementKind.Call && (!program.Externals.TryGetValue(statement.Name, out var arity) || arity != statement.Args.Length))
+                if ((statement.Kind == InkStatementKind.Call || statement.Kind == InkStatementKind.Branch) && (!program.Externals.TryGetValue(statement.Name, out var arity) || arity != statement.Args.Length))
                 {
                     throw Error(statement.Line, $"'{statement.Name}' is not declared EXTERNAL with {statement.Args.Length} argument(s)");
                 }

@@ -16,7 +16,7 @@ namespace Ink.Runtime
         internal string Text = "";
         internal List<string> Tags = new List<string>();
         internal List<Choice> Choices = new List<Choice>();
-        private readonly Dictionary<string, Action<object[]>> _externals = new Dictionary<string, Action<object[]>>();
+        private readonly Dictionary<string, Func<object[], object>> _externals = new Dictionary<string, Func<object[], object>>();
 
         public Story(string source)
         {
@@ -109,19 +109,27 @@ namespace Ink.Runtime
             Tags = new List<string>();
         }
 
-        public void BindExternalFunction(string funcName, Action func)
+        public void BindExternalFunction(string funcName, Func<object> func)
         {
             _externals[funcName] = args => func();
         }
 
         public void BindExternalFunction<T1, T2>(string funcName, Action<T1, T2> func)
         {
-            _externals[funcName] = args => func((T1)args[0], (T2)args[1]);
+            _externals[funcName] = args =>
+            {
+                func((T1)args[0], (T2)args[1]);
+                return null;
+            };
         }
 
         public void BindExternalFunction<T1, T2, T3>(string funcName, Action<T1, T2, T3> func)
         {
-            _externals[funcName] = args => func((T1)args[0], (T2)args[1], (T3)args[2]);
+            _externals[funcName] = args =>
+            {
+                func((T1)args[0], (T2)args[1], (T3)args[2]);
+                return null;
+            };
         }
 
         // The value of a one-line ink function; the story's position and output stay as they were.
@@ -142,8 +150,8 @@ namespace Ink.Runtime
             }).ToList();
         }
 
-        // Follows diverts and runs assignments up to the next content, so that canContinue is
-        // already false when a choice set or the end comes next.
+        // Follows diverts (conditional ones too) and runs assignments up to the next content, so
+        // that canContinue is already false when a choice set or the end comes next.
         private void LookAhead()
         {
             while (true)
@@ -157,6 +165,9 @@ namespace Ink.Runtime
                     case InkStatementKind.Assign:
                         Globals[statement.Name] = statement.Value;
                         Pointer++;
+                        continue;
+                    case InkStatementKind.Branch:
+                        Pointer = _externals[statement.Name](statement.Args) is true ? statement.TargetIndex : Pointer + 1;
                         continue;
                     case InkStatementKind.Choices:
                         SetChoices(statement.Choices.Where(c => c.Sticky || !OnceOnlyTaken.Contains(c.Path)));

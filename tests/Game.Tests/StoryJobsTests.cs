@@ -1,3 +1,5 @@
+using Core.Arch.Enums;
+using Core.Arch.Models;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
@@ -68,6 +70,35 @@ namespace Game.Tests
             Assert.True(Shows("ActMapB1(Clone)/Line_RiveraMonteCeneri"));
             Walk("Line_RiveraMonteCeneri", "Line_RiveraMonteCeneri/ConfirmCircle");
             Assert.True(WaitFor("LocationTitle: \"Monte Ceneri\"", 30));
+        }
+
+        [Fact]
+        public void ARiskyRouteEndsInCaptureThatResetsThePoliceAndGoesOn()
+        {
+            StartStory("StoryB", "Rivera");
+            TakeRoute("Line_RiveraSmugglers");
+
+            Assert.True(WaitFor("The spycatcher's men stop the lorry below the pass.", 90));
+            Assert.Equal(4, DataModel.Instance.policeDistance);
+            Walk("ContinueButton");
+            Assert.True(WaitFor("LocationTitle: \"Monte Ceneri\"", 30));
+            Assert.True(WaitFor("NewspaperButton", 30));
+        }
+
+        [Fact]
+        public void TheStoryAsksWhetherTheSpycatcherCaughtYouAndBranchesOnTheAnswer()
+        {
+            DataModel.Instance.InitialiseStory(GameStoryType.B);
+            var story = DataModel.Instance.InkStory;
+
+            story.ChoosePathString("MonteCeneri.smugglers");
+            story.Continue();
+            Assert.Contains("SetLocation(MonteCeneri)", story.currentTags);
+
+            DataModel.Instance.policeDistance = 0;
+            story.ChoosePathString("MonteCeneri.smugglers");
+            story.Continue();
+            Assert.Contains("ResetCluesMisdirectionsAfterCapture", story.currentTags);
         }
     }
 }

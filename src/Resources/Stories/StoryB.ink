@@ -6,6 +6,8 @@ EXTERNAL HasSpycatcherCaughtYou()
 // Risk and threat of the n-th route offered at the current location (read by the map).
 VAR _Route1R = 1
 VAR _Route1T = 0
+VAR _Route2R = 8
+VAR _Route2T = 4
 
 -> Rivera.intro
 
@@ -22,6 +24,7 @@ VAR _Route1T = 0
 * [(@Fischer)] -> fischer
 * [(@Dog)] -> dog
 + [(@MonteCeneri) Climb the old mule track to the pass.] -> MonteCeneri.intro
++ [(@Smugglers) Ride over the pass on the smugglers' lorry.] -> MonteCeneri.smugglers
 
 = fischer
 A woman called Fischer mends a bicycle tyre by the station. #SetPostcard() #SetImage(fischer)
@@ -60,6 +63,16 @@ Travellers are told to wait for the morning train.
 = hub
 #SetLocationTappables()
 * [(@Shepherd)] -> shepherd
+
+// The risky route: caught when the field reports have run the police distance down.
+= smugglers
+{ HasSpycatcherCaughtYou(): -> captured }
+-> intro
+
+= captured
+The spycatcher's men stop the lorry below the pass. #SetPostcard() #SetImage(spycatcher) #ResetCluesMisdirectionsAfterCapture
+They find nothing on me, and let me walk on at dawn.
+* [(@Complete)] -> intro
 
 = shepherd
 A shepherd shares his fire with me. #SetPostcard() #SetImage(shepherd) #PlayAudio(fire_crackle, loop)

@@ -309,10 +309,9 @@ namespace Core.Arch.Models
                 RequestJournalSnippetWithImage(category, imageSrc, snippet);
             });
 
-            // The Ink function receives no value. The caught check's result is discarded.
             _inkStory.BindExternalFunction("HasSpycatcherCaughtYou", () =>
             {
-                HavePoliceCaughtYou();
+                return HavePoliceCaughtYou();
             });
         }
 
