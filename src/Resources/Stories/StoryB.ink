@@ -6,6 +6,8 @@ EXTERNAL HasSpycatcherCaughtYou()
 // Risk and threat of the n-th route offered at the current location (read by the map).
 VAR _Route1R = 1
 VAR _Route1T = 0
+VAR _Route2R = 8
+VAR _Route2T = 4
 
 -> Rivera.intro
 
@@ -22,6 +24,7 @@ VAR _Route1T = 0
 * [(@Fischer)] -> fischer
 * [(@Dog)] -> dog
 + [(@MonteCeneri) Climb the old mule track to the pass.] -> MonteCeneri.intro
++ [(@Smugglers) Ride over the pass on the smugglers' lorry.] -> MonteCeneri.smugglers
 
 = fischer
 A woman called Fischer mends a bicycle tyre by the station. #SetPostcard() #SetImage(fischer)
@@ -33,7 +36,12 @@ She asks if I know the mountain roads.
 She draws me a map on the back of a ticket. #UnlockStamp(MeetFischer)
 ~ JournalSnippet("Story", "J_B_1")
 I fold the ticket into my boot.
-* [(@Complete)] -> hub
+* [(@Complete)] -> ticket
+
+// The ticket's map: the story opens the map by itself.
+= ticket
+#OpenMap()
+-> hub
 
 = fischer_lie
 She names three flowers I have never heard of. #UnlockStamp(MeetFischer)
@@ -42,7 +50,7 @@ I leave before she names a fourth.
 * [(@Complete)] -> hub
 
 = dog
-A thin dog follows me along the platform. #SetPostcard() #SetImage(dog) #UnlockStamp(PetTheDog)
+A thin dog follows me along the platform. #SetPostcard() #SetImage(dog) #UnlockStamp(PetTheDog) #PlayAudio(dog_bark)
 * [(@Complete)] -> hub
 
 === MonteCeneri ===
@@ -56,8 +64,18 @@ Travellers are told to wait for the morning train.
 #SetLocationTappables()
 * [(@Shepherd)] -> shepherd
 
+// The risky route: caught when the field reports have run the police distance down.
+= smugglers
+{ HasSpycatcherCaughtYou(): -> captured }
+-> intro
+
+= captured
+The spycatcher's men stop the lorry below the pass. #SetPostcard() #SetImage(spycatcher) #ResetCluesMisdirectionsAfterCapture
+They find nothing on me, and let me walk on at dawn.
+* [(@Complete)] -> intro
+
 = shepherd
-A shepherd shares his fire with me. #SetPostcard() #SetImage(shepherd)
+A shepherd shares his fire with me. #SetPostcard() #SetImage(shepherd) #PlayAudio(fire_crackle, loop)
 * [(@Charismatic) I tell him stories of the city.] -> shepherd_end
 * [(@Aloof) I sleep with my back to him.] -> shepherd_end
 
