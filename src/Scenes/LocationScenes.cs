@@ -259,10 +259,7 @@ namespace Scenes
             Set(navigation, "postcardScrollRect", scroll);
             Set(navigation, "content", scroll.content);
             // PostcardNavigation alone moves the selection here.
-            foreach (var selectable in canvas.GetComponentsInChildren<Selectable>(true))
-            {
-                selectable.navigation = new Navigation { mode = Navigation.Mode.None };
-            }
+            NoNavigation(canvas);
         }
 
         private static StampScript Stamp(string type, Transform parent, bool odd)
@@ -531,7 +528,7 @@ namespace Scenes
             // Mouse only, as the page navigation links just Resume and Save & Quit.
             var debug = Button("DebugButton", panel.transform, pause.OpenDebugMenu, "Debug");
             debug.transform.localPosition = new Vector3(0, -180);
-            debug.navigation = new Navigation { mode = Navigation.Mode.None };
+            NoNavigation(debug.gameObject);
             Set(pause, "_centrePosition", Ui("CentrePosition", t).GetComponent<RectTransform>());
             Set(pause, "_resumePinkSquare", Image("ResumePinkSquare", resume.transform));
             Set(pause, "_saveAndQuitPinkSquare", Image("SaveAndQuitPinkSquare", saveAndQuit.transform));

@@ -152,10 +152,7 @@ namespace Scenes
             Button("AlignRight", panel.transform, debug.AlignRight, ">");
             Button("CloseDebug", panel.transform, debug.Close, "X");
             // Mouse only: the gamepad's navigation never lands on the hidden menu.
-            foreach (var selectable in panel.GetComponentsInChildren<Selectable>(true))
-            {
-                selectable.navigation = new Navigation { mode = Navigation.Mode.None };
-            }
+            NoNavigation(panel);
             return menu;
         }
     }
