@@ -244,7 +244,7 @@ namespace Core.ScriptableObjects.Tutorials
             foreach (var tutorialEventGroup in OffEventTriggers)
             {
                 var instanceAndScript = tutorialEventGroup.FindAndReturnInstance(script.Tutorial);
-                if (instanceAndScript != null)
+                if (instanceAndScript != null && CurrentTutorial == script.Tutorial)
                 {
                     RequestTutorialOff(tutorialEventGroup, true);
                 }
@@ -326,9 +326,9 @@ namespace Core.ScriptableObjects.Tutorials
                 return false;
             }
 
-            if (value.TimesPlayed < comparison.TimesPlayed)
+            if (value.TimesPlayed != comparison.TimesPlayed)
             {
-                return true;
+                return value.TimesPlayed < comparison.TimesPlayed;
             }
 
             if (value.Order < comparison.Order)

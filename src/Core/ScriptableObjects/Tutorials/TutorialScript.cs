@@ -58,20 +58,23 @@ namespace Core.ScriptableObjects.Tutorials
                 EndAnimation();
             }
 
-            // A coroutine is only started if the previous countdown had already finished, so a
-            // still-running one simply picks up the refreshed value.
+            // A coroutine is only started if the previous countdown had already reached 0, so a
+            // still-running one simply picks up the refreshed value; one still in its last wait
+            // is stopped first.
             var hasExpired = Tutorial.Timer <= 0;
             
             Tutorial.Timer = Tutorial.SecondsBeforeShowing;
             
             if (hasExpired && gameObject.activeInHierarchy)
             {
+                StopAllCoroutines();
                 StartCoroutine(RunTimer());
             }
         }
 
         public void KillTimer()
         {
+            StopAllCoroutines();
             Tutorial.Timer = 0;
             if (Tutorial.State <= TutorialState.Backlog)
             {
