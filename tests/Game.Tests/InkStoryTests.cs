@@ -5,6 +5,7 @@ using Core.Arch.Models;
 using Core.Arch.Utilities;
 using Core.Control.Directors;
 using Core.ScriptableObjects;
+using Ink.Runtime;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
@@ -57,6 +58,16 @@ namespace Game.Tests
             MainDirector.Instance.SaveManager.LoadGame();
 
             Assert.True(WaitFor(newspaper, 30));
+        }
+
+        [Fact]
+        public void ContinuingAStoryThatHasEndedGivesTheErrorLine()
+        {
+            var data = DataModel.Instance;
+            data.SetStoryFromSaveFile(new Story("The end."));
+            data.InkContinue();
+
+            Assert.Equal("Ink Continue Error - Please Report", data.InkContinue());
         }
 
         [Fact]

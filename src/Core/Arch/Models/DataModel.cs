@@ -366,9 +366,7 @@ namespace Core.Arch.Models
                 return line;
             }
 
-            // This assumes at least one current choice. When the story can neither continue nor
-            // choose, indexing [0] throws.
-            Debug.LogError("Ink cannot Continue. Please check logic. The first choice found was " + InkStory.currentChoices[0].text);
+            Debug.LogError("Ink cannot Continue. Please check logic. The first choice found was " + InkStory.currentChoices.FirstOrDefault()?.text);
             
             return "Ink Continue Error - Please Report";
         }
