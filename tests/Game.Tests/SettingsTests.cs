@@ -1,3 +1,6 @@
+using Core.Arch.Models;
+using Core.Extensions.TMProExtensions;
+using Core.ScriptableObjects;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
@@ -86,6 +89,21 @@ namespace Game.Tests
             Assert.True(Shows("SettingsTitle: \"ﺕﺍﺩﺍﺪﻋﻹﺍ\""));
             Assert.True(Shows("MenuText1: \"ﺕﺍﺩﺍﺪﻋﻹﺍ\""));
             Assert.False(Shows("\"Settings\""));
+        }
+
+        [Fact]
+        public void ATextDestroyedBeforeALanguageChangeIsNoLongerCalled()
+        {
+            var text = new GameObject("Gone").AddComponent<InkTextMeshProUGUI>();
+            text.SetInkText("Settings");
+            Object.Destroy(text.gameObject);
+            Host.Frame();
+            // What the text would show if the change still reached it.
+            text._text = "Called";
+
+            DataModel.Instance.SetCurrentLanguageFromMenu(Language.Arabic);
+
+            Assert.Equal("Settings", text.text);
         }
 
         [Fact]

@@ -41,8 +41,17 @@ namespace Core.Extensions.TMProExtensions {
 
 		protected override void OnEnable() {
 			base.OnEnable();
-			// Only adds a listener, so each enable while playing adds it once more.
-			if (Application.isPlaying) { Singleton<DataModel>.Instance.OnLanguageChange.AddListener(UpdateInkText); }
+			// Removed first so a re-enable does not add it twice; it stays while disabled, so a
+			// hidden text still follows a language change, and goes at OnDestroy.
+			if (Application.isPlaying) {
+				Singleton<DataModel>.Instance.OnLanguageChange.RemoveListener(UpdateInkText);
+				Singleton<DataModel>.Instance.OnLanguageChange.AddListener(UpdateInkText);
+			}
+		}
+
+		protected override void OnDestroy() {
+			base.OnDestroy();
+			if (Application.isPlaying) { Singleton<DataModel>.Instance.OnLanguageChange.RemoveListener(UpdateInkText); }
 		}
 
 		protected override void Awake() {

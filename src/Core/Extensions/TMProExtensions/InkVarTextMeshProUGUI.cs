@@ -20,8 +20,18 @@ namespace Core.Extensions.TMProExtensions {
 
 		protected override void OnEnable() {
 			base.OnEnable();
-			// Only adds a listener, so each enable while playing adds it once more.
-			if (Application.isPlaying) { Singleton<DataModel>.Instance.OnLanguageChange.AddListener(UpdateInkVarText); }
+			// Removed first so a re-enable does not add it twice; it stays while disabled, so a
+			// hidden text still follows a language change, and goes at OnDestroy.
+			if (Application.isPlaying) {
+				Singleton<DataModel>.Instance.OnLanguageChange.RemoveListener(UpdateInkVarText);
+				Singleton<DataModel>.Instance.OnLanguageChange.AddListener(UpdateInkVarText);
+			}
+		}
+
+		protected override void OnDestroy() {
+			base.OnDestroy();
+			DataModel.VariableChanged -= UpdateInkVarTextFromDataModel;
+			if (Application.isPlaying) { Singleton<DataModel>.Instance.OnLanguageChange.RemoveListener(UpdateInkVarText); }
 		}
 
 		protected override void Awake() {
