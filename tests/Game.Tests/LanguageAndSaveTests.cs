@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Core.Arch.Enums;
+using Core.Control.Directors;
 using Core.ScriptableObjects;
 using UnityEngine;
 using Xunit;
@@ -66,6 +68,20 @@ namespace Game.Tests
             Assert.True(WaitFor("LocationTitle: \"Chiasso\"", 30));
             Assert.True(WaitFor("Wolff(Clone)", 30));
             Assert.False(Shows("KnollingCanvas"));
+        }
+
+        [Fact]
+        public void DeletingASaveChosenFromTheLocalCopyLeavesNoSave()
+        {
+            Boot();
+            StartStory("StoryA", "Chiasso");
+            var saves = MainDirector.Instance.SaveManager;
+            saves.GetLocalSave();
+            saves.ChooseSaveGame(true);
+
+            saves.ClearSave();
+
+            Assert.False(saves.IsThereASaveGame(GameStoryType.A));
         }
     }
 }

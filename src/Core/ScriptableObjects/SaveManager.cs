@@ -273,9 +273,9 @@ namespace Core.ScriptableObjects
 		}
 
         /// <summary>
-        /// Writes the game JSON and Ink JSON uncompressed under the version 2 keys. It also stores
-        /// gzip+base64 copies under two fixed keys so that LoadFromPlayerPrefs can act as if those
-        /// were cloud variables.
+        /// Writes the game JSON and Ink JSON as gzip+base64 under the version 2 keys, the Ink under
+        /// story A's. It also stores gzip+base64 copies under two fixed keys so that
+        /// LoadFromPlayerPrefs can act as if those were cloud variables.
         /// </summary>
         [InfoBox("Saves json to playerprefs only", InfoMessageType.Warning)]
 		[Button("Save to playerprefs")]
@@ -293,8 +293,8 @@ namespace Core.ScriptableObjects
 
             fsData serializedData;
             _serializer.TrySerialize(typeof(SaveGame), this.tempSavePrefsOnly, out serializedData).AssertSuccessWithoutWarnings();
-            SetPlayerPref (SaveManager.KeySaveGameDataV2 + _teamPlayerId, fsJsonPrinter.CompressedJson (serializedData));
-            SetPlayerPref (SaveManager.KeySaveInkDataV2 + _teamPlayerId, tempSavePrefsOnly.InkJson);
+            SetPlayerPref (SaveManager.KeySaveGameDataV2 + _teamPlayerId, Convert.ToBase64String (fsJsonPrinter.CompressedJson (serializedData).Compress ()));
+            SetPlayerPref (SaveManager.KeySaveInkDataV2 + _teamPlayerId + GameStoryType.A, Convert.ToBase64String (tempSavePrefsOnly.InkJson.Compress ()));
 
             // The fixed keys carry no player id, so they are shared by every user on this machine.
             SetPlayerPref ("OTA_Game_Gzip", Convert.ToBase64String (fsJsonPrinter.CompressedJson(serializedData).Compress ()));
@@ -302,9 +302,9 @@ namespace Core.ScriptableObjects
 		}
 		
 		/// <summary>
-		/// Decompresses the two fixed-key copies and stores the resulting plain JSON under the
-		/// version 2 keys, then runs the normal load. If a fixed key is missing, GetString returns
-		/// an empty string and decoding yields an empty array.
+		/// Decompresses the two fixed-key copies and stores the resulting JSON as gzip+base64 under
+		/// the version 2 keys, the Ink under story A's, then runs the normal load. If a fixed key
+		/// is missing, GetString returns an empty string and decoding yields an empty array.
 		/// </summary>
 		[Button("Load from playerprefs")]
 		public void LoadFromPlayerPrefs()
@@ -313,8 +313,8 @@ namespace Core.ScriptableObjects
             byte[] dataGame = Convert.FromBase64String(PlayerPrefs.GetString ("OTA_Game_Gzip"));
             byte[] dataInk = Convert.FromBase64String(PlayerPrefs.GetString ("OTA_Ink_Gzip"));
           
-            SetPlayerPref (SaveManager.KeySaveGameDataV2 + _teamPlayerId, dataGame.DecompressToString ());
-            SetPlayerPref (SaveManager.KeySaveInkDataV2 + _teamPlayerId, dataInk.DecompressToString ());
+            SetPlayerPref (SaveManager.KeySaveGameDataV2 + _teamPlayerId, ConvertJsonToGzipBase64 (dataGame.DecompressToString ()));
+            SetPlayerPref (SaveManager.KeySaveInkDataV2 + _teamPlayerId + GameStoryType.A, ConvertJsonToGzipBase64 (dataInk.DecompressToString ()));
 
             LoadGame();
 		}
@@ -575,12 +575,22 @@ namespace Core.ScriptableObjects
             saveGame.DataModelDataC = new Dictionary<SaveReferenceType, string>();
             saveGame.DataModelDataD = new Dictionary<SaveReferenceType, string>();
 
-            // Deletes the version 2 game key and the four per-variant Ink keys for the current
-            // player id only. Saves under other ids, the fixed test keys and the version 1 keys
+            // Deletes the version 2 game key, the four per-variant Ink keys and the version 1 keys
+            // for the current player id only. Saves under other ids and the fixed test keys
             // remain.
             if(PlayerPrefs.HasKey(KeySaveGameDataV2 + _teamPlayerId))
             {
                 PlayerPrefs.DeleteKey(KeySaveGameDataV2 + _teamPlayerId);
+            }
+
+            if(PlayerPrefs.HasKey(_keySaveGameDataV1 + _teamPlayerId))
+            {
+                PlayerPrefs.DeleteKey(_keySaveGameDataV1 + _teamPlayerId);
+            }
+
+            if(PlayerPrefs.HasKey(_keySaveInkDataV1 + _teamPlayerId))
+            {
+                PlayerPrefs.DeleteKey(_keySaveInkDataV1 + _teamPlayerId);
             }
 
             if(PlayerPrefs.HasKey(KeySaveInkDataV2 + _teamPlayerId + GameStoryType.A))
