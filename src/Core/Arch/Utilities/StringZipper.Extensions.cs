@@ -10,7 +10,7 @@ namespace Core.Arch.Utilities
     {
         public static byte[] Compress([CanBeNull] this string stringToCompress, Encoding encoding)
         {
-            byte[] bytes = encoding.GetBytes(stringToCompress);
+            byte[] bytes = encoding.GetBytes(stringToCompress ?? "");
             using MemoryStream ms = new MemoryStream();
             using GZipStream gz = new GZipStream(ms, CompressionMode.Compress);
             gz.Write(bytes, 0, bytes.Length);
