@@ -1,6 +1,7 @@
 using Core.Objects.Classes;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -42,6 +43,19 @@ namespace Game.Tests
 
             Assert.Same(location.Routes[1], location.GetRouteByInkLink("LuganoByPolice"));
             Assert.Null(location.GetRouteByInkLink("LuganoByBoat"));
+        }
+
+        [Fact]
+        public void WithNoLineForTheRouteOnTheMapTheRouteIsTakenAndTheMapCloses()
+        {
+            Boot();
+            Host.RegisterPrefab("ActMapA1", () => new GameObject("ActMapA1", typeof(RectTransform)));
+            StartStory("StoryA", "Chiasso");
+
+            Walk("MapButton");
+
+            Assert.True(WaitFor("LocationTitle: \"Riva San Vitale\"", 30));
+            Assert.False(Shows("MapCanvas"));
         }
     }
 }

@@ -184,8 +184,8 @@ namespace Core.Control.Controllers
         {
             GlobalEvents.Instance.Invoke(GlobalEvent.LocationBlurOn);
             scrollScript.enabled = true;
-            UpdatePotentialLines();
             _inTransition = false;
+            UpdatePotentialLines();
             MapStateChangeEvent?.Invoke();
             ScrollToPotentialLineOrTaken();
             myState = ControllerStates.Open;
