@@ -57,5 +57,17 @@ namespace Game.Tests
             Assert.True(WaitFor("LocationTitle: \"Riva San Vitale\"", 30));
             Assert.False(Shows("MapCanvas"));
         }
+
+        [Fact]
+        public void PickingTheLineOfTheLastOpeningAgainShowsItsNoteAndRisks()
+        {
+            Boot();
+            StartStory("StoryA", "Chiasso");
+
+            Walk("MapButton", "Line_ChiassoRivaSanVitale", "MapButton", "MapButton", "Line_ChiassoRivaSanVitale");
+
+            Assert.True(Shows("NoteText: \"Take the lakeside road north.\""));
+            Assert.True(Shows("RiskCount: \"2\""));
+        }
     }
 }

@@ -155,6 +155,7 @@ namespace Core.Control.Controllers
             _isOpen = true;
             _isTakingRoute = false;
             _inTransition = true;
+            selectedLine = null;
             riskBox.Reset();
             riskBox.Open();
             scrollScript.enabled = false;
