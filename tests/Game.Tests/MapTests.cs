@@ -1,5 +1,9 @@
+using System.Linq;
+using Core.Arch.Models;
 using Core.Objects.Classes;
+using Core.Objects.Scripts;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 using static Game.Tests.GameSession;
 
@@ -68,6 +72,22 @@ namespace Game.Tests
 
             Assert.True(Shows("NoteText: \"Take the lakeside road north.\""));
             Assert.True(Shows("RiskCount: \"2\""));
+        }
+
+        [Fact]
+        public void ABreakOutRouteGetsOneHalfwayEventHoweverOftenTheMapOpens()
+        {
+            Boot();
+            StartStory("StoryA", "Chiasso");
+            var route = DataModel.Instance.PotentialRoutes[0];
+            route.breakOutOfRouteOnMap = true;
+            Walk("MapButton");
+            var early = new LineScript.EventAndTriggerPoint { triggerPoint = 0.25f, myEvent = new UnityEvent() };
+            route.lineScript.eventTriggerPoints = new[] { early, route.lineScript.eventTriggerPoints[0] };
+
+            Walk("MapButton", "MapButton");
+
+            Assert.Equal(new[] { 0.25f, 0.5f }, route.lineScript.eventTriggerPoints.Select(p => p.triggerPoint));
         }
     }
 }

@@ -706,8 +706,7 @@ namespace Core.Control.Controllers
 
             if (desiredBreakOutBehaviour)
             {
-                if (route.lineScript.eventTriggerPoints.Length > 0 && 
-                    Mathf.Approximately(route.lineScript.eventTriggerPoints[0].triggerPoint, .5f))
+                if (route.lineScript.eventTriggerPoints.Length > 0)
                 {
                     for (int i = 0; i < route.lineScript.eventTriggerPoints.Length; i++)
                     {
