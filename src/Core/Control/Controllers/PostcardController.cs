@@ -305,8 +305,8 @@ namespace Core.Control.Controllers
 			stampCarousel.rectTran.anchorMax = stampCarousel.rectTran.anchorMin = Vector2.up * 2;
 			
 			// UpdateBranches sets _currentBranch, but only when the postcard has unplayed
-			// branches. Otherwise the value from the previous postcard is used here.
-			if (_currentBranch.Clip != null)
+			// branches, so a postcard without them plays no clip.
+			if (knotBranches.Count != 0 && _currentBranch.Clip != null)
 			{
 				AudioManager.Instance.PlayClipOnSource(AudioSourceType.UIEffect, _currentBranch.Clip,1);
 			}
