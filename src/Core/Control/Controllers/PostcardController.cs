@@ -774,8 +774,6 @@ namespace Core.Control.Controllers
 			_complete = true;
 			Close(null);
 			BranchTextRevealer.enabled       = false;
-			
-			OnPostcardCloseComplete?.Invoke();
 		}
 		
 		private void FinaliseClose()
@@ -784,6 +782,7 @@ namespace Core.Control.Controllers
 			
 			myBranchStringBuilder.Clear();
 			BranchTextTMP.SetInkText("");
+			OnPostcardCloseComplete?.Invoke();
 			gameObject.SetActive(false);
 			
 			LocationController.Instance.ShowSelectState(false);
