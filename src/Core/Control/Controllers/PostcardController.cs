@@ -112,6 +112,7 @@ namespace Core.Control.Controllers
 		public static bool SeaplaneWasTapped;
 
 		private int _timesDonePostcardClose;
+		private List<AsyncOperationHandle<AudioClip>> _seaplaneClipHandles = new List<AsyncOperationHandle<AudioClip>>();
 		
 		private bool showingScrollDownNotifierImage
 		{
@@ -153,6 +154,10 @@ namespace Core.Control.Controllers
 
 			myState = ControllerStates.Closed;
 			Instance = null;
+			foreach (var clipHandle in _seaplaneClipHandles)
+			{
+				Addressables.Release(clipHandle);
+			}
 		}
 
 		private void OnEnable()
@@ -899,6 +904,7 @@ namespace Core.Control.Controllers
 					seaplaneAnimator.SetInteger(_postTap, 1);
 
 					handle = Addressables.LoadAssetAsync<AudioClip>("propeller_breakdown");
+					_seaplaneClipHandles.Add(handle);
 					handle.Completed += (loadedHandle) =>
 					{
 						AudioClip clip = loadedHandle.Result;
@@ -912,6 +918,7 @@ namespace Core.Control.Controllers
 					seaplaneAnimator.SetInteger(_postTap, 2);
 					
 					handle = Addressables.LoadAssetAsync<AudioClip>("propeller_takeoff");
+					_seaplaneClipHandles.Add(handle);
 					handle.Completed += (loadedHandle) =>
 					{
 						AudioClip clip = loadedHandle.Result;
