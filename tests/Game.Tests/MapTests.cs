@@ -1,6 +1,11 @@
+using System.Linq;
+using Core.Arch.Models;
 using Core.Objects.Classes;
+using Core.Objects.Scripts;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -42,6 +47,47 @@ namespace Game.Tests
 
             Assert.Same(location.Routes[1], location.GetRouteByInkLink("LuganoByPolice"));
             Assert.Null(location.GetRouteByInkLink("LuganoByBoat"));
+        }
+
+        [Fact]
+        public void WithNoLineForTheRouteOnTheMapTheRouteIsTakenAndTheMapCloses()
+        {
+            Boot();
+            Host.RegisterPrefab("ActMapA1", () => new GameObject("ActMapA1", typeof(RectTransform)));
+            StartStory("StoryA", "Chiasso");
+
+            Walk("MapButton");
+
+            Assert.True(WaitFor("LocationTitle: \"Riva San Vitale\"", 30));
+            Assert.False(Shows("MapCanvas"));
+        }
+
+        [Fact]
+        public void PickingTheLineOfTheLastOpeningAgainShowsItsNoteAndRisks()
+        {
+            Boot();
+            StartStory("StoryA", "Chiasso");
+
+            Walk("MapButton", "Line_ChiassoRivaSanVitale", "MapButton", "MapButton", "Line_ChiassoRivaSanVitale");
+
+            Assert.True(Shows("NoteText: \"Take the lakeside road north.\""));
+            Assert.True(Shows("RiskCount: \"2\""));
+        }
+
+        [Fact]
+        public void ABreakOutRouteGetsOneHalfwayEventHoweverOftenTheMapOpens()
+        {
+            Boot();
+            StartStory("StoryA", "Chiasso");
+            var route = DataModel.Instance.PotentialRoutes[0];
+            route.breakOutOfRouteOnMap = true;
+            Walk("MapButton");
+            var early = new LineScript.EventAndTriggerPoint { triggerPoint = 0.25f, myEvent = new UnityEvent() };
+            route.lineScript.eventTriggerPoints = new[] { early, route.lineScript.eventTriggerPoints[0] };
+
+            Walk("MapButton", "MapButton");
+
+            Assert.Equal(new[] { 0.25f, 0.5f }, route.lineScript.eventTriggerPoints.Select(p => p.triggerPoint));
         }
     }
 }

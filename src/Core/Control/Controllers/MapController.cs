@@ -155,6 +155,7 @@ namespace Core.Control.Controllers
             _isOpen = true;
             _isTakingRoute = false;
             _inTransition = true;
+            selectedLine = null;
             riskBox.Reset();
             riskBox.Open();
             scrollScript.enabled = false;
@@ -184,8 +185,8 @@ namespace Core.Control.Controllers
         {
             GlobalEvents.Instance.Invoke(GlobalEvent.LocationBlurOn);
             scrollScript.enabled = true;
-            UpdatePotentialLines();
             _inTransition = false;
+            UpdatePotentialLines();
             MapStateChangeEvent?.Invoke();
             ScrollToPotentialLineOrTaken();
             myState = ControllerStates.Open;
@@ -705,8 +706,7 @@ namespace Core.Control.Controllers
 
             if (desiredBreakOutBehaviour)
             {
-                if (route.lineScript.eventTriggerPoints.Length > 0 && 
-                    Mathf.Approximately(route.lineScript.eventTriggerPoints[0].triggerPoint, .5f))
+                if (route.lineScript.eventTriggerPoints.Length > 0)
                 {
                     for (int i = 0; i < route.lineScript.eventTriggerPoints.Length; i++)
                     {

@@ -112,6 +112,7 @@ namespace Core.Control.Controllers
 		public static bool SeaplaneWasTapped;
 
 		private int _timesDonePostcardClose;
+		private List<AsyncOperationHandle<AudioClip>> _seaplaneClipHandles = new List<AsyncOperationHandle<AudioClip>>();
 		
 		private bool showingScrollDownNotifierImage
 		{
@@ -153,6 +154,10 @@ namespace Core.Control.Controllers
 
 			myState = ControllerStates.Closed;
 			Instance = null;
+			foreach (var clipHandle in _seaplaneClipHandles)
+			{
+				Addressables.Release(clipHandle);
+			}
 		}
 
 		private void OnEnable()
@@ -305,8 +310,8 @@ namespace Core.Control.Controllers
 			stampCarousel.rectTran.anchorMax = stampCarousel.rectTran.anchorMin = Vector2.up * 2;
 			
 			// UpdateBranches sets _currentBranch, but only when the postcard has unplayed
-			// branches. Otherwise the value from the previous postcard is used here.
-			if (_currentBranch.Clip != null)
+			// branches, so a postcard without them plays no clip.
+			if (knotBranches.Count != 0 && _currentBranch.Clip != null)
 			{
 				AudioManager.Instance.PlayClipOnSource(AudioSourceType.UIEffect, _currentBranch.Clip,1);
 			}
@@ -774,8 +779,6 @@ namespace Core.Control.Controllers
 			_complete = true;
 			Close(null);
 			BranchTextRevealer.enabled       = false;
-			
-			OnPostcardCloseComplete?.Invoke();
 		}
 		
 		private void FinaliseClose()
@@ -784,6 +787,7 @@ namespace Core.Control.Controllers
 			
 			myBranchStringBuilder.Clear();
 			BranchTextTMP.SetInkText("");
+			OnPostcardCloseComplete?.Invoke();
 			gameObject.SetActive(false);
 			
 			LocationController.Instance.ShowSelectState(false);
@@ -900,6 +904,7 @@ namespace Core.Control.Controllers
 					seaplaneAnimator.SetInteger(_postTap, 1);
 
 					handle = Addressables.LoadAssetAsync<AudioClip>("propeller_breakdown");
+					_seaplaneClipHandles.Add(handle);
 					handle.Completed += (loadedHandle) =>
 					{
 						AudioClip clip = loadedHandle.Result;
@@ -913,6 +918,7 @@ namespace Core.Control.Controllers
 					seaplaneAnimator.SetInteger(_postTap, 2);
 					
 					handle = Addressables.LoadAssetAsync<AudioClip>("propeller_takeoff");
+					_seaplaneClipHandles.Add(handle);
 					handle.Completed += (loadedHandle) =>
 					{
 						AudioClip clip = loadedHandle.Result;
