@@ -50,6 +50,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSelectedStampShowsItsHighlight()
+        {
+            StartStory("StoryA", "Chiasso");
+
+            Walk("Wolff(Clone)");
+
+            Assert.True(Shows("Stamp_Aloof/StampHighlight: [Image StampHighlight]"));
+        }
+
+        [Fact]
         public void AChosenStampWritesItsBranchAndContinueSendsThePostcard()
         {
             StartStory("StoryA", "Chiasso");

@@ -60,7 +60,7 @@ namespace Core.Objects.Scripts
                     return;
                 }
 
-                stampHighlightImage.enabled = false;
+                stampHighlightImage.enabled = true;
 
                 if (_highlighted)
                 {
