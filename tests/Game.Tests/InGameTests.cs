@@ -1,5 +1,9 @@
+using System.Text.RegularExpressions;
 using Core.Arch;
+using Core.Arch.Enums;
+using Core.Control.Controllers;
 using Core.Control.Directors;
+using Core.Objects.Classes;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -57,6 +61,23 @@ namespace Game.Tests
             Walk("Wolff(Clone)");
 
             Assert.True(Shows("Stamp_Aloof/StampHighlight: [Image StampHighlight]"));
+        }
+
+        [Fact]
+        public void TwoTappablesMadeTogetherWithOneContentBothShowIt()
+        {
+            StartStory("StoryA", "Chiasso");
+
+            for (int i = 0; i < 2; i++)
+            {
+                var tappable = ScriptableObject.CreateInstance<Tappable>();
+                tappable.ContentPrefabPath = "Luggage";
+                tappable.Layer = ScenarioLayer.Midground;
+                LocationController.Instance.CreateTappable(tappable, TappableStateType.Ready, false, null);
+            }
+            Host.Wait(1);
+
+            Assert.Equal(3, Regex.Matches(Host.Describe(), @"/Luggage\(Clone\): \[Image Luggage\] \[Button\]").Count);
         }
 
         [Fact]

@@ -38,7 +38,7 @@ namespace Core.Objects.Scripts
         /// </summary>
         private static List<TappableScript> TappableScriptsList;
         // ReSharper disable once InconsistentNaming
-        private static List<string> _alreadyLoading = new List<string>();
+        private static List<Tappable> _alreadyLoading = new List<Tappable>();
         /// <summary>
         /// Background-only tappables are kept apart so the ready-state queries and
         /// SetTapEnabledForAllInReadyState never see them.
@@ -205,7 +205,7 @@ namespace Core.Objects.Scripts
         /// <summary>
         /// Init resets lastScreenSize so the next LateUpdate repositions the container, and returns
         /// early with no content when the path is blank, already instantiated, or currently being
-        /// loaded by any tappable.
+        /// loaded for the same tappable data.
         /// </summary>
         public void Init(Tappable _tappableData, GameStoryType gameStoryType)
         {
@@ -216,10 +216,11 @@ namespace Core.Objects.Scripts
             containerRt.localScale = Vector3.one;
             if (string.IsNullOrWhiteSpace(tappableData.ContentPrefabPath)) return;
             if (contentInstance != null) return;
-            // The loading guard is keyed by path alone, so two tappables sharing one
-            // ContentPrefabPath at the same time leave the second without content.
-            if (_alreadyLoading.Contains(tappableData.ContentPrefabPath)) return;
-            _alreadyLoading.Add(tappableData.ContentPrefabPath);
+            // The loading guard is keyed by the tappable's data, so a second container made for the
+            // same data while the first loads stays empty, and tappables that only share a
+            // ContentPrefabPath each get their content.
+            if (_alreadyLoading.Contains(tappableData)) return;
+            _alreadyLoading.Add(tappableData);
             if (Application.isPlaying)
             {
                 // The address embeds the story type, so each story keeps its own folder of
@@ -230,8 +231,8 @@ namespace Core.Objects.Scripts
                     if (prefab == null)
                     {
                         Debug.LogError($"Tappable not found at Runtime: 'Assets/Prefabs/Tappable/{gameStoryType}/{tappableData.ContentPrefabPath}.prefab'");
-                        // On failure the path is unmarked so a later Init may retry the load.
-                        _alreadyLoading.Remove(tappableData.ContentPrefabPath);
+                        // On failure the data is unmarked so a later Init may retry the load.
+                        _alreadyLoading.Remove(tappableData);
                         return;
                     }
                     contentInstance = Instantiate(prefab, transform);
@@ -282,8 +283,8 @@ namespace Core.Objects.Scripts
             // layout has settled.
             lastScreenSize = Vector2.zero;
 
-            // The path is released from the loading guard only after the content is fully set up.
-            _alreadyLoading.Remove(tappableData.ContentPrefabPath);
+            // The data is released from the loading guard only after the content is fully set up.
+            _alreadyLoading.Remove(tappableData);
         }
         #endregion
 
