@@ -44,6 +44,11 @@ namespace Core.Objects.Scripts
             Singleton<DataModel>.Instance.MapStateChangeEvent.AddListener(OnMapStateHasChanged);
         }
 
+        private void OnDisable()
+        {
+            Singleton<DataModel>.Instance.MapStateChangeEvent.RemoveListener(OnMapStateHasChanged);
+        }
+
         public void OnMapStateHasChanged()
         {
             // Repeated events for an unchanged map state return here, so the sway timer is not
