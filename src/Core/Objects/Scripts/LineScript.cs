@@ -36,6 +36,7 @@ namespace Core.Objects.Scripts
         /// </summary>
         private bool[] hitBoxesEnabledByState = new[] { false, true, false, false};
         public Route route;
+        private Route linkedRoute;
 
         public Image dynamicImage;
         private Image staticImage;
@@ -107,6 +108,7 @@ namespace Core.Objects.Scripts
                 Route actualRoute = Singleton<DataModel>.Instance.PotentialRoutes.FirstOrDefault(r => r.InkLink == route.InkLink);
                 if (actualRoute != null) {
                     actualRoute.lineScript = this;
+                    linkedRoute = actualRoute;
                 }
             }
             if (Instances == null) {
@@ -122,6 +124,11 @@ namespace Core.Objects.Scripts
             Instances.Remove(this);
             if (route != null) {
                 route.lineScript = null;
+            }
+            // The model's route linked in OnEnable lets go of this line too, unless another line
+            // has taken it since.
+            if (linkedRoute != null && linkedRoute.lineScript == this) {
+                linkedRoute.lineScript = null;
             }
         }
         //setup the dynamic shaders when they are needed.
@@ -217,7 +224,7 @@ namespace Core.Objects.Scripts
                     _animating = true;
                     fireEvents = false;
                     // Reverse starts fully shown; Update lowers the cut-off toward zero.
-                    cutOffMaterial.SetFloat("_AlphaCutOff", 0);
+                    cutOffMaterial.SetFloat("_AlphaCutOff", 1);
                     useAnimationCurve = false;
                 } else {
                     this.cutOffMaterial.DOKill();
@@ -261,7 +268,7 @@ namespace Core.Objects.Scripts
 
 
                     // Forward drawing starts hidden and Update raises the cut-off toward 1.
-                    cutOffMaterial.SetFloat("_AlphaCutOff", 1);
+                    cutOffMaterial.SetFloat("_AlphaCutOff", 0);
                 }
             }
 
