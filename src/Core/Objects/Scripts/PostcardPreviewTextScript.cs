@@ -127,7 +127,7 @@ namespace Core.Objects.Scripts
             myTextMesh.enabled = false;
             // Stops any position tween from PlayChosenOutro before the anchor is moved back to its
             // start.
-            myTextMesh.DOKill(false);
+            myTextMesh.rectTransform.DOKill(false);
             
             tempVector2 = myTextMesh.rectTransform.anchoredPosition;
             tempVector2.y = startAnchorY;
