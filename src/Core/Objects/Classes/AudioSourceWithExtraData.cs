@@ -48,10 +48,10 @@ namespace Core.Objects.Classes
 
                 fadingIn = false;
             }
-            else
+            else if (!fadingOut)
             {
-                // A source that was not fading in is at full volume, so the fade out starts from
-                // zero.
+                // A source that was not fading in or out is at full volume, so the fade out starts
+                // from zero; a fade out already running goes on from where it is.
                 currentFadeTime = 0; //Reset here
             }
 
