@@ -20,8 +20,10 @@ namespace Core.Objects.Scripts {
             // made.
             Addressables.LoadAssetAsync<AudioClip>(clipName).Completed += (AsyncOperationHandle<AudioClip> handle) => {
                 var audioClip = handle.Result;
-                if (audioClip == null)
+                if (audioClip == null) {
                     Debug.LogError("Missing clip: " + clipName);
+                    return;
+                }
                 // A loop already marked as playing is skipped; otherwise existing foley loops fade
                 // out before the new one starts at volume 0.5.
                 if (loop) {
