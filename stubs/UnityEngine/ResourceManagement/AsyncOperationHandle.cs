@@ -81,6 +81,8 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public bool IsDone => _op != null && _op.IsDone;
 
+        public bool IsValid() => _op != null;
+
         public Task<TObject> Task
         {
             get

@@ -11,6 +11,7 @@ using TapticPlugin;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.Events;
+using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.UI;
 
 namespace Core.Objects.Scripts
@@ -26,6 +27,7 @@ namespace Core.Objects.Scripts
         private float actionTimeDelay;
         private Action actionToPerform;
         private AudioClip audioClip;
+        private AsyncOperationHandle<AudioClip> audioClipHandle;
         private GameObject tappableAnimation;
 
         /// <summary>
@@ -34,7 +36,8 @@ namespace Core.Objects.Scripts
         /// </summary>
         public void Init(Tappable tappable, Action action)
         {
-            Addressables.LoadAssetAsync<AudioClip>(tappable.AudioClipName).Completed += handle =>
+            audioClipHandle = Addressables.LoadAssetAsync<AudioClip>(tappable.AudioClipName);
+            audioClipHandle.Completed += handle =>
             {
                 audioClip = handle.Result;
                 // Zero delay with no audio-length flag means the action is bound straight to the
@@ -175,6 +178,17 @@ namespace Core.Objects.Scripts
         public void GreyOutOrb()
         {
             GetComponent<Image>().color = new Color(.5f, .5f, .5f, .5f);
+        }
+
+        /// <summary>
+        /// The clip stays loaded for the card's taps and is let go with the card.
+        /// </summary>
+        private void OnDestroy()
+        {
+            if (audioClipHandle.IsValid())
+            {
+                Addressables.Release(audioClipHandle);
+            }
         }
     }
 }
