@@ -578,10 +578,10 @@ namespace Core.Objects.Scripts
         // ReSharper disable once InconsistentNaming
         private void DealWithKotmInterlakenSeaplane()
         {
-            // This only applies on the 9Interlaken location, and it assumes an Animator is present
-            // there.
+            // This only applies on the 9Interlaken location, to a tappable with the seaplane's
+            // Animator.
             if (LocationController.Instance.CurrentLocation.InkVarName != "9Interlaken") return;
-            if(anim.runtimeAnimatorController.name == "SeaplaneAnimator")
+            if(anim != null && anim.runtimeAnimatorController.name == "SeaplaneAnimator")
             {
                 PostcardController.SeaplaneWasTapped = true;
             }
