@@ -1,5 +1,9 @@
+using System.Text.RegularExpressions;
 using Core.Arch;
+using Core.Arch.Enums;
+using Core.Control.Controllers;
 using Core.Control.Directors;
+using Core.Objects.Classes;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -47,6 +51,33 @@ namespace Game.Tests
             Assert.True(Shows("Sketch: [Image wolff_neutral]"));
             Assert.True(Shows("Stamp_Aloof/StampImage: [Image Stamp_Aloof] [Button]"));
             Assert.True(Shows("Stamp_Sly/StampImage"));
+        }
+
+        [Fact]
+        public void TheSelectedStampShowsItsHighlight()
+        {
+            StartStory("StoryA", "Chiasso");
+
+            Walk("Wolff(Clone)");
+
+            Assert.True(Shows("Stamp_Aloof/StampHighlight: [Image StampHighlight]"));
+        }
+
+        [Fact]
+        public void TwoTappablesMadeTogetherWithOneContentBothShowIt()
+        {
+            StartStory("StoryA", "Chiasso");
+
+            for (int i = 0; i < 2; i++)
+            {
+                var tappable = ScriptableObject.CreateInstance<Tappable>();
+                tappable.ContentPrefabPath = "Luggage";
+                tappable.Layer = ScenarioLayer.Midground;
+                LocationController.Instance.CreateTappable(tappable, TappableStateType.Ready, false, null);
+            }
+            Host.Wait(1);
+
+            Assert.Equal(3, Regex.Matches(Host.Describe(), @"/Luggage\(Clone\): \[Image Luggage\] \[Button\]").Count);
         }
 
         [Fact]
