@@ -1,4 +1,5 @@
 using Core.Arch;
+using Core.Control.Controllers;
 using Core.Control.Directors;
 using Steamworks;
 using UnityEngine;
@@ -202,6 +203,39 @@ namespace Game.Tests
 
             Assert.True(WaitFor("LocationTitle: \"Riva San Vitale\"", 30));
             Assert.True(WaitFor("NewspaperButton", 30));
+        }
+
+        [Fact]
+        public void TheSkyTransitionClimbsFromTheSavedOffset()
+        {
+            Host.Wait(1.5f);
+            var material = new Material((Shader)null);
+            var sky = new GameObject("Sky");
+            sky.AddComponent<Renderer>().sharedMaterial = material;
+            sky.AddComponent<LocationTransitionController>().scrollSpeed = 0.5f;
+            Host.Wait(0.05f);
+
+            Assert.True(material.GetTextureOffset("_MainTex").y < 0.1f);
+            Host.Wait(2.5f);
+            Assert.Equal(1f, material.GetTextureOffset("_MainTex").y, 1);
+        }
+
+        [Fact]
+        public void TheNextScenarioTransitionFallsFromTheSkyBackToTheSavedOffset()
+        {
+            var material = new Material((Shader)null);
+            material.SetTextureOffset("_MainTex", new Vector2(0f, 0.5f));
+            var sky = new GameObject("Sky");
+            sky.AddComponent<Renderer>().sharedMaterial = material;
+            var transition = sky.AddComponent<LocationTransitionController>();
+            transition.scrollSpeed = 0.5f;
+            Host.Wait(1.5f);
+
+            transition.StartCoroutine(transition.TransitionToNextScenario());
+            Host.Frame();
+            Assert.True(material.GetTextureOffset("_MainTex").y > 0.9f);
+            Host.Wait(1.5f);
+            Assert.Equal(0.5f, material.GetTextureOffset("_MainTex").y, 1);
         }
 
         [Fact]

@@ -25,6 +25,8 @@ namespace Core.Control.Controllers
 
         bool atNextScenario;
 
+        private bool scrollingToNextScenario;
+
         private float lastY;
 
         Material material;
@@ -46,10 +48,11 @@ namespace Core.Control.Controllers
 
         private void LateUpdate()
         {
-            if (transitionToNextScenario && !atNextScenario)
+            // TransitionToNextScenario drives the offset itself, so this leaves it alone once that
+            // coroutine has started.
+            if (transitionToNextScenario && !atNextScenario && !scrollingToNextScenario)
             {
-                // Scrolls the opposite way to the coroutines and wraps into 0..1, stopping once
-                // below the saved start offset.
+                // Wraps into 0..1, stopping once below the saved start offset.
                 float offset = Mathf.Repeat(Time.time * -scrollSpeed, 1);
                 Vector2 offsetToSet = new Vector2(savedOffset.x, offset);
                 material.SetTextureOffset("_MainTex", offsetToSet);
@@ -62,9 +65,9 @@ namespace Core.Control.Controllers
             transitionToSky = true;
             while (transitionToSky && !atSky)
             {
-                // The offset wraps within 0..2 and is driven by absolute time, not time since the
-                // start. Arrival is set once the offset gets to skyPosition or beyond.
-                float offset = Mathf.Repeat(Time.time * scrollSpeed, 2);
+                // The offset climbs from where it stands, the saved start, and wraps within 0..2.
+                // Arrival is set once the offset gets to skyPosition or beyond.
+                float offset = Mathf.Repeat(material.GetTextureOffset("_MainTex").y + Time.deltaTime * scrollSpeed, 2);
                 Vector2 offsetToSet = new Vector2(savedOffset.x, offset);
                 material.SetTextureOffset("_MainTex", offsetToSet);
                 atSky |= (skyPosition - offsetToSet.y) < Mathf.Epsilon;
@@ -75,16 +78,17 @@ namespace Core.Control.Controllers
         public IEnumerator TransitionToNextScenario()
         {
             transitionToNextScenario = true;
+            scrollingToNextScenario = true;
             while (transitionToNextScenario && !atNextScenario)
             {
-                float offset = Mathf.Repeat(Time.time * scrollSpeed, 2);
+                // The offset falls from where it stands, back down to nextScenarioPosition.
+                float offset = material.GetTextureOffset("_MainTex").y - Time.deltaTime * scrollSpeed;
                 Vector2 offsetToSet = new Vector2(savedOffset.x, offset);
                 material.SetTextureOffset("_MainTex", offsetToSet);
-                // This is true at any offset at or below nextScenarioPosition, so it can stop on
-                // the first frame whenever the wrapped offset already lies below the start.
                 atNextScenario |= (offsetToSet.y - nextScenarioPosition) < Mathf.Epsilon;
                 yield return null;
             }
+            scrollingToNextScenario = false;
         }
 
         private void OnDisable()
