@@ -1,3 +1,7 @@
+using System.Linq;
+using System.Reflection;
+using Core.Control.Controllers;
+using TMPro;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
@@ -64,6 +68,22 @@ namespace Game.Tests
             Host.Click("MenuItem_PostCards");
             Host.Wait(0.5f);
             Assert.True(Shows("StorySelectCanvas"));
+        }
+
+        [Fact]
+        public void TheTableLabelFinishesItsRevealAndFadesOutFromFullyShown()
+        {
+            ToMenu();
+            Host.Click("MenuItem_PostCards");
+            Host.Wait(3);
+            var label = GameObject.Find("MenuText1");
+            var reveal = label.GetComponent<TextReveal>();
+            var revealing = typeof(TextReveal).GetField("setUpCoroutine", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(((Coroutine)revealing.GetValue(reveal))._finished);
+
+            Host.Click("MenuItem_MatchBox");
+            Host.Wait(0.07f);
+            Assert.All(label.GetComponent<TMP_Text>().textInfo.meshInfo[0].colors32.Take(4), c => Assert.True(c.a > 200));
         }
 
         [Fact]

@@ -178,10 +178,10 @@ namespace Core.Control.Controllers
                             for (int j = 0; j < alpha.Length; j++)
                             {
                                 // Truncation can leave a fade-in stuck just below 255. Any alpha
-                                // of 249 or more is therefore set straight to target, in either
-                                // direction.
-                                alpha[j] = alpha[j] >= 249 ? (byte)target : alpha[j];
-                                vertexFadeCompleteCount[currentCharacter + j] = alpha[j] == target;
+                                // of 249 or more is therefore set straight to target when fading
+                                // in.
+                                alpha[j] = !reverse && alpha[j] >= 249 ? (byte)target : alpha[j];
+                                vertexFadeCompleteCount[currentCharacter * 4 + j] = alpha[j] == target;
                             }
 
                             // RGB comes from each character's own color so rich-text colors
@@ -198,6 +198,11 @@ namespace Core.Control.Controllers
                             newVertexColors[vertexIndex + 1] = c1;
                             newVertexColors[vertexIndex + 2] = c2;
                             newVertexColors[vertexIndex + 3] = c3;
+                        }
+                        else
+                        {
+                            // An invisible character, such as a space, has nothing to fade.
+                            for (int j = 0; j < alpha.Length; j++) vertexFadeCompleteCount[currentCharacter * 4 + j] = true;
                         }
                     }
 
