@@ -1,10 +1,12 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Core.Arch.Enums;
 using Core.Arch.Models;
 using Core.Arch.Utilities;
 using Core.Control.Directors;
 using Core.ScriptableObjects;
+using Ink.Runtime;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
@@ -57,6 +59,21 @@ namespace Game.Tests
             MainDirector.Instance.SaveManager.LoadGame();
 
             Assert.True(WaitFor(newspaper, 30));
+        }
+
+        [Fact]
+        public void RoutesSetBeforeMoreLinesAreReadOnceTheStoryWaitsOnItsChoices()
+        {
+            StartStory("StoryA", "Chiasso");
+            var story = new Story("The platform empties. #SetRoutes()\nA whistle blows.\n+ [(@RivaSanVitale) Take the lakeside road north.] -> END\n");
+            typeof(DataModel).GetField("_inkStory", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(DataModel.Instance, story);
+            DataModel.Instance.PotentialRoutes.Clear();
+            story.Continue();
+
+            MainDirector.Instance.InkLoop();
+
+            Assert.Equal("ChiassoRivaSanVitale", Assert.Single(DataModel.Instance.PotentialRoutes).InkLink);
+            Assert.Same(story.currentChoices[0], DataModel.Instance.PotentialRoutes[0].RelatedInkChoice);
         }
 
         [Fact]

@@ -300,6 +300,7 @@ namespace Core.Control.Directors
 
                         if (DataModel.Instance.InkCanContinue())
                         {
+                            story.Continue();
                             InkLoop();
                             break;
                         }
@@ -604,7 +605,7 @@ namespace Core.Control.Directors
             {
                 medalSrite = handle.Result;
 
-                MessagePresenter.ShowTimed(DataModel.Instance.GetInkVar<string>("Messenger_Note"), DataModel.Instance.GetInkVar<string>("Messenger_Diversion"), ":", 4f + DataModel.Instance.GetInkVar<string>("Messenger_Footprint").Length / 51f, medalSrite);
+                MessagePresenter.ShowTimed(DataModel.Instance.GetInkVar<string>("Messenger_Note"), DataModel.Instance.GetInkVar<string>("Messenger_Diversion"), ":", 4f + DataModel.Instance.GetInkVar<string>("Messenger_Diversion").Length / 51f, medalSrite);
             };
         }
 
