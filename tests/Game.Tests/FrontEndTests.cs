@@ -1,6 +1,8 @@
 using System.Linq;
 using System.Reflection;
+using Core.Arch;
 using Core.Control.Controllers;
+using Core.Control.Directors;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -151,6 +153,17 @@ namespace Game.Tests
             Host.Wait(1);
             Assert.False(Shows("Coming soon"));
             Assert.True(Shows("StoryA"));
+        }
+
+        [Fact]
+        public void ClearingTheScenesFromTheTableLoadsTheSplashZoneAgain()
+        {
+            ToMenu();
+
+            Singleton<SceneDirector>.Instance.ClearScenes();
+
+            Assert.True(WaitFor("Splash_Studio", 3));
+            Assert.False(Shows("KnollingCanvas"));
         }
 
         [Fact]

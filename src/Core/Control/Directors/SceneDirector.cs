@@ -50,7 +50,6 @@ namespace Core.Control.Directors
             var startState = _states.FirstOrDefault(state => state.StartState);
             if (startState != null)
             {
-                _currentMemoryZone = startState.MemoryZone;
                 EnterState(startState);
             }
             else
