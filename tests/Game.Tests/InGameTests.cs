@@ -1,5 +1,8 @@
 using Core.Arch;
+using Core.Arch.Models;
 using Core.Control.Controllers;
+using Core.Objects.Classes;
+using Core.Objects.Scripts;
 using Core.Control.Directors;
 using Steamworks;
 using UnityEngine;
@@ -236,6 +239,31 @@ namespace Game.Tests
             Assert.True(material.GetTextureOffset("_MainTex").y > 0.9f);
             Host.Wait(1.5f);
             Assert.Equal(0.5f, material.GetTextureOffset("_MainTex").y, 1);
+        }
+
+        [Fact]
+        public void TheLocationEditorGivesABackgroundTappableNoPostcardSlide()
+        {
+            StartStory("StoryA", "Chiasso");
+            var editorObject = new GameObject("LocationEditor", typeof(RectTransform));
+            var editor = editorObject.AddComponent<LocationEditorController>();
+            editor.enabled = false;
+            var panel = new GameObject("Panel", typeof(RectTransform));
+            panel.transform.SetParent(editorObject.transform, false);
+            editor.ScenarioPanels = new[] { panel, panel, panel, panel };
+            editor._currentLocation = ScriptableObject.CreateInstance<Location>();
+            editor._currentLocation.BackgroundTappables.Add(Object.Instantiate(DataModel.Instance.AtLocation.Tappables[0]));
+            editor.postcardPanelRectTransform = new GameObject("PostcardPanel", typeof(RectTransform)).GetComponent<RectTransform>();
+            editor.postcardPanelRectTransform.anchorMin = Vector2.down;
+            editor.AddTappables();
+            Host.Wait(0.5f);
+
+            var tappable = panel.GetComponentInChildren<TappableScript>();
+            tappable.SetTapEnabled(true);
+            tappable.OnTapped();
+            Host.Wait(0.3f);
+
+            Assert.Equal(Vector2.down, editor.postcardPanelRectTransform.anchorMin);
         }
 
         [Fact]

@@ -113,8 +113,11 @@ namespace Core.Control.Controllers
             {
                 // Tappables made by CreateTappable with isBackgroundOnly false already have this
                 // action, so a second registration may occur if RegisterOnTapAction does not skip
-                // duplicates.
-                tappable.RegisterOnTapAction(PlayPostcardAnim);
+                // duplicates. Background-only tappables are given no postcard action here either.
+                if (!tappable.isBackgroundOnly)
+                {
+                    tappable.RegisterOnTapAction(PlayPostcardAnim);
+                }
             }
         }
 
