@@ -78,12 +78,10 @@ namespace Core.Control.Controllers
             if (item.HasVideo)
             {
                 item.VideoPlayer.Prepare();
-                // The break ends the loop after the first wait. Playback waits at most one second
-                // and then starts whether or not the player is prepared.
+                // Checks once a second until the player is prepared, so playback starts only then.
                 while (!item.VideoPlayer.isPrepared)
                 {
                     yield return new WaitForSeconds(1);
-                    break;
                 }
                 
                 // The texture is read after Prepare so the RawImage shows the player's output.
