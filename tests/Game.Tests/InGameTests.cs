@@ -267,6 +267,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALayoutFixedForATallScreenStretchesAgainOnAnUltraWideOne()
+        {
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            var main = new GameObject("Main", typeof(RectTransform)).GetComponent<RectTransform>();
+            main.anchorMin = Vector2.zero;
+            main.anchorMax = Vector2.one;
+            var layout = new GameObject("Layout").AddComponent<BaseController>();
+            layout.mainObjectRectTran = main;
+            layout.currentCanvas = canvas.GetComponent<Canvas>();
+
+            canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1440, 1080);
+            Screen.SetResolution(1440, 1080, true);
+            layout.CalculateRatioMode();
+            canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(3440, 1080);
+            Screen.SetResolution(3440, 1080, true);
+            layout.CalculateRatioMode();
+
+            Assert.Equal(Vector2.zero, main.anchorMin);
+            Assert.Equal(Vector2.one, main.anchorMax);
+        }
+
+        [Fact]
         public void TheWatchContinuesTheSavedGame()
         {
             StartStory("StoryA", "Chiasso");

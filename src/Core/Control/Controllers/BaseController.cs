@@ -132,6 +132,8 @@ namespace Core.Control.Controllers
 
 				//changing thelocal scale
 				mainObjectRectTran.localScale = Vector2.one * innerRatio;
+				mainObjectRectTran.anchorMin = Vector2.zero;
+				mainObjectRectTran.anchorMax = Vector2.one;
 
 				Vector2 cur_OffsetMax = RatioCalculatorTargetOffsetMax;
 				cur_OffsetMax.y = RatioCalculatorTargetOffsetMax.y * innerRatio;
