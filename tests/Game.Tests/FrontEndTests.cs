@@ -1,3 +1,9 @@
+using System.Linq;
+using System.Reflection;
+using Core.Arch;
+using Core.Control.Controllers;
+using Core.Control.Directors;
+using TMPro;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
@@ -67,6 +73,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTableLabelFinishesItsRevealAndFadesOutFromFullyShown()
+        {
+            ToMenu();
+            Host.Click("MenuItem_PostCards");
+            Host.Wait(3);
+            var label = GameObject.Find("MenuText1");
+            var reveal = label.GetComponent<TextReveal>();
+            var revealing = typeof(TextReveal).GetField("setUpCoroutine", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(((Coroutine)revealing.GetValue(reveal))._finished);
+
+            Host.Click("MenuItem_MatchBox");
+            Host.Wait(0.07f);
+            Assert.All(label.GetComponent<TMP_Text>().textInfo.meshInfo[0].colors32.Take(4), c => Assert.True(c.a > 200));
+        }
+
+        [Fact]
         public void GamepadMovesAlongTheTableOpeningEachItemAndSubmitRunsIt()
         {
             ToMenu();
@@ -131,6 +153,17 @@ namespace Game.Tests
             Host.Wait(1);
             Assert.False(Shows("Coming soon"));
             Assert.True(Shows("StoryA"));
+        }
+
+        [Fact]
+        public void ClearingTheScenesFromTheTableLoadsTheSplashZoneAgain()
+        {
+            ToMenu();
+
+            Singleton<SceneDirector>.Instance.ClearScenes();
+
+            Assert.True(WaitFor("Splash_Studio", 3));
+            Assert.False(Shows("KnollingCanvas"));
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using System.Text.RegularExpressions;
 using Core.Arch;
 using Core.Arch.Enums;
+using Core.Arch.Models;
 using Core.Control.Controllers;
+using Core.Objects.Scripts;
 using Core.Control.Directors;
 using Core.Objects.Classes;
 using Steamworks;
@@ -233,6 +235,86 @@ namespace Game.Tests
 
             Assert.True(WaitFor("LocationTitle: \"Riva San Vitale\"", 30));
             Assert.True(WaitFor("NewspaperButton", 30));
+        }
+
+        [Fact]
+        public void TheSkyTransitionClimbsFromTheSavedOffset()
+        {
+            Host.Wait(1.5f);
+            var material = new Material((Shader)null);
+            var sky = new GameObject("Sky");
+            sky.AddComponent<Renderer>().sharedMaterial = material;
+            sky.AddComponent<LocationTransitionController>().scrollSpeed = 0.5f;
+            Host.Wait(0.05f);
+
+            Assert.True(material.GetTextureOffset("_MainTex").y < 0.1f);
+            Host.Wait(2.5f);
+            Assert.Equal(1f, material.GetTextureOffset("_MainTex").y, 1);
+        }
+
+        [Fact]
+        public void TheNextScenarioTransitionFallsFromTheSkyBackToTheSavedOffset()
+        {
+            var material = new Material((Shader)null);
+            material.SetTextureOffset("_MainTex", new Vector2(0f, 0.5f));
+            var sky = new GameObject("Sky");
+            sky.AddComponent<Renderer>().sharedMaterial = material;
+            var transition = sky.AddComponent<LocationTransitionController>();
+            transition.scrollSpeed = 0.5f;
+            Host.Wait(1.5f);
+
+            transition.StartCoroutine(transition.TransitionToNextScenario());
+            Host.Frame();
+            Assert.True(material.GetTextureOffset("_MainTex").y > 0.9f);
+            Host.Wait(1.5f);
+            Assert.Equal(0.5f, material.GetTextureOffset("_MainTex").y, 1);
+        }
+
+        [Fact]
+        public void TheLocationEditorGivesABackgroundTappableNoPostcardSlide()
+        {
+            StartStory("StoryA", "Chiasso");
+            var editorObject = new GameObject("LocationEditor", typeof(RectTransform));
+            var editor = editorObject.AddComponent<LocationEditorController>();
+            editor.enabled = false;
+            var panel = new GameObject("Panel", typeof(RectTransform));
+            panel.transform.SetParent(editorObject.transform, false);
+            editor.ScenarioPanels = new[] { panel, panel, panel, panel };
+            editor._currentLocation = ScriptableObject.CreateInstance<Location>();
+            editor._currentLocation.BackgroundTappables.Add(Object.Instantiate(DataModel.Instance.AtLocation.Tappables[0]));
+            editor.postcardPanelRectTransform = new GameObject("PostcardPanel", typeof(RectTransform)).GetComponent<RectTransform>();
+            editor.postcardPanelRectTransform.anchorMin = Vector2.down;
+            editor.AddTappables();
+            Host.Wait(0.5f);
+
+            var tappable = panel.GetComponentInChildren<TappableScript>();
+            tappable.SetTapEnabled(true);
+            tappable.OnTapped();
+            Host.Wait(0.3f);
+
+            Assert.Equal(Vector2.down, editor.postcardPanelRectTransform.anchorMin);
+        }
+
+        [Fact]
+        public void ALayoutFixedForATallScreenStretchesAgainOnAnUltraWideOne()
+        {
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            var main = new GameObject("Main", typeof(RectTransform)).GetComponent<RectTransform>();
+            main.anchorMin = Vector2.zero;
+            main.anchorMax = Vector2.one;
+            var layout = new GameObject("Layout").AddComponent<BaseController>();
+            layout.mainObjectRectTran = main;
+            layout.currentCanvas = canvas.GetComponent<Canvas>();
+
+            canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1440, 1080);
+            Screen.SetResolution(1440, 1080, true);
+            layout.CalculateRatioMode();
+            canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(3440, 1080);
+            Screen.SetResolution(3440, 1080, true);
+            layout.CalculateRatioMode();
+
+            Assert.Equal(Vector2.zero, main.anchorMin);
+            Assert.Equal(Vector2.one, main.anchorMax);
         }
 
         [Fact]

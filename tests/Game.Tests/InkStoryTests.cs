@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Core.Arch.Enums;
 using Core.Arch.Models;
 using Core.Arch.Utilities;
@@ -68,6 +69,21 @@ namespace Game.Tests
             data.InkContinue();
 
             Assert.Equal("Ink Continue Error - Please Report", data.InkContinue());
+        }
+
+        [Fact]
+        public void RoutesSetBeforeMoreLinesAreReadOnceTheStoryWaitsOnItsChoices()
+        {
+            StartStory("StoryA", "Chiasso");
+            var story = new Story("The platform empties. #SetRoutes()\nA whistle blows.\n+ [(@RivaSanVitale) Take the lakeside road north.] -> END\n");
+            typeof(DataModel).GetField("_inkStory", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(DataModel.Instance, story);
+            DataModel.Instance.PotentialRoutes.Clear();
+            story.Continue();
+
+            MainDirector.Instance.InkLoop();
+
+            Assert.Equal("ChiassoRivaSanVitale", Assert.Single(DataModel.Instance.PotentialRoutes).InkLink);
+            Assert.Same(story.currentChoices[0], DataModel.Instance.PotentialRoutes[0].RelatedInkChoice);
         }
 
         [Fact]
