@@ -146,8 +146,8 @@ public class FieldReportChaseBoardScript : MonoBehaviour
             else
             {
                 boardSquares[currentPoliceSpot + 1].FadeOut();
+                boardSquares[currentPoliceSpot].FadeOutIntoNextSprite(policeSprite);
             }
-            boardSquares[currentPoliceSpot].FadeOutIntoNextSprite(policeSprite);
         }
 
         if (currentPoliceSpot < 0)
@@ -166,7 +166,7 @@ public class FieldReportChaseBoardScript : MonoBehaviour
 
         if (currentPoliceSpot >= playerSpot)
         {
-            boardSquares[currentPoliceSpot].FadeOutIntoNextSprite(playerSprite);
+            boardSquares[currentPoliceSpot].FadeOutIntoNextSprite(combinedSprite);
         }
         else
         {

@@ -1,4 +1,6 @@
 using Core.Arch;
+using Core.Arch.Models;
+using Core.Control.Controllers;
 using Core.Control.Directors;
 using Steamworks;
 using UnityEngine;
@@ -92,6 +94,20 @@ namespace Game.Tests
             Assert.True(Shows("ChaseBoard/PlayerPiece"));
             Assert.True(WaitFor("LocationTitle: \"Riva San Vitale\"", 30));
             Assert.False(Shows("FieldReportCanvas"));
+        }
+
+        [Fact]
+        public void PoliceSteppingBackOntoThePlayerShareTheSquareWithHim()
+        {
+            StartStory("StoryA", "Chiasso");
+            DataModel.Instance.policeDistance = -1;
+            TakeRoute("Line_ChiassoRivaSanVitale");
+            Assert.True(WaitFor("FieldReportCanvas", 10));
+
+            FieldReportController.Instance.chaseBoard.StepBack();
+            Host.Wait(0.5f);
+
+            Assert.True(Shows("ChaseBoard/Spot4: [Image PoliceAndPlayer]"));
         }
 
         [Fact]
