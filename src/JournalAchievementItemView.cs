@@ -42,7 +42,7 @@ public class JournalAchievementItemView : MonoBehaviour
 		for (int i = startIndex; i < stopIndex; i++)
 		{
 			AchievementSaveItem achievementSaveItem = AchievementManager.Instance.achievementSaveData[i];
-			if (achievementSaveItem == null || achievementSaveItem.achieved)
+			if (achievementSaveItem != null && achievementSaveItem.achieved)
 			{
 				mainStampImage.color = Color.white;
 
@@ -95,6 +95,7 @@ public class JournalAchievementItemView : MonoBehaviour
 		// when it swaps content.
 		if (!Instance.playing)
 		{
+			Instance.playing = true;
 			Instance.anim.enabled = true;
 			Instance.anim.Play("AchievementStampExitEnter", 0, 0);
 			Instance.mainStampImage.enabled = false;

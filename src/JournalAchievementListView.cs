@@ -45,7 +45,7 @@ public class JournalAchievementListView : MonoBehaviour
 		for (int i = offset; i < Mathf.Min(GetStoryMaxValue(), stampImages.Length + offset); i++)
 		{
 			AchievementSaveItem achievementSaveItem = AchievementManager.Instance.achievementSaveData[i];
-			if (achievementSaveItem == null || achievementSaveItem.achieved)
+			if (achievementSaveItem != null && achievementSaveItem.achieved)
 			{
 				if (achievementSaveItem.revealed)
 				{
@@ -73,8 +73,8 @@ public class JournalAchievementListView : MonoBehaviour
 			stampImages[i].enabled = false;
 		}
 
-		// A positive offset is treated as the second page.
-		if (offset > 0)
+		// An offset past the story's first index is treated as the second page.
+		if (offset > storyOffset)
 			pageNumberTextField.text = "2/2";
 	}
 

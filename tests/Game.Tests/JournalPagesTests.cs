@@ -1,3 +1,4 @@
+using Core.Objects.Scripts;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
@@ -79,6 +80,18 @@ namespace Game.Tests
 
             Walk("CloseJournal", "JournalButton");
             Assert.True(Shows("PageTitle: \"Story\""));
+        }
+
+        [Fact]
+        public void AnEmptySaveSlotBeforeAnEarnedStampIsPassedOver()
+        {
+            Walk("Wolff(Clone)", "Stamp_Aloof/StampImage", "ContinueButton");
+            AchievementManager.Instance.achievementSaveData[17] = null;
+
+            Walk("JournalButton", "Tab_Achievements", "PageNext/Arrow");
+
+            Assert.True(Shows("Stamp4: [Image MeetWolff] [Button]"));
+            Assert.True(Shows("StampTitle: \"<style=\"Journal\">A Grey Coat</style>\""));
         }
     }
 }
