@@ -85,13 +85,13 @@ public class JournalNavigation : MonoBehaviour
         float eulerAngleTab2 = tabView2RectTf.eulerAngles.z;
         float eulerAngleTab1 = tabView1RectTf.eulerAngles.z;
         float eulerAngleTab0 = tabView0RectTf.eulerAngles.z;
-        // Exact float comparison: a tab is skipped only when its Z angle is exactly 90, as set for
-        // the lock icon; any other angle counts as unlocked.
-        bool isEuler90Tab4 = eulerAngleTab4 == 90f;
-        bool isEuler90Tab3 = eulerAngleTab3 == 90f;
-        bool isEuler90Tab2 = eulerAngleTab2 == 90f;
-        bool isEuler90Tab1 = eulerAngleTab1 == 90f;
-        bool isEuler90Tab0 = eulerAngleTab0 == 90f;
+        // The angle read back from the transform is only close to 90, so it is compared
+        // approximately; any other angle counts as unlocked.
+        bool isEuler90Tab4 = Mathf.Approximately(eulerAngleTab4, 90f);
+        bool isEuler90Tab3 = Mathf.Approximately(eulerAngleTab3, 90f);
+        bool isEuler90Tab2 = Mathf.Approximately(eulerAngleTab2, 90f);
+        bool isEuler90Tab1 = Mathf.Approximately(eulerAngleTab1, 90f);
+        bool isEuler90Tab0 = Mathf.Approximately(eulerAngleTab0, 90f);
 
         bool hasTitleContent4 = !journalTabView4.isHidden && !isEuler90Tab4;
         bool hasTitleContent3 = !journalTabView3.isHidden && !isEuler90Tab3;
