@@ -208,8 +208,7 @@ public class LocationNavigation : MonoBehaviour
 
         foreach (var t in locationController.CreatedTappables)
         {
-            // Tappables that were destroyed are skipped here; ConfigureLocationNavigation has no
-            // such check.
+            // Tappables that were destroyed are skipped.
             if (t == null) continue;
             
             Button tap = t.GetComponentInChildren<Button>();
@@ -279,6 +278,8 @@ public class LocationNavigation : MonoBehaviour
 
         foreach (var t in locationController.CreatedTappables)
         {
+            if (t == null) continue;
+
             Button tap = t.GetComponentInChildren<Button>();
             if (tap != null && tap.enabled)
             {
