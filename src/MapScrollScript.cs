@@ -54,10 +54,10 @@ public class MapScrollScript : ScrollRect
 
         //align top
         scrollPosition -= percentOfViewport * viewport.rect.height;
-        _autoScrollToContentPosition = scrollPosition;
+        _autoScrollToContentPosition = Mathf.Max(0, scrollPosition);
 
-        // Clamps the target to the last full view. Content 1000 high with a 400 viewport gives at
-        // most 600; content shorter than the viewport gives 0.
+        // Clamps the target to the first and the last full view. Content 1000 high with a 400
+        // viewport gives 0 to 600; content shorter than the viewport gives 0.
         if (viewport.rect.height + _autoScrollToContentPosition > content.rect.height)
         {
             _autoScrollToContentPosition = Mathf.Max(0, content.rect.height - viewport.rect.height);

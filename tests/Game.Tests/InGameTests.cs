@@ -82,6 +82,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMapScrollsNoFurtherThanTheTopOfItsContent()
+        {
+            StartStory("StoryA", "Chiasso");
+            Walk("MapButton");
+
+            var scroll = MapController.Instance.scrollScript;
+            Assert.False(scroll.IsAutoScrolling());
+            Assert.Equal(0, scroll.content.anchoredPosition.y);
+        }
+
+        [Fact]
         public void TheFieldReportFollowsTheRouteAndHandsBack()
         {
             StartStory("StoryA", "Chiasso");
