@@ -31,6 +31,8 @@ public class MapNavigation : MonoBehaviour
     private List<Coroutine> coroutines = new List<Coroutine>();
     private List<LineScript> routes = new List<LineScript>();
     private Player player;
+    private Coroutine bumpAnimation;
+    private Button bumpedButton;
 
     private void OnEnable()
     {
@@ -67,12 +69,17 @@ public class MapNavigation : MonoBehaviour
             
             if (IsGameObjectSelected(button.gameObject))
             {
-                // The handle is a fresh local each frame, so the "once" guard never holds across
-                // frames and a bump can start on every frame that has directional input.
-                Coroutine co = null;
+                // The handle is kept across frames and cleared when the selection leaves the
+                // button, so a held direction bumps it once.
+                if (bumpedButton != button) bumpAnimation = null;
+                bumpedButton = button;
                 // 0.0005 per step over 6 steps grows the scale by at most 0.003 before it shrinks
                 // back.
-                AnimateButtonOnce(ref co, true, button.transform, 0.0005f);
+                AnimateButtonOnce(ref bumpAnimation, true, button.transform, 0.0005f);
+            }
+            else if (bumpedButton == button)
+            {
+                bumpedButton = null;
             }
         }
     }
