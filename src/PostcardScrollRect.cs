@@ -231,8 +231,7 @@ public class PostcardScrollRect : ScrollRect
 
     public bool IsViewPortFilled(float allowance = 10f)
     {
-        // The allowance argument is not used; the check always allows 10.
-        return content.rect.height >= viewport.rect.height - 10f;
+        return content.rect.height >= viewport.rect.height - allowance;
     }
 
     public bool IsAtEnd(float accuracy = 0.1f)
@@ -257,10 +256,9 @@ public class PostcardScrollRect : ScrollRect
 
     internal void AutoScrollToEnd()
     {
-        // Set before AutoScrollTo, which clears it, so set it again after that call if you change
-        // the order.
-        autoScrollingTargetIsEnd = true;
+        // Set after AutoScrollTo, which clears it.
         AutoScrollTo(content.rect.height - viewport.rect.height);
+        autoScrollingTargetIsEnd = true;
     }
     
     internal void JumpToTop()
