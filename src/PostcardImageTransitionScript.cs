@@ -75,6 +75,7 @@ public class PostcardImageTransitionScript : MonoBehaviour
             ReadyForNewImageAndFade();
             return;
         }
+        myMaterial.DOKill();
         myMaterial.SetTexture("_AlphaMaskTex", fadeOutTexture.texture);
         myMaterial.DOFloat(0f, "_AlphaCutOff", .8f).From(1f);
         // The swap happens only after the 0.8 s fade-out completes.
