@@ -503,7 +503,7 @@ public class StampCarousel : ScrollRect
 
         bool disableHighlight = false;
 
-        if (tweenIntoPosition || _currentSelected < 0 || pause || _currentSelected > myStamps.Count || myStamps.Count == 0)
+        if (tweenIntoPosition || _currentSelected < 0 || pause || _currentSelected >= myStamps.Count || myStamps.Count == 0)
         {
             sp = 1;
             disableHighlight = true;
