@@ -166,7 +166,7 @@ public class Highlighter : MonoBehaviour
                     FadeHighlighter(1);
 
                 if (config.highlighterSpeed != -1)
-                    highlighterSpeed = 0.25f;
+                    highlighterSpeed = config.highlighterSpeed;
                 else
                     highlighterSpeed = 0.1f;
 

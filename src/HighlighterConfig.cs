@@ -9,8 +9,7 @@ public class HighlighterConfig : MonoBehaviour
     public GameObject PositionOverrideObject;
     public bool isShowHighlighter = true;
     /// <summary>
-    /// Only compared with -1: any other value switches the marker to a fixed lerp factor of 0.25,
-    /// the value itself is not used.
+    /// The marker's per-frame lerp factor while this control is selected; -1 keeps the default.
     /// </summary>
     public float highlighterSpeed = -1;
     public Vector3 offset = Vector3.zero;
