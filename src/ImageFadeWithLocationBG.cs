@@ -35,7 +35,7 @@ public class ImageFadeWithLocationBG : MonoBehaviour
                 if (BGTransition)
                 {
                     if (useColorTransition)
-                        myImage.DOColor(fadeColor, fadeInTime);
+                        myImage.DOColor(fadeColor, fadeOutTime);
                     else
                         myImage.DOFade(0, fadeOutTime).SetDelay(2);
                 }
