@@ -66,8 +66,8 @@ public class LanguageNavigation : MonoBehaviour
             }
 
             // Index divided by count minus one gives 0 to 1; with 5 languages, index 2 gives 0.5.
-            // A single language divides by zero.
-            float desiredValue = save / (numLanguages - 1);
+            // A single language stays at the top.
+            float desiredValue = numLanguages > 1 ? save / (numLanguages - 1) : 0;
 
             // The scrollbar runs from 1 at the top, hence 1 minus the fraction; lerping by 0.75
             // closes three quarters of the gap each call.
@@ -103,7 +103,7 @@ public class LanguageNavigation : MonoBehaviour
                     }
                 }
 
-                float desiredValue = save / (numLanguages - 1);
+                float desiredValue = numLanguages > 1 ? save / (numLanguages - 1) : 0;
 
                 scrollbar.value = Mathf.Lerp(scrollbar.value, 1 - desiredValue, .75f);
             }
