@@ -15,7 +15,7 @@ public class MapControllerDebugMethods : MonoBehaviour
   {
     if (Camera.current == null) // If no camera exists already, create a temporary one
     {
-      new Camera();
+      new GameObject("Camera").AddComponent<Camera>();
     }
     // Act and routes are set before UpdateMap, so the map is built from these test values.
     DataModel.Instance.CurrentAct = currentAct;
