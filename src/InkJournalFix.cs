@@ -27,8 +27,8 @@ public class InkJournalFix : ScriptableObject
         {
             // FileMode.Create empties any existing consts file. The Consts folder must already
             // exist, or this throws.
-            FileStream constStream = File.Open(inkFilePath + ConstStrings.journalConstsInkPath, FileMode.Create, FileAccess.ReadWrite);
-            StreamWriter constWriter = new StreamWriter(constStream);
+            using FileStream constStream = File.Open(inkFilePath + ConstStrings.journalConstsInkPath, FileMode.Create, FileAccess.ReadWrite);
+            using StreamWriter constWriter = new StreamWriter(constStream);
             
             // All five subfolders must exist in every ink folder, or GetFiles throws and the run
             // stops partway.
