@@ -113,6 +113,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMapScrollsNoFurtherThanTheTopOfItsContent()
+        {
+            StartStory("StoryA", "Chiasso");
+            Walk("MapButton");
+
+            var scroll = MapController.Instance.scrollScript;
+            Assert.False(scroll.IsAutoScrolling());
+            Assert.Equal(0, scroll.content.anchoredPosition.y);
+        }
+
+        [Fact]
         public void TheFieldReportFollowsTheRouteAndHandsBack()
         {
             StartStory("StoryA", "Chiasso");
@@ -125,6 +136,20 @@ namespace Game.Tests
             Assert.True(Shows("ChaseBoard/PlayerPiece"));
             Assert.True(WaitFor("LocationTitle: \"Riva San Vitale\"", 30));
             Assert.False(Shows("FieldReportCanvas"));
+        }
+
+        [Fact]
+        public void PoliceSteppingBackOntoThePlayerShareTheSquareWithHim()
+        {
+            StartStory("StoryA", "Chiasso");
+            DataModel.Instance.policeDistance = -1;
+            TakeRoute("Line_ChiassoRivaSanVitale");
+            Assert.True(WaitFor("FieldReportCanvas", 10));
+
+            FieldReportController.Instance.chaseBoard.StepBack();
+            Host.Wait(0.5f);
+
+            Assert.True(Shows("ChaseBoard/Spot4: [Image PoliceAndPlayer]"));
         }
 
         [Fact]
