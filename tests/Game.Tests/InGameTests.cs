@@ -155,6 +155,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ResumePressedDuringTheSlideInStillWorksOnceTheMenuIsOpen()
+        {
+            StartStory("StoryA", "Chiasso");
+            Assert.True(Host.Click("PauseButton"));
+            Assert.True(WaitFor("ResumeButton", 2));
+            Assert.True(Host.Click("ResumeButton"));
+            Host.Wait(1);
+            Assert.True(Shows("PauseCanvas"));
+
+            Walk("ResumeButton");
+
+            Assert.False(Shows("PauseCanvas"));
+        }
+
+        [Fact]
         public void ArrivingOutsideTheFreeLocationsUnpaidEndsTheDemo()
         {
             TravelToBellinzona();

@@ -105,7 +105,9 @@ namespace Core.Objects.Scripts
 
         public void Resume()
         {
-            if (HasResumedOnce)
+            // A press during the slide-in would be ignored, as the menu closes only from Open, so
+            // it does not use up this opening's one resume.
+            if (HasResumedOnce || myState != ControllerStates.Open)
             {
                 return;
             }
