@@ -1,5 +1,6 @@
 using Core.Arch;
 using Core.Control.Directors;
+using Core.Objects.Scripts;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -117,6 +118,17 @@ namespace Game.Tests
             Assert.True(Shows("MedalImage: [Image Footprint]"));
             Host.Wait(5);
             Assert.False(Shows("MessageSystemCanvas(Clone)/Message"));
+        }
+
+        [Fact]
+        public void AMessageAskedForWhileTheCanvasLoadsIsShownToo()
+        {
+            ToMenu();
+            MessagePresenter.ShowTimed("Wolff", "The first.", ":");
+            MessagePresenter.ShowTimed("Wolff", "The second.", ":");
+            Host.Wait(1);
+
+            Assert.True(Shows("Wolff</style> : The second."));
         }
 
         [Fact]

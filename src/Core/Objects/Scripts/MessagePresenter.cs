@@ -16,6 +16,9 @@ namespace Core.Objects.Scripts
         static MessagePresenter _Instance;
 
         private static bool _startedInstantiation;
+
+        // The callers waiting for the canvas while it loads.
+        private static Action _onInstantiated;
         
         [SerializeField]
         private MessageView _view;
@@ -49,12 +52,13 @@ namespace Core.Objects.Scripts
 
             if (_startedInstantiation)
             {
-                // While loading is underway, further callers return without a callback, so their
-                // message is dropped.
+                // While loading is underway, further callers wait for the same load.
+                _onInstantiated += onComplete;
                 return;
             }
 
             _startedInstantiation = true;
+            _onInstantiated = onComplete;
 
             AsyncOperationHandle<GameObject> instantiationHandle =
                 Addressables.InstantiateAsync("MessageSystemCanvas");
@@ -67,7 +71,9 @@ namespace Core.Objects.Scripts
                 // Searches inactive children too, as the canvas root may be switched off between
                 // messages.
                 _Instance = creation.GetComponentInChildren<MessagePresenter>(true);
-                onComplete?.Invoke();
+                Action waiting = _onInstantiated;
+                _onInstantiated = null;
+                waiting?.Invoke();
             };
         }
         
