@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Core.Arch;
 using Core.Objects.Scripts;
 using Core.Control.Controllers;
 using Scenes;
@@ -37,6 +39,13 @@ namespace Game.Tests
         }
 
         public static bool Shows(string text) => Host.Describe().Contains(text);
+
+        /// <summary>The actions that a global event would call now.</summary>
+        public static Delegate[] Listeners(GlobalEvent globalEvent)
+        {
+            var events = (Dictionary<GlobalEvent, Action>)typeof(GlobalEvents).GetField("_events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Singleton<GlobalEvents>.Instance);
+            return events.TryGetValue(globalEvent, out var listeners) && listeners != null ? listeners.GetInvocationList() : new Delegate[0];
+        }
 
         /// <summary>Runs frames until the screen shows the text, for at most the given time.</summary>
         public static bool WaitFor(string text, float seconds)

@@ -182,6 +182,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheButtonBarStopsListeningForPostcardsOnceTheGameIsLeft()
+        {
+            StartStory("StoryA", "Chiasso");
+            Walk("PauseButton", "SaveAndQuitButton");
+            Assert.True(WaitFor("MenuItem_Watch", 10));
+
+            Assert.DoesNotContain(Listeners(GlobalEvent.OnPostcardOpen), l => (Object)l.Target == null);
+        }
+
+        [Fact]
         public void ArrivingOutsideTheFreeLocationsUnpaidEndsTheDemo()
         {
             TravelToBellinzona();

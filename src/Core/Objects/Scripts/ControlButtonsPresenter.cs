@@ -62,13 +62,15 @@ namespace Core.Objects.Scripts
 
         private void OnDisable()
         {
-            // Postcard listeners added in OnEnable are not removed here.
             Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnOptionFinishedClosing);
             Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnOptionFinishedOpening);
 
             Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.PauseResumePressed);
             Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnMapOpenAuto);
             Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnMapCloseAuto);
+
+            Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnPostcardOpen);
+            Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnPostcardClose);
 
             _view.JournalButtonPressed -= HandleJournalButtonPressed;
             _view.MapButtonPressed -= HandleMapButtonPressed;
