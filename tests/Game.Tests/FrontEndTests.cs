@@ -1,3 +1,4 @@
+using Core.Arch;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
@@ -64,6 +65,14 @@ namespace Game.Tests
             Host.Click("MenuItem_PostCards");
             Host.Wait(0.5f);
             Assert.True(Shows("StorySelectCanvas"));
+        }
+
+        [Fact]
+        public void TheTableStopsListeningForMenuEventsOnceAStoryStarts()
+        {
+            StartStory("StoryA", "Chiasso");
+
+            Assert.DoesNotContain(Listeners(GlobalEvent.LanguageChanged), l => (Object)l.Target == null);
         }
 
         [Fact]

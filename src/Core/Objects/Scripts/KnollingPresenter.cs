@@ -240,8 +240,7 @@ namespace Core.Objects.Scripts
 
             SetupLocalisedMenuTextFromInk();
 
-            // Handlers are added on every enable and nothing here removes them, so each further
-            // enable adds another set of subscriptions.
+            // Handlers are added on every enable and removed again in OnDisable.
             _view.PopupCloseClicked += HandlePopupCloseClicked;
             _view.PostcardClicked += HandlePostcardClicked;
             _view.WatchClicked += HandleWatchClicked;
@@ -270,6 +269,26 @@ namespace Core.Objects.Scripts
             SetVolumeFromSaveData();
 
             AnalyticsEvent.ScreenVisit("KnollingMenu");
+        }
+
+        private void OnDisable()
+        {
+            _view.PopupCloseClicked -= HandlePopupCloseClicked;
+            _view.PostcardClicked -= HandlePostcardClicked;
+            _view.WatchClicked -= HandleWatchClicked;
+            _view.MatchboxClicked -= HandleMatchboxClicked;
+            _view.GlassesClicked -= HandleGlassesClicked;
+            _view.MenuTextButtonClicked -= HandleMenuTextButtonClicked;
+            _view.BackgroundButtonClicked -= HandleBackgroundButtonClicked;
+            _view.QuitButtonClicked -= HandleQuitButtonClicked;
+
+            Singleton<MainDirector>.Instance.SaveManager.OnTeamPlayerIdSet -= CheckCloudSaving;
+            Singleton<MainDirector>.Instance.SaveManager.OnTeamPlayerIdSet -= TurnOffBackgroundFadeOut;
+            Singleton<MainDirector>.Instance.SaveManager.OnTeamPlayerIdSet -= InitialSelect;
+
+            Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.LanguageChanged);
+            Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.SettingsClosed);
+            Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.CreditsClosed);
         }
         
         private void OnDestroy()
