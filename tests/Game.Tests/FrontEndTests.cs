@@ -1,4 +1,5 @@
 using Core.Arch;
+using Core.Objects.Scripts;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
@@ -27,6 +28,19 @@ namespace Game.Tests
             Assert.True(WaitFor("IntroCanvas", 6));
             Assert.False(Shows("Splash_AppleArcade"));
             Assert.False(Shows("Splash_MobileOnly"));
+        }
+
+        [Fact]
+        public void AFadedOutGroupThatLetClicksThroughStillLetsThemThrough()
+        {
+            var group = new GameObject("Fade").AddComponent<CanvasGroup>();
+            group.blocksRaycasts = false;
+            var fade = group.gameObject.AddComponent<FadeScript>();
+
+            fade.FadeOut();
+            Host.Wait(1);
+
+            Assert.False(group.blocksRaycasts);
         }
 
         [Fact]

@@ -96,7 +96,7 @@ namespace Core.Objects.Scripts
             if(Utilities.FloatComparison( canvasGroup.alpha, alphaTarget, 0.1F))
             {
                 canvasGroup.alpha = alphaTarget;
-                canvasGroup.blocksRaycasts = true;
+                canvasGroup.blocksRaycasts = originalCanvasBlocksRaycast;
 
                 if(originalCanvasBlocksRaycast)
                     fadeAlpha = true;
