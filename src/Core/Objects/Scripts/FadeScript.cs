@@ -98,8 +98,7 @@ namespace Core.Objects.Scripts
                 canvasGroup.alpha = alphaTarget;
                 canvasGroup.blocksRaycasts = originalCanvasBlocksRaycast;
 
-                if(originalCanvasBlocksRaycast)
-                    fadeAlpha = true;
+                fadeAlpha = false;
 
                 // Cleared after the call so each callback fires once.
                 if(OnComplete != null)
