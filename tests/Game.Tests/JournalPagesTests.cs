@@ -1,3 +1,5 @@
+using Core.Objects.Classes;
+using Core.Objects.Scripts;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameSession;
@@ -79,6 +81,19 @@ namespace Game.Tests
 
             Walk("CloseJournal", "JournalButton");
             Assert.True(Shows("PageTitle: \"Story\""));
+        }
+
+        [Fact]
+        public void TheTurningPagesStampDetailIsItsOwnAndNotThePageItWasCopiedFrom()
+        {
+            Walk("JournalButton", "Tab_Achievements");
+            Assert.True(Host.Click("PageNext/Arrow"));
+            Host.Wait(0.5f);
+
+            var copy = System.Array.Find(Object.FindObjectsOfType<JournalContentBlockView>(), b => b.transform.parent.name != "ColumnContent"
+                && b._blockData.blockType == JournalContentBlockData.JournalContentBlockTypes.AchievementItem);
+            Assert.NotNull(copy);
+            Assert.Same(copy.GetComponent<JournalAchievementItemView>(), copy.achievementItemView);
         }
     }
 }

@@ -263,8 +263,8 @@ namespace Core.Objects.Scripts
 				if (component != null)
 				{
 					JournalContentBlockView component2 = UnityEngine.Object.Instantiate(component, targetContainer, false);
-					// Instantiate does not bring over _blockData, so it is set by hand;
-					// achievement views take their setup the same way.
+					// Instantiate does not bring over _blockData, so it is set by hand; a list
+					// view takes its setup the same way, and an item view is the clone's own.
 					component2._blockData = component._blockData;
 					if (component2._blockData.blockType == JournalContentBlockData.JournalContentBlockTypes.AchievementList)
 					{
@@ -272,7 +272,7 @@ namespace Core.Objects.Scripts
 					}
 					else if (component2._blockData.blockType == JournalContentBlockData.JournalContentBlockTypes.AchievementItem)
 					{
-						component2.achievementItemView = component.achievementItemView;
+						component2.achievementItemView = component2.GetComponent<JournalAchievementItemView>();
 					}
 					component2.AddFadeListenersIfAppropriate();
 				}
