@@ -27,8 +27,12 @@ namespace UnityEngine.AddressableAssets
         private static AsyncOperationHandle<T> Later<T>(Func<T> produce)
         {
             var op = new AsyncOp<T>();
-            Engine.NextFrame(() =>
+            op.Run = () =>
             {
+                if (op.IsDone)
+                {
+                    return;
+                }
                 T result;
                 try
                 {
@@ -40,7 +44,8 @@ namespace UnityEngine.AddressableAssets
                     return;
                 }
                 op.Finish(result, null);
-            });
+            };
+            Engine.NextFrame(op.Run);
             return new AsyncOperationHandle<T>(op);
         }
 

@@ -11,6 +11,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         internal bool IsDone;
         internal Action<AsyncOperationHandle<T>> Completed;
         internal TaskCompletionSource<T> Source;
+        internal Action Run;
 
         internal void Finish(T result, Exception error)
         {
@@ -80,6 +81,13 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public TObject Result => _op != null ? _op.Result : default;
 
         public bool IsDone => _op != null && _op.IsDone;
+
+        // Completes the operation now if it has not yet, callbacks included (Addressables' synchronous wait).
+        public TObject WaitForCompletion()
+        {
+            _op?.Run?.Invoke();
+            return Result;
+        }
 
         public Task<TObject> Task
         {

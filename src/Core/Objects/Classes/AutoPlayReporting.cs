@@ -186,19 +186,21 @@ namespace Core.Objects.Classes
                         // Copies j so the async callback reads the index from this iteration and
                         // not the loop's final value.
                         var j2 = j;
-                        Addressables.LoadAssetAsync<Sprite>("SketchesAtlas[" + myData[j].imageSrc + "]").Completed += handle =>
+                        var load = Addressables.LoadAssetAsync<Sprite>("SketchesAtlas[" + myData[j].imageSrc + "]");
+                        load.Completed += handle =>
                         {
                             if (handle.Result == null)
                             {
                                 missingJournalImages += $"{myData[j2].imageSrc}, ";
                             }
                         };
+                        // Waits for the load, so its callback has run before the check below.
+                        load.WaitForCompletion();
                     }
                 }
             }
 
-            // Only names that the load callbacks have already added by the time this line runs are
-            // included.
+            // Every load has completed by now, so each missing name is included.
             if (string.IsNullOrEmpty(missingJournalImages) == false)
             {
                 BeginNewError();
