@@ -110,7 +110,7 @@ namespace Core.Objects.Scripts
             item.achieved = complete;
             
             if(item.achieved)
-                SetAchievementComplete(id);
+                SetAchievementComplete(achievement.ToString());
         }
 
         public void SetAchievementComplete(string achievementId)
