@@ -76,6 +76,8 @@ namespace Core.Objects.Scripts
                 // fade-in has completed.
                 _fadeScript.FadeIn(() => { freelyScrolling = true; });
             }
+            else
+                freelyScrolling = true;
         }
 
         public void Close()
