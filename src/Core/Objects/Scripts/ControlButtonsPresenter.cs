@@ -95,6 +95,8 @@ namespace Core.Objects.Scripts
             }
 
             _allButtonsHidden = true;
+            // A show fade still running would otherwise bring the bar back after this one ends.
+            canvasGroup.DOKill();
             canvasGroup.DOFade(0, time);
             canvasGroup.interactable = false;
             canvasGroup.blocksRaycasts = false;
