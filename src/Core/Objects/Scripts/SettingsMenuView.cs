@@ -69,8 +69,13 @@ public class SettingsMenuView : MonoBehaviour
         FillResolutionDropdown();
 
         _screenMode = (FullScreenMode)PlayerPrefs.GetInt("ScreenMode");
-        // This listener is added on every enable and is never removed.
+        // This listener is added on every enable and removed in OnDisable.
         _resolutionDropdown.onValueChanged.AddListener((int a) => { OnResolutionChanged(_resolutionDropdown); });
+    }
+
+    private void OnDisable()
+    {
+        _resolutionDropdown.onValueChanged.RemoveAllListeners();
     }
 
     private void SetVibrationOption()
