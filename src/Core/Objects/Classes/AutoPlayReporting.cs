@@ -65,7 +65,7 @@ namespace Core.Objects.Classes
         /// </summary>
         public void Start()
         {
-            FileInfo file = new FileInfo($"{Application.absoluteURL}{debugOutputPath}");
+            FileInfo file = new FileInfo(debugOutputPath);
 
             if (!file.Directory.Exists)
             {
