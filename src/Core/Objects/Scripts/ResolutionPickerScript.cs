@@ -64,8 +64,9 @@ public class ResolutionPickerScript : MonoBehaviour
         Dictionary<string, Resolution> unique = new Dictionary<string, Resolution>();
         foreach (var r in set)
         {
-            // Entries with the same ToString text collapse to one, and the last one wins.
-            unique[r.ToString()] = r;
+            // Entries of the same size collapse to one, whatever their refresh rate, and the last
+            // one wins.
+            unique[r.width + "x" + r.height] = r;
         }
 
         List<string> keys = unique.Keys.ToList();
