@@ -3,6 +3,7 @@ using System.Reflection;
 using Core.Arch;
 using Core.Control.Controllers;
 using Core.Control.Directors;
+using Core.Objects.Scripts;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -32,6 +33,19 @@ namespace Game.Tests
             Assert.True(WaitFor("IntroCanvas", 6));
             Assert.False(Shows("Splash_AppleArcade"));
             Assert.False(Shows("Splash_MobileOnly"));
+        }
+
+        [Fact]
+        public void AFadedOutGroupThatLetClicksThroughStillLetsThemThrough()
+        {
+            var group = new GameObject("Fade").AddComponent<CanvasGroup>();
+            group.blocksRaycasts = false;
+            var fade = group.gameObject.AddComponent<FadeScript>();
+
+            fade.FadeOut();
+            Host.Wait(1);
+
+            Assert.False(group.blocksRaycasts);
         }
 
         [Fact]
@@ -86,6 +100,14 @@ namespace Game.Tests
             Host.Click("MenuItem_MatchBox");
             Host.Wait(0.07f);
             Assert.All(label.GetComponent<TMP_Text>().textInfo.meshInfo[0].colors32.Take(4), c => Assert.True(c.a > 200));
+        }
+
+        [Fact]
+        public void TheTableStopsListeningForMenuEventsOnceAStoryStarts()
+        {
+            StartStory("StoryA", "Chiasso");
+
+            Assert.DoesNotContain(Listeners(GlobalEvent.LanguageChanged), l => (Object)l.Target == null);
         }
 
         [Fact]

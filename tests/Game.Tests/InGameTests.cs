@@ -178,6 +178,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMessageAskedForWhileTheCanvasLoadsIsShownToo()
+        {
+            ToMenu();
+            MessagePresenter.ShowTimed("Wolff", "The first.", ":");
+            MessagePresenter.ShowTimed("Wolff", "The second.", ":");
+            Host.Wait(1);
+
+            Assert.True(Shows("Wolff</style> : The second."));
+        }
+
+        [Fact]
         public void AnUnlockedStampReachesSteamWhenTheGameIsOwned()
         {
             SteamApps.Subscribed = true;
@@ -210,6 +221,31 @@ namespace Game.Tests
 
             Assert.False(Shows("PauseCanvas"));
             Assert.True(Shows("PauseButton: [Image PauseButton] [Button]"));
+        }
+
+        [Fact]
+        public void ResumePressedDuringTheSlideInStillWorksOnceTheMenuIsOpen()
+        {
+            StartStory("StoryA", "Chiasso");
+            Assert.True(Host.Click("PauseButton"));
+            Assert.True(WaitFor("ResumeButton", 2));
+            Assert.True(Host.Click("ResumeButton"));
+            Host.Wait(1);
+            Assert.True(Shows("PauseCanvas"));
+
+            Walk("ResumeButton");
+
+            Assert.False(Shows("PauseCanvas"));
+        }
+
+        [Fact]
+        public void TheButtonBarStopsListeningForPostcardsOnceTheGameIsLeft()
+        {
+            StartStory("StoryA", "Chiasso");
+            Walk("PauseButton", "SaveAndQuitButton");
+            Assert.True(WaitFor("MenuItem_Watch", 10));
+
+            Assert.DoesNotContain(Listeners(GlobalEvent.OnPostcardOpen), l => (Object)l.Target == null);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using Core.Objects.Classes;
 using Core.Objects.Scripts;
 using UnityEngine;
 using Xunit;
@@ -92,6 +93,19 @@ namespace Game.Tests
 
             Assert.True(Shows("Stamp4: [Image MeetWolff] [Button]"));
             Assert.True(Shows("StampTitle: \"<style=\"Journal\">A Grey Coat</style>\""));
+        }
+
+        [Fact]
+        public void TheTurningPagesStampDetailIsItsOwnAndNotThePageItWasCopiedFrom()
+        {
+            Walk("JournalButton", "Tab_Achievements");
+            Assert.True(Host.Click("PageNext/Arrow"));
+            Host.Wait(0.5f);
+
+            var copy = System.Array.Find(Object.FindObjectsOfType<JournalContentBlockView>(), b => b.transform.parent.name != "ColumnContent"
+                && b._blockData.blockType == JournalContentBlockData.JournalContentBlockTypes.AchievementItem);
+            Assert.NotNull(copy);
+            Assert.Same(copy.GetComponent<JournalAchievementItemView>(), copy.achievementItemView);
         }
     }
 }

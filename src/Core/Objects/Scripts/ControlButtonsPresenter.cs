@@ -62,13 +62,15 @@ namespace Core.Objects.Scripts
 
         private void OnDisable()
         {
-            // Postcard listeners added in OnEnable are not removed here.
             Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnOptionFinishedClosing);
             Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnOptionFinishedOpening);
 
             Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.PauseResumePressed);
             Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnMapOpenAuto);
             Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnMapCloseAuto);
+
+            Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnPostcardOpen);
+            Singleton<GlobalEvents>.Instance.RemoveListener(GlobalEvent.OnPostcardClose);
 
             _view.JournalButtonPressed -= HandleJournalButtonPressed;
             _view.MapButtonPressed -= HandleMapButtonPressed;
@@ -93,6 +95,8 @@ namespace Core.Objects.Scripts
             }
 
             _allButtonsHidden = true;
+            // A show fade still running would otherwise bring the bar back after this one ends.
+            canvasGroup.DOKill();
             canvasGroup.DOFade(0, time);
             canvasGroup.interactable = false;
             canvasGroup.blocksRaycasts = false;

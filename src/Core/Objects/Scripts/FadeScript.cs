@@ -96,10 +96,9 @@ namespace Core.Objects.Scripts
             if(Utilities.FloatComparison( canvasGroup.alpha, alphaTarget, 0.1F))
             {
                 canvasGroup.alpha = alphaTarget;
-                canvasGroup.blocksRaycasts = true;
+                canvasGroup.blocksRaycasts = originalCanvasBlocksRaycast;
 
-                if(originalCanvasBlocksRaycast)
-                    fadeAlpha = true;
+                fadeAlpha = false;
 
                 // Cleared after the call so each callback fires once.
                 if(OnComplete != null)
