@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Core.Arch.Enums;
 using Core.Arch.Models;
 using Core.Arch.Utilities;
@@ -76,7 +75,7 @@ namespace Game.Tests
         {
             StartStory("StoryA", "Chiasso");
             var story = new Story("The platform empties. #SetRoutes()\nA whistle blows.\n+ [(@RivaSanVitale) Take the lakeside road north.] -> END\n");
-            typeof(DataModel).GetField("_inkStory", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(DataModel.Instance, story);
+            DataModel.Instance.SetStoryFromSaveFile(story);
             DataModel.Instance.PotentialRoutes.Clear();
             story.Continue();
 
