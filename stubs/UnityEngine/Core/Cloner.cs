@@ -33,7 +33,7 @@ namespace UnityEngine
                 case GameObject go:
                     return cloner.CloneHierarchy(go, parent, worldPositionStays);
                 case Component c:
-                    var copy = cloner.CloneHierarchy(c.gameObject, parent, worldPositionStays);
+                    cloner.CloneHierarchy(c.gameObject, parent, worldPositionStays);
                     return (Object)cloner._map[c];
                 case ScriptableObject so:
                     var soCopy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
