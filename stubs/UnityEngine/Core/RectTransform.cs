@@ -95,10 +95,9 @@ namespace UnityEngine
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
-            int i = (int)axis;
             Vector2 ps = ParentSize;
-            float parentExtent = i == 0 ? ps.x * (_anchorMax.x - _anchorMin.x) : ps.y * (_anchorMax.y - _anchorMin.y);
-            if (i == 0)
+            float parentExtent = axis == Axis.Horizontal ? ps.x * (_anchorMax.x - _anchorMin.x) : ps.y * (_anchorMax.y - _anchorMin.y);
+            if (axis == Axis.Horizontal)
             {
                 _sizeDelta.x = size - parentExtent;
             }
