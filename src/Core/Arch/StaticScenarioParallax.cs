@@ -57,8 +57,8 @@ namespace Core.Arch
 			// Inverse of the rotation from (0,0,-1) to the resting reading, so that pose reads as
 			// (0,0,-1), with x and y near zero.
 			Quaternion rotation = Quaternion.FromToRotation(new Vector3(0f, 0f, -1f), wantedDeadZone);
-			Matrix4x4 inverse = Matrix4x4.TRS(Vector3.zero, rotation, new Vector3(1f, 1f, 1f));
-			this.calibrationMatrix = inverse.inverse;
+			Matrix4x4 matrix = Matrix4x4.TRS(Vector3.zero, rotation, new Vector3(1f, 1f, 1f));
+			this.calibrationMatrix = matrix.inverse;
 		}
 
 		private Vector3 getAccelerometer(Vector3 accelerator)
