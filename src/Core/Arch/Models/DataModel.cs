@@ -666,10 +666,10 @@ namespace Core.Arch.Models
             
             try
             {
-                AsyncOperationHandle<Sprite> loadAssetAsyncFailCaseHandle = Addressables.LoadAssetAsync<Sprite>("SketchesAtlas[" + src + "]");
+                AsyncOperationHandle<Sprite> loadAssetAsyncHandle = Addressables.LoadAssetAsync<Sprite>("SketchesAtlas[" + src + "]");
                 // A missing sketch is only logged, and OnSketchUpdated is raised only for a sprite
                 // that was found.
-                loadAssetAsyncFailCaseHandle.Completed += (handle) =>
+                loadAssetAsyncHandle.Completed += (handle) =>
                 {
                     if (handle.Result != null)
                     {
