@@ -310,9 +310,9 @@ namespace Core.Arch.Managers
             int i = loopAudioSourcesActive.Count;
             while ((--i) >= 0)
             {
-                var differentSettings = loopAudioSourcesActive[i];
-                if (differentSettings.gameObjectInstanceID == relatedInstanceID)
-                    differentSettings.FadeOut(fadeOutTime);
+                var source = loopAudioSourcesActive[i];
+                if (source.gameObjectInstanceID == relatedInstanceID)
+                    source.FadeOut(fadeOutTime);
             }
         }
 
