@@ -758,12 +758,12 @@ namespace Core.ScriptableObjects
         /// </summary>
         private string GetInkData(GameStoryType gameStoryType)
         {
-            string at = "";
+            string storyTypeSuffix = "";
             if(!PlayerPrefs.HasKey(KeySaveInkDataV2  + _teamPlayerId))
             {
-                at = gameStoryType.ToString();
+                storyTypeSuffix = gameStoryType.ToString();
             }
-            return Convert.FromBase64String(PlayerPrefs.GetString (KeySaveInkDataV2  + _teamPlayerId + at)).DecompressToString ();
+            return Convert.FromBase64String(PlayerPrefs.GetString (KeySaveInkDataV2  + _teamPlayerId + storyTypeSuffix)).DecompressToString ();
         }
 
         /// <summary>
