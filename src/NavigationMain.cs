@@ -47,8 +47,8 @@ public class NavigationMain : Singleton<NavigationMain>
             }
         }
         
-        int test = sceneButtons.Count;
-        for (int i = 0; i < test; i++)
+        int buttonCount = sceneButtons.Count;
+        for (int i = 0; i < buttonCount; i++)
         {
             Button bottomButt = null, topButt = null;
             Button leftButt = null, rightButt = null;
@@ -73,7 +73,7 @@ public class NavigationMain : Singleton<NavigationMain>
 
             // Every button is compared with every other one, so the cost grows with the square of
             // the button count.
-            for (int j = 0; j < test; j++) {
+            for (int j = 0; j < buttonCount; j++) {
                 Button currButton = sceneButtons[j];
 
                 if (workingButton == currButton) {
