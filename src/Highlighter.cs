@@ -83,11 +83,11 @@ public class Highlighter : MonoBehaviour
 
 		if (rectTransform)
 		{
-			Vector3[] vector3Array = new Vector3[4];
-			rectTransform.GetWorldCorners(vector3Array);
+			Vector3[] corners = new Vector3[4];
+			rectTransform.GetWorldCorners(corners);
 			// Halfway between bottom-left and top-right corners, e.g. corners (0,0) and (100,40)
 			// give (50,20).
-			Vector2 midpoint = vector3Array[0] - (vector3Array[0] - vector3Array[2]) / 2;
+			Vector2 midpoint = corners[0] - (corners[0] - corners[2]) / 2;
 			comparePos = new Vector3(midpoint.x, midpoint.y, 0);
 		}
 		else
