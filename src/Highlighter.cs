@@ -117,7 +117,6 @@ public class Highlighter : MonoBehaviour
             highlighter.transform.position = Vector3.Lerp(highlighter.transform.position, comparePos + offset, highlighterSpeed);
 		}
 
-        Color c =  highlighterImage.color;
 		// Fades 0.1 alpha per frame once two seconds pass since the last wake, so a full fade
 		// takes ten frames.
 		if (Time.time - highlightTimer > 2)
