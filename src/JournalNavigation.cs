@@ -196,11 +196,11 @@ public class JournalNavigation : MonoBehaviour
             var leftStampImages = leftAchievementListView.stampImages;
 
             // place all stamp buttons onto the sidebar in the correct spot
-            foreach (var eum in leftAchievementListView.stampEnumsToFlyIn)
+            foreach (var stampEnum in leftAchievementListView.stampEnumsToFlyIn)
             {
                 // The enum value modulo 16 picks the image slot, so value 17 maps to slot 1;
                 // stampImages must hold at least 16 entries.
-                Button stampButton = leftStampImages[(int)eum % 16].GetComponent<Button>();
+                Button stampButton = leftStampImages[(int)stampEnum % 16].GetComponent<Button>();
                 if (stampButton != null)
                 {
                     buttonsToConfig.Add(stampButton);
@@ -226,9 +226,9 @@ public class JournalNavigation : MonoBehaviour
             var rightStampImages = rightAchievementListView.stampImages;
 
             // place all stamp buttons onto the sidebar in the correct spot
-            foreach (var eum in rightAchievementListView.stampEnumsToFlyIn)
+            foreach (var stampEnum in rightAchievementListView.stampEnumsToFlyIn)
             {
-                Button stampButton = rightStampImages[(int)eum % 16].GetComponent<Button>();
+                Button stampButton = rightStampImages[(int)stampEnum % 16].GetComponent<Button>();
                 if (stampButton != null)
                 {
                     buttonsToConfig.Add(stampButton);
