@@ -18,7 +18,7 @@ public class StampCarousel : ScrollRect
     /// </summary>
     private const float SnapSpeedSingle = 20f;
 
-    float snapSpeed = 20f;
+    float snapSpeed = SnapSpeedSingle;
     /// <summary>
     /// Overscroll distance past either end before stretching or clamping starts.
     /// </summary>
