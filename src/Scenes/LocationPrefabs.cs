@@ -86,13 +86,13 @@ namespace Scenes
             hand.spacingNormal = 120;
             controller.currentHand = hand;
 
-            var boardGo = Image("ChaseBoard", report.transform, "ChaseBoard");
-            var board = boardGo.gameObject.AddComponent<FieldReportChaseBoardScript>();
+            var boardImage = Image("ChaseBoard", report.transform, "ChaseBoard");
+            var board = boardImage.gameObject.AddComponent<FieldReportChaseBoardScript>();
             board.spots = new Image[9];
             board.boardSquares = new FieldReportBoardSquare[9];
             for (var i = 0; i < 9; i++)
             {
-                var spot = Image("Spot" + i, boardGo.transform, "Spot");
+                var spot = Image("Spot" + i, boardImage.transform, "Spot");
                 board.spots[i] = spot;
                 var square = spot.gameObject.AddComponent<FieldReportBoardSquare>();
                 square.image = spot;
@@ -106,8 +106,8 @@ namespace Scenes
             board.policeSprite = Placeholders.Sprite("Police");
             board.playerSprite = Placeholders.Sprite("Player");
             board.combinedSprite = Placeholders.Sprite("PoliceAndPlayer");
-            board.playerAnim = Animator(Image("PlayerPiece", boardGo.transform, "PlayerPiece").gameObject);
-            board.policeAnim = Animator(Image("PolicePiece", boardGo.transform, "PolicePiece").gameObject);
+            board.playerAnim = Animator(Image("PlayerPiece", boardImage.transform, "PlayerPiece").gameObject);
+            board.policeAnim = Animator(Image("PolicePiece", boardImage.transform, "PolicePiece").gameObject);
             controller.chaseBoard = board;
 
             var glassGo = Image("MagnifyingGlass", report.transform, "MagnifyingGlass");
@@ -115,7 +115,7 @@ namespace Scenes
             glass.backgroundObstructor = background.rectTransform;
             glass.policeRectTransform = board.policeAnim.GetComponent<RectTransform>();
             glass.handRectTransform = handGo.GetComponent<RectTransform>();
-            glass.boardRectTransform = boardGo.rectTransform;
+            glass.boardRectTransform = boardImage.rectTransform;
             hand.magnifyingGlass = glass;
             return canvas;
         }
