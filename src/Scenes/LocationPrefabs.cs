@@ -110,8 +110,8 @@ namespace Scenes
             board.policeAnim = Animator(Image("PolicePiece", boardImage.transform, "PolicePiece").gameObject);
             controller.chaseBoard = board;
 
-            var glassGo = Image("MagnifyingGlass", report.transform, "MagnifyingGlass");
-            var glass = glassGo.gameObject.AddComponent<FieldReportMagnifyingGlassScript>();
+            var glassImage = Image("MagnifyingGlass", report.transform, "MagnifyingGlass");
+            var glass = glassImage.gameObject.AddComponent<FieldReportMagnifyingGlassScript>();
             glass.backgroundObstructor = background.rectTransform;
             glass.policeRectTransform = board.policeAnim.GetComponent<RectTransform>();
             glass.handRectTransform = handGo.GetComponent<RectTransform>();
