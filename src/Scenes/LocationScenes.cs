@@ -305,9 +305,9 @@ namespace Scenes
             map.Canvas = canvas.GetComponent<Canvas>();
             map.MapStateChangeEvent = new UnityEvent();
 
-            var rollGo = Image("MapRoll", t, "MapRoll");
-            map.mapRollTransitionRect = rollGo.rectTransform;
-            var scrollGo = Ui("MapScrollView", rollGo.transform);
+            var rollImage = Image("MapRoll", t, "MapRoll");
+            map.mapRollTransitionRect = rollImage.rectTransform;
+            var scrollGo = Ui("MapScrollView", rollImage.transform);
             var scroll = scrollGo.AddComponent<MapScrollScript>();
             var viewport = Ui("Viewport", scrollGo.transform);
             scroll.viewport = viewport.GetComponent<RectTransform>();
@@ -321,10 +321,10 @@ namespace Scenes
             TutorialPrompt("RoutePrompt", viewport.transform, "PickRoute");
             TutorialPrompt("ConfirmPrompt", viewport.transform, "ConfirmRoute");
 
-            var noteBox = Image("NoteBox", rollGo.transform, "NoteBox");
+            var noteBox = Image("NoteBox", rollImage.transform, "NoteBox");
             map.NoteBoxTMP = Text<InkTextMeshProUGUI>("NoteText", noteBox.transform);
 
-            var riskGo = Image("RiskBox", rollGo.transform, "RiskBox");
+            var riskGo = Image("RiskBox", rollImage.transform, "RiskBox");
             var risk = riskGo.gameObject.AddComponent<MapRiskBoxScript>();
             risk.threatLevelIndicator = Image("ThreatLevel", riskGo.transform, "ThreatLevel");
             risk.needleRect = Image("Needle", riskGo.transform, "Needle").rectTransform;
@@ -342,8 +342,8 @@ namespace Scenes
             map.audioClipOpen = Placeholders.Clip("map_open");
             map.audioClipClose = Placeholders.Clip("map_close");
 
-            var scrollUp = Button("ScrollUp", rollGo.transform);
-            var scrollDown = Button("ScrollDown", rollGo.transform);
+            var scrollUp = Button("ScrollUp", rollImage.transform);
+            var scrollDown = Button("ScrollDown", rollImage.transform);
             var navigation = Ui("MapNavigator", t).AddComponent<MapNavigation>();
             Set(navigation, "mapController", map);
             Set(navigation, "mapContent", scroll.content);
