@@ -324,12 +324,12 @@ namespace Scenes
             var noteBox = Image("NoteBox", rollImage.transform, "NoteBox");
             map.NoteBoxTMP = Text<InkTextMeshProUGUI>("NoteText", noteBox.transform);
 
-            var riskGo = Image("RiskBox", rollImage.transform, "RiskBox");
-            var risk = riskGo.gameObject.AddComponent<MapRiskBoxScript>();
-            risk.threatLevelIndicator = Image("ThreatLevel", riskGo.transform, "ThreatLevel");
-            risk.needleRect = Image("Needle", riskGo.transform, "Needle").rectTransform;
-            risk.risksCoinRect = Ui("RiskCoins", riskGo.transform).GetComponent<RectTransform>();
-            risk.itemBoxRect = Ui("ItemBox", riskGo.transform).GetComponent<RectTransform>();
+            var riskImage = Image("RiskBox", rollImage.transform, "RiskBox");
+            var risk = riskImage.gameObject.AddComponent<MapRiskBoxScript>();
+            risk.threatLevelIndicator = Image("ThreatLevel", riskImage.transform, "ThreatLevel");
+            risk.needleRect = Image("Needle", riskImage.transform, "Needle").rectTransform;
+            risk.risksCoinRect = Ui("RiskCoins", riskImage.transform).GetComponent<RectTransform>();
+            risk.itemBoxRect = Ui("ItemBox", riskImage.transform).GetComponent<RectTransform>();
             var coin = Image("FlippyCoin", risk.risksCoinRect, "FlippyCoin");
             risk.FlippyCoinResource = Animator(coin.gameObject);
             risk.footprintCountText = Text("FootprintCount", risk.itemBoxRect);
