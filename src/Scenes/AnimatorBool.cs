@@ -16,10 +16,10 @@ namespace Scenes
 
         public static void ShowWhileTrue(Animator animator, GameObject target, string parameter)
         {
-            var states = animator.gameObject.AddComponent<AnimatorBool>();
-            states.Animator = animator;
-            states.Target = target;
-            states.Bool = parameter;
+            var animatorBool = animator.gameObject.AddComponent<AnimatorBool>();
+            animatorBool.Animator = animator;
+            animatorBool.Target = target;
+            animatorBool.Bool = parameter;
             target.SetActive(false);
         }
 
