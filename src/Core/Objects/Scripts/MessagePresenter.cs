@@ -98,9 +98,9 @@ namespace Core.Objects.Scripts
         /// Sets up the message box with the given text and sprite, while playing
         /// open audio. After, animates the box closed after disappearTimer seconds have passed.
         /// </summary>
-        public static void ShowTimed(string mainText, string headerText, string delimiter, float disappearTimer = 3, Sprite medalSprite = null, AudioClip showAudio = null)
+        public static void ShowTimed(string headerText, string mainText, string delimiter, float disappearTimer = 3, Sprite medalSprite = null, AudioClip showAudio = null)
         {
-            Instantiate(() =>_Instance.Show(mainText, headerText, delimiter, medalSprite, openAudio: showAudio, disappearTimer: disappearTimer));
+            Instantiate(() =>_Instance.Show(headerText, mainText, delimiter, medalSprite, openAudio: showAudio, disappearTimer: disappearTimer));
         }
 
         /// <summary>
@@ -108,14 +108,14 @@ namespace Core.Objects.Scripts
         /// while playing open audio. Blocks interaction until the button on the message box is pressed,
         /// which causes the message box to close.
         /// </summary>
-        public static void ShowWithOverlayHold(string mainText, string headerText, string delimiter, Action buttonAction = null, Sprite medalSprite = null, AudioClip showAudio = null, AudioClip clickAudio = null)
+        public static void ShowWithOverlayHold(string headerText, string mainText, string delimiter, Action buttonAction = null, Sprite medalSprite = null, AudioClip showAudio = null, AudioClip clickAudio = null)
         {
             // Overlay messages get a 30 second timer too, so they close on their own if the button
             // is never pressed.
-            Instantiate(() => _Instance.Show(mainText, headerText, delimiter, medalSprite, buttonAction, showAudio, clickAudio, 30, true));
+            Instantiate(() => _Instance.Show(headerText, mainText, delimiter, medalSprite, buttonAction, showAudio, clickAudio, 30, true));
         }
         
-        void Show(string mainText, string headerText, string delimiter, Sprite medalSprite = null,  Action buttonAction = null, AudioClip openAudio = null, AudioClip closeAudio = null, float? disappearTimer = null, bool showOverlay = false)
+        void Show(string headerText, string mainText, string delimiter, Sprite medalSprite = null,  Action buttonAction = null, AudioClip openAudio = null, AudioClip closeAudio = null, float? disappearTimer = null, bool showOverlay = false)
         {
             if (waitForCloseTween != null)
             {
@@ -124,7 +124,7 @@ namespace Core.Objects.Scripts
                 waitForCloseTween = null;
             }
 
-            _view.SetMessageText(mainText, headerText, delimiter);
+            _view.SetMessageText(headerText, mainText, delimiter);
             _view.SetShowOverlay(showOverlay);
             _view.SetMedalImage(medalSprite);
 
