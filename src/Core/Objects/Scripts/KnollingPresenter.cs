@@ -748,7 +748,7 @@ namespace Core.Objects.Scripts
             Singleton<SceneDirector>.Instance.Option3();
         }
 
-        private void TurnOffBackgroundFadeOut(string s)
+        private void TurnOffBackgroundFadeOut(string teamPlayerId)
         {
             _loadingIcon.SetActive(false);
             Singleton<DataModel>.Instance.TeamPlayerIdSetAlreadySet = true;
