@@ -57,9 +57,9 @@ namespace Core.Objects.Scripts
                 SetPosition(tappable);
                 if (!string.IsNullOrWhiteSpace(tappable.ContentPrefabPath))
                 {
-                    var storyDayLocation = Singleton<DataModel>.Instance.CurrentGameStoryType.ToString();
+                    var gameStoryType = Singleton<DataModel>.Instance.CurrentGameStoryType.ToString();
                     var instantiateHandle =
-                        Addressables.InstantiateAsync("Assets/Prefabs/Tappable/" + storyDayLocation + "/" + tappable.ContentPrefabPath + ".prefab",
+                        Addressables.InstantiateAsync("Assets/Prefabs/Tappable/" + gameStoryType + "/" + tappable.ContentPrefabPath + ".prefab",
                             transform);
                     // The instantiated prefab is moved to this card's parent and the card
                     // re-parented under it, so the card ends up a child of its own animation.
