@@ -26,9 +26,9 @@ public class SceneDirectorHelper : MonoBehaviour
     /// </summary>
     private void SetGameObjectsInactive()
     {
-        var allRootGos = FindObjectsOfType<GameObject>();
-        var scenes = allRootGos.Where(go => go.scene == gameObject.scene && go.transform.parent == null);
-        foreach (var go in scenes)
+        var allGameObjects = FindObjectsOfType<GameObject>();
+        var rootGameObjects = allGameObjects.Where(go => go.scene == gameObject.scene && go.transform.parent == null);
+        foreach (var go in rootGameObjects)
         {
             go.SetActive(false);
         }
