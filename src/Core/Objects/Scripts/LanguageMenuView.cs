@@ -174,17 +174,17 @@ namespace Core.Objects.Scripts
                 newButtonGameObject.SetActive(true);
                 Button newLanguageButton = newButtonGameObject.GetComponent<Button>();
 
-                var nav = newLanguageButton.navigation;
+                var newButtonNavigation = newLanguageButton.navigation;
                 // Each button links up to the one before and the previous links down to it; every
                 // previous button also links right to CloseButton.
-                nav.selectOnUp = previousButton;
-                newLanguageButton.navigation = nav;
+                newButtonNavigation.selectOnUp = previousButton;
+                newLanguageButton.navigation = newButtonNavigation;
 
-                var nav2 = previousButton.navigation;
-                nav2.selectOnDown = newLanguageButton;
-                nav2.selectOnRight = CloseButton;
+                var previousButtonNavigation = previousButton.navigation;
+                previousButtonNavigation.selectOnDown = newLanguageButton;
+                previousButtonNavigation.selectOnRight = CloseButton;
 
-                previousButton.navigation = nav2;
+                previousButton.navigation = previousButtonNavigation;
 
                 // A null model language leaves every button in the regular colours with nothing
                 // selected.
@@ -201,14 +201,14 @@ namespace Core.Objects.Scripts
 
                 previousButton = newLanguageButton;
             }
-            var nav3 = previousButton.navigation;
+            var lastButtonNavigation = previousButton.navigation;
 
 
-            previousButton.navigation = nav3;
-            var nav4 = CloseButton.navigation;
+            previousButton.navigation = lastButtonNavigation;
+            var closeButtonNavigation = CloseButton.navigation;
 
 
-            CloseButton.navigation = nav4;
+            CloseButton.navigation = closeButtonNavigation;
             if (OnLanguagesSetupComplete != null)
                 OnLanguagesSetupComplete();
         }
