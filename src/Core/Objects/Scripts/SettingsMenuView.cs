@@ -225,10 +225,10 @@ public class SettingsMenuView : MonoBehaviour
     {
         _resolutionDropdown.options.Clear();
 
-        foreach (var s in ScreenResolutions.Resolutions)
+        foreach (var res in ScreenResolutions.Resolutions)
         {
             // The label shows height first, matching the order passed to SetResolution below.
-            var nextOption = new TMP_Dropdown.OptionData($"{s.height} x {s.width}");
+            var nextOption = new TMP_Dropdown.OptionData($"{res.height} x {res.width}");
             _resolutionDropdown.options.Add(nextOption);
         }
 
