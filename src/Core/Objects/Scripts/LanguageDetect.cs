@@ -26,11 +26,9 @@ namespace Core.Objects.Scripts
                 return;
             }
 
-            var value1 = Application.systemLanguage;
-
             Language current;
 
-            switch (value1)
+            switch (Application.systemLanguage)
             {
                 case SystemLanguage.Arabic:
                     current = Language.Arabic;

@@ -161,8 +161,7 @@ namespace Core.Objects.Scripts
 
             if (disappearTimer.HasValue)
             {
-                float readyTimeSeconds = (float)disappearTimer;
-                waitForCloseTween = DOVirtual.DelayedCall(readyTimeSeconds, Close);
+                waitForCloseTween = DOVirtual.DelayedCall((float)disappearTimer, Close);
             }
         }
         

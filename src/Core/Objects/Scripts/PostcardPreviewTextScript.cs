@@ -136,8 +136,7 @@ namespace Core.Objects.Scripts
 
         internal float GetHeight()
         {
-            var val = myTextMesh.GetPreferredValues();
-            return val.y;
+            return myTextMesh.GetPreferredValues().y;
         }
   
         internal void FadeInByPercent(float currentStampActivePercent)

@@ -30,8 +30,7 @@ public class ResolutionPickerScript : MonoBehaviour
     {
         foreach (var res in availResolutions)
         {
-            var s = new TMP_Dropdown.OptionData(res.width + "x" + res.height);
-            dropdown.options.Add(s);
+            dropdown.options.Add(new TMP_Dropdown.OptionData(res.width + "x" + res.height));
         }
         
         // IndexOf gives -1 when the current resolution was filtered out or differs, for example in

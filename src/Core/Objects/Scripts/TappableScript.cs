@@ -531,21 +531,18 @@ namespace Core.Objects.Scripts
         internal static TappableScript GetFromName(string Name)
         {
             if (TappableScriptsList == null) return null;
-            TappableScript tappableScript = TappableScriptsList.FirstOrDefault(x => x.tappableData.Name == Name);
-            return tappableScript;
+            return TappableScriptsList.FirstOrDefault(x => x.tappableData.Name == Name);
         }
         internal static TappableScript GetBGFromName(string Name)
         {
             if (TappableScriptsBackgroundList == null) return null;
-            TappableScript tappableScript = TappableScriptsBackgroundList.FirstOrDefault(x => x.tappableData.Name == Name);
-            return tappableScript;
+            return TappableScriptsBackgroundList.FirstOrDefault(x => x.tappableData.Name == Name);
         }
 
         internal static TappableScript GetFromData(Tappable tappableData)
         {
             if (TappableScriptsList == null) return null;
-            TappableScript tappableScript = TappableScriptsList.FirstOrDefault(x => x.tappableData == tappableData);
-            return tappableScript;
+            return TappableScriptsList.FirstOrDefault(x => x.tappableData == tappableData);
         }
 
         internal static void DestroyAll()
