@@ -287,7 +287,7 @@ namespace Core.Control.Controllers
 		{
             Rect rect = this.CanvasRect.rect;
             float supraYOffset;
-            if (Utilities.FloatComparison(rect.width / rect.height, 1.6f, 0.1f)) supraYOffset = _waitAtSkyTime;
+            if (Utilities.FloatComparison(rect.width / rect.height, 1.6f, 0.1f)) supraYOffset = 1.5f;
             else if (Utilities.FloatComparison(rect.width / rect.height, 1.77777777778f, 0.1f)) supraYOffset = 1.8f;
             else if (Utilities.FloatComparison(rect.width / rect.height, 1.3333333333333334f, 0.1f)) supraYOffset = 1.1f;
             else supraYOffset = 2.5f;
