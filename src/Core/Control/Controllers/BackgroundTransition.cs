@@ -283,7 +283,7 @@ namespace Core.Control.Controllers
 		/// a ratio of 1.7 gets 1.5. For a canvas 1080 high at 16:9, a Moving end is -1944,
 		/// otherwise -0.8·1080·1.8 = -1555.2.
 		/// </summary>
-		private void SetEndPosition(LocationType isNextLocationMoving)
+		private void SetEndPosition(LocationType locationType)
 		{
             Rect rect = this.CanvasRect.rect;
             float supraYOffset;
@@ -291,7 +291,7 @@ namespace Core.Control.Controllers
             else if (Utilities.FloatComparison(rect.width / rect.height, 1.77777777778f, 0.1f)) supraYOffset = 1.8f;
             else if (Utilities.FloatComparison(rect.width / rect.height, 1.3333333333333334f, 0.1f)) supraYOffset = 1.1f;
             else supraYOffset = 2.5f;
-            if (isNextLocationMoving == LocationType.Moving)
+            if (locationType == LocationType.Moving)
             {
                 this._locationController.NextBackgroundImageRT.anchoredPosition = new Vector2(this._locationController.NextBackgroundImageRT.anchoredPosition.x, -rect.height*supraYOffset);
                 this._endPositionY = -rect.height*supraYOffset;
