@@ -395,7 +395,7 @@ namespace Core.Control.Controllers
             }
         }
 
-        public void PlayPostcardAnim(Tappable tappableScript)
+        public void PlayPostcardAnim(Tappable tappable)
         {
             Debug.Log("Opening postcard anim");
 
