@@ -389,7 +389,7 @@ namespace Core.Control.Controllers
 			
 			// This is the preferred height (.y), not the width, taken before the new text is
 			// appended. It marks where the new text begins, so the view can auto-scroll to it.
-			float preWidth = BranchTextTMP.GetPreferredValues().y;
+			float preTextHeight = BranchTextTMP.GetPreferredValues().y;
 			float preHeight = postcardScrollRect.currentScrollRectAdditionalHeight;
 			
 			if (stampText != null)
@@ -424,15 +424,15 @@ namespace Core.Control.Controllers
 			
 			postcardScrollRect.SetScrollContentSize(stampPreviewText.GetHeight());
 			
-			fadeInOverlay.StoreMoveToAndPlayValuesForPlayLater(preWidth + preHeight, BranchTextTMP.GetPreferredValues().y);
+			fadeInOverlay.StoreMoveToAndPlayValuesForPlayLater(preTextHeight + preHeight, BranchTextTMP.GetPreferredValues().y);
 			
 			// Scrolls to 5 units above the start of the new text, so a sliver of the previous text
 			// stays visible.
-			postcardScrollRect.AutoScrollTo(preWidth - 5);
+			postcardScrollRect.AutoScrollTo(preTextHeight - 5);
 			
-			scrollFader.removeFadeIfScrollNear = Mathf.RoundToInt(preWidth - 5);
+			scrollFader.removeFadeIfScrollNear = Mathf.RoundToInt(preTextHeight - 5);
 
-			targetStampActivePercent = postcardScrollRect.GetPercentageOverTheBottomCustomAnchorY(preWidth);
+			targetStampActivePercent = postcardScrollRect.GetPercentageOverTheBottomCustomAnchorY(preTextHeight);
 		}
 
 		public void UpdatePostcardImage(Sprite spriteToAdd)
