@@ -478,7 +478,7 @@ namespace Core.Control.Controllers
 			
 			// Auto-scroll to the end only after the selection has changed at least once since the
 			// stamps were set up. The first selection after setup never jumps the view.
-			if (postcardScrollRect.IsAtEndIndludeAutoTargetIfAvailable(heightDifference + 30) && selectionChangedSinceStampSelectionChanged && selectionChangedSinceStampSelectionChanged)
+			if (postcardScrollRect.IsAtEndIndludeAutoTargetIfAvailable(heightDifference + 30) && selectionChangedSinceStampSelectionChanged)
 			{
 				postcardScrollRect.AutoScrollToEnd();
 				targetStampActivePercent = 1;
