@@ -88,7 +88,7 @@ namespace Core.Control.Controllers
 		
 		private bool chosenCoroutineIsRunning;
 		
-		private bool selectionChangedSinceStampSelectionChanged;
+		private bool selectionChangedSinceStampsSetup;
 
 		public Image scrollDownNotifierImage;
 		private bool _showingScrollDownNotifierImage = false;
@@ -478,7 +478,7 @@ namespace Core.Control.Controllers
 			
 			// Auto-scroll to the end only after the selection has changed at least once since the
 			// stamps were set up. The first selection after setup never jumps the view.
-			if (postcardScrollRect.IsAtEndIndludeAutoTargetIfAvailable(heightDifference + 30) && selectionChangedSinceStampSelectionChanged)
+			if (postcardScrollRect.IsAtEndIndludeAutoTargetIfAvailable(heightDifference + 30) && selectionChangedSinceStampsSetup)
 			{
 				postcardScrollRect.AutoScrollToEnd();
 				targetStampActivePercent = 1;
@@ -499,7 +499,7 @@ namespace Core.Control.Controllers
 				targetStampActivePercent = postcardScrollRect.GetPercentageOverTheBottom(0.01f);
 			}
 
-			selectionChangedSinceStampSelectionChanged = true;
+			selectionChangedSinceStampsSetup = true;
 		}
 
 		public bool RequestChoosecurrentStamp()
@@ -690,7 +690,7 @@ namespace Core.Control.Controllers
 		
 		private void SetupStamps()
 		{
-			selectionChangedSinceStampSelectionChanged = false;
+			selectionChangedSinceStampsSetup = false;
 			
 			// Every slot of stampScriptsByType must be assigned, or this loop fails.
 			for (int i = 0; i < stampScriptsByType.Length; i++)
