@@ -341,8 +341,7 @@ namespace Core.Control.Controllers
 			// does not trigger a jump to the end.
 			postcardScrollRect.allowAutoScrollToEndIfInRange = false;
 
-			string screenName = "Postcard";
-			AnalyticsEvent.ScreenVisit(screenName, new Dictionary<string, object>
+			AnalyticsEvent.ScreenVisit("Postcard", new Dictionary<string, object>
 			{
 				{"PostcardText", myBranchStringBuilder.ToString()}
 			});
