@@ -118,7 +118,7 @@ namespace Core.Control.Controllers
 				//Calculated at 4:2.1
 			
 
-			float ratio = (float)canvasSize.y / (float)canvasSize.x;
+			float ratio = canvasSize.y / canvasSize.x;
 
 
 			// Below 0.38 height/width the UI is scaled by ratio/0.38, so 0.3 gives about 0.79. The
