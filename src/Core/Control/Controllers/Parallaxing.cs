@@ -229,9 +229,7 @@ namespace Core.Control.Controllers
 
         private Vector3 GetAccelerometer(Vector3 accelerator)
         {
-            var accel = _calibrationMatrix.MultiplyVector(accelerator);
-            
-            return accel;
+            return _calibrationMatrix.MultiplyVector(accelerator);
         }
 
         private void InitialiseXAndY()
