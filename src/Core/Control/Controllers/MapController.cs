@@ -271,8 +271,6 @@ namespace Core.Control.Controllers
 
             myState = ControllerStates.Closing;
             _inTransition = true;
-            Vector2 tempV2 = Vector2.one;
-            tempV2.y = 0.5f;
             scrollScript.enabled = false;
             scrollScript.content.anchoredPosition = Vector3.zero;
             tempVector = viewPortRect.localScale;
@@ -299,8 +297,6 @@ namespace Core.Control.Controllers
             }
 
             _inTransition = true;
-            Vector2 tempV2 = Vector2.one;
-            tempV2.y = 0.5f;
             scrollScript.enabled = false;
             AudioManager.Instance.PlayClipOnSource(AudioSourceType.UIEffect, audioClipClose);
             scrollScript.content.DOAnchorPos(Vector3.zero, 0.5f, false);
