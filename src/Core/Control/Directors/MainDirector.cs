@@ -245,7 +245,7 @@ namespace Core.Control.Directors
                         //not stinging tags are presumably setsketch() and addcharacter() and addbackdrop()
 
                         string setSketchTag = "SetImage";
-                        string playAudioStagetype = "PlayAudio";
+                        string playAudioTag = "PlayAudio";
                         
                         if (CurrentTagsQueue.Count == 0)
                         {
@@ -255,7 +255,7 @@ namespace Core.Control.Directors
 
                         for (int i = CurrentTagsQueue.Count - 1; i >= 0; i--)
                         {
-                            if (CurrentTagsQueue[i].StartsWith(setSketchTag) || CurrentTagsQueue[i].StartsWith(playAudioStagetype))
+                            if (CurrentTagsQueue[i].StartsWith(setSketchTag) || CurrentTagsQueue[i].StartsWith(playAudioTag))
                             {
                                 ParseTag(CurrentTagsQueue[i]);
                                 CurrentTagsQueue.RemoveAt(i);
