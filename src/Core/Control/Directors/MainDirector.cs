@@ -492,20 +492,20 @@ namespace Core.Control.Directors
                     {DataModel.Instance.GetInkVar<string>("Messenger_Note"), messageInputs[0]};
             }
 
-            Sprite medalSrite = null;
+            Sprite medalSprite = null;
             if(messageInputs.Length > 2)
             {
                 // Optionally will have an icon as the 3rd argument.
                 Addressables.LoadAssetAsync<Sprite>($"MessageIconsAtlas[{messageInputs[2]}]").Completed += (AsyncOperationHandle<Sprite> handle) =>
                 {
-                    medalSrite = handle.Result;
+                    medalSprite = handle.Result;
 
-                    MessagePresenter.ShowTimed(messageInputs[0], messageInputs[1], ":", 4f + messageInputs[1].Length / 51f, medalSrite);
+                    MessagePresenter.ShowTimed(messageInputs[0], messageInputs[1], ":", 4f + messageInputs[1].Length / 51f, medalSprite);
                 };
             }
             else
             {
-                MessagePresenter.ShowTimed(messageInputs[0], messageInputs[1], ":", 4f + messageInputs[1].Length/51f, medalSrite);
+                MessagePresenter.ShowTimed(messageInputs[0], messageInputs[1], ":", 4f + messageInputs[1].Length/51f, medalSprite);
             }
         }
 
@@ -515,12 +515,12 @@ namespace Core.Control.Directors
 
             Utilities.DebugFunction(input);
 
-            Sprite medalSrite = null;
+            Sprite medalSprite = null;
             Addressables.LoadAssetAsync<Sprite>("MessageIconsAtlas[Footprint]").Completed += (AsyncOperationHandle<Sprite> handle) =>
             {
-                medalSrite = handle.Result; 
+                medalSprite = handle.Result; 
                 
-                MessagePresenter.ShowTimed(DataModel.Instance.GetInkVar<string>("Messenger_Warning"), DataModel.Instance.GetInkVar<string>("Messenger_Footprint"), ":", 4f + DataModel.Instance.GetInkVar<string>("Messenger_Footprint").Length / 51f, medalSrite);
+                MessagePresenter.ShowTimed(DataModel.Instance.GetInkVar<string>("Messenger_Warning"), DataModel.Instance.GetInkVar<string>("Messenger_Footprint"), ":", 4f + DataModel.Instance.GetInkVar<string>("Messenger_Footprint").Length / 51f, medalSprite);
             };
         }
 
@@ -600,12 +600,12 @@ namespace Core.Control.Directors
             Utilities.DebugFunction(input);
             DataModel.Instance.currentFieldReportData.AddPostcard(Postcard.CurrentPostcardIndex, 0, 1);
 
-            Sprite medalSrite = null;
+            Sprite medalSprite = null;
             Addressables.LoadAssetAsync<Sprite>("MessageIconsAtlas[Diversion]").Completed += (AsyncOperationHandle<Sprite> handle) =>
             {
-                medalSrite = handle.Result;
+                medalSprite = handle.Result;
 
-                MessagePresenter.ShowTimed(DataModel.Instance.GetInkVar<string>("Messenger_Note"), DataModel.Instance.GetInkVar<string>("Messenger_Diversion"), ":", 4f + DataModel.Instance.GetInkVar<string>("Messenger_Diversion").Length / 51f, medalSrite);
+                MessagePresenter.ShowTimed(DataModel.Instance.GetInkVar<string>("Messenger_Note"), DataModel.Instance.GetInkVar<string>("Messenger_Diversion"), ":", 4f + DataModel.Instance.GetInkVar<string>("Messenger_Diversion").Length / 51f, medalSprite);
             };
         }
 
