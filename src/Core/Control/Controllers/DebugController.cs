@@ -66,9 +66,9 @@ namespace Core.Control.Controllers
 
 			if (Input.GetKeyDown(KeyCode.W))
 			{
-				foreach (var variable in DataModel.Instance.PotentialRoutes)
+				foreach (var route in DataModel.Instance.PotentialRoutes)
 				{
-					Debug.Log($"{variable.Data.footprints} {variable.Data.diversions} {variable.Data.Text}");
+					Debug.Log($"{route.Data.footprints} {route.Data.diversions} {route.Data.Text}");
 				}
 			}
         }
