@@ -88,7 +88,7 @@ namespace Core.Control.Controllers
 		
 		private bool chosenCoroutineIsRunning;
 		
-		private bool selectionChangedSinceStampSelectionChanged;
+		private bool selectionChangedSinceStampsSetup;
 
 		public Image scrollDownNotifierImage;
 		private bool _showingScrollDownNotifierImage = false;
@@ -341,8 +341,7 @@ namespace Core.Control.Controllers
 			// does not trigger a jump to the end.
 			postcardScrollRect.allowAutoScrollToEndIfInRange = false;
 
-			string screenName = "Postcard";
-			AnalyticsEvent.ScreenVisit(screenName, new Dictionary<string, object>
+			AnalyticsEvent.ScreenVisit("Postcard", new Dictionary<string, object>
 			{
 				{"PostcardText", myBranchStringBuilder.ToString()}
 			});
@@ -389,7 +388,7 @@ namespace Core.Control.Controllers
 			
 			// This is the preferred height (.y), not the width, taken before the new text is
 			// appended. It marks where the new text begins, so the view can auto-scroll to it.
-			float preWidth = BranchTextTMP.GetPreferredValues().y;
+			float preTextHeight = BranchTextTMP.GetPreferredValues().y;
 			float preHeight = postcardScrollRect.currentScrollRectAdditionalHeight;
 			
 			if (stampText != null)
@@ -424,15 +423,15 @@ namespace Core.Control.Controllers
 			
 			postcardScrollRect.SetScrollContentSize(stampPreviewText.GetHeight());
 			
-			fadeInOverlay.StoreMoveToAndPlayValuesForPlayLater(preWidth + preHeight, BranchTextTMP.GetPreferredValues().y);
+			fadeInOverlay.StoreMoveToAndPlayValuesForPlayLater(preTextHeight + preHeight, BranchTextTMP.GetPreferredValues().y);
 			
 			// Scrolls to 5 units above the start of the new text, so a sliver of the previous text
 			// stays visible.
-			postcardScrollRect.AutoScrollTo(preWidth - 5);
+			postcardScrollRect.AutoScrollTo(preTextHeight - 5);
 			
-			scrollFader.removeFadeIfScrollNear = Mathf.RoundToInt(preWidth - 5);
+			scrollFader.removeFadeIfScrollNear = Mathf.RoundToInt(preTextHeight - 5);
 
-			targetStampActivePercent = postcardScrollRect.GetPercentageOverTheBottomCustomAnchorY(preWidth);
+			targetStampActivePercent = postcardScrollRect.GetPercentageOverTheBottomCustomAnchorY(preTextHeight);
 		}
 
 		public void UpdatePostcardImage(Sprite spriteToAdd)
@@ -478,7 +477,7 @@ namespace Core.Control.Controllers
 			
 			// Auto-scroll to the end only after the selection has changed at least once since the
 			// stamps were set up. The first selection after setup never jumps the view.
-			if (postcardScrollRect.IsAtEndIndludeAutoTargetIfAvailable(heightDifference + 30) && selectionChangedSinceStampSelectionChanged && selectionChangedSinceStampSelectionChanged)
+			if (postcardScrollRect.IsAtEndIndludeAutoTargetIfAvailable(heightDifference + 30) && selectionChangedSinceStampsSetup)
 			{
 				postcardScrollRect.AutoScrollToEnd();
 				targetStampActivePercent = 1;
@@ -499,7 +498,7 @@ namespace Core.Control.Controllers
 				targetStampActivePercent = postcardScrollRect.GetPercentageOverTheBottom(0.01f);
 			}
 
-			selectionChangedSinceStampSelectionChanged = true;
+			selectionChangedSinceStampsSetup = true;
 		}
 
 		public bool RequestChoosecurrentStamp()
@@ -690,7 +689,7 @@ namespace Core.Control.Controllers
 		
 		private void SetupStamps()
 		{
-			selectionChangedSinceStampSelectionChanged = false;
+			selectionChangedSinceStampsSetup = false;
 			
 			// Every slot of stampScriptsByType must be assigned, or this loop fails.
 			for (int i = 0; i < stampScriptsByType.Length; i++)
