@@ -45,7 +45,7 @@ namespace Core.Objects.Scripts
         {
             // The array length is fixed at 49; every AchievementEum value cast to int must be
             // below this or indexing throws.
-            achievementSaveData = new AchievementSaveItem[49];
+            achievementSaveData = new AchievementSaveItem[(int)AchievementNames.AchievementEum.Count];
             for (int i = 0; i < achievementSaveData.Length; i++)
             {
                 achievementSaveData[i] = new AchievementSaveItem();
