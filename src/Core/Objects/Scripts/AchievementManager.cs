@@ -177,11 +177,11 @@ namespace Core.Objects.Scripts
         public Dictionary<SaveReferenceType, string> GetAchievementManagerData()
         {
             Dictionary<SaveReferenceType, string> achievementData = new Dictionary<SaveReferenceType, string>();
-            fsData saveNullable;
+            fsData serialisedData;
             // Uses the save manager's shared serializer so the format matches the rest of the save
             // data; any warning or failure throws.
-            MainDirector.Instance.SaveManager._serializer.TrySerialize(typeof(AchievementSaveItem[]), achievementSaveData,out saveNullable).AssertSuccessWithoutWarnings();           
-            achievementData.Add(SaveReferenceType.Achievement_AchievementSaveData,fsJsonPrinter.CompressedJson(saveNullable));
+            MainDirector.Instance.SaveManager._serializer.TrySerialize(typeof(AchievementSaveItem[]), achievementSaveData,out serialisedData).AssertSuccessWithoutWarnings();           
+            achievementData.Add(SaveReferenceType.Achievement_AchievementSaveData,fsJsonPrinter.CompressedJson(serialisedData));
             return achievementData;
         }
         
@@ -189,8 +189,8 @@ namespace Core.Objects.Scripts
         {       
             // Throws if the dictionary lacks the achievement key; the deserialised array replaces
             // the current one wholesale.
-            fsData dummy = fsJsonParser.Parse(achievementDataDict[SaveReferenceType.Achievement_AchievementSaveData]);
-            MainDirector.Instance.SaveManager._serializer.TryDeserialize(dummy,ref achievementSaveData).AssertSuccessWithoutWarnings();
+            fsData parsedData = fsJsonParser.Parse(achievementDataDict[SaveReferenceType.Achievement_AchievementSaveData]);
+            MainDirector.Instance.SaveManager._serializer.TryDeserialize(parsedData,ref achievementSaveData).AssertSuccessWithoutWarnings();
         }
         
         #endregion        
