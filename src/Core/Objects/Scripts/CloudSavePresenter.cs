@@ -96,14 +96,14 @@ namespace Core.Objects.Scripts
 
                 // The save stores an Ink variable name for its location, not the display text; an
                 // empty lookup blanks the label.
-                string temp = Singleton<DataModel>.Instance.GetInkVar<string>(localSave.Location);
-                if (string.IsNullOrEmpty(temp))
+                string localLocation = Singleton<DataModel>.Instance.GetInkVar<string>(localSave.Location);
+                if (string.IsNullOrEmpty(localLocation))
                 {
                     _localGameLocation.SetText("");
                 }
                 else
                 {
-                    _localGameLocation.SetInkText(temp);
+                    _localGameLocation.SetInkText(localLocation);
                 }
             }
 
@@ -117,14 +117,14 @@ namespace Core.Objects.Scripts
 
             _cloudDate.text = cloudSave.DateTime.ToString(CultureInfo.CurrentCulture);
             _cloudSaveDevice.text = cloudSave.Device;
-            string ending = Singleton<DataModel>.Instance.GetInkVar<string>(cloudSave.Location);
-            if (string.IsNullOrEmpty(ending))
+            string cloudLocation = Singleton<DataModel>.Instance.GetInkVar<string>(cloudSave.Location);
+            if (string.IsNullOrEmpty(cloudLocation))
             {
                 _cloudGameLocation.SetText("");
             }
             else
             {
-                _cloudGameLocation.SetInkText(ending);
+                _cloudGameLocation.SetInkText(cloudLocation);
             }
         }
     }
