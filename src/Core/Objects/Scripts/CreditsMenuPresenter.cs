@@ -31,8 +31,8 @@ namespace Core.Objects.Scripts
         #region Private Variables
         private GameObject _menuMatchBox;
 
-        private float _floatBefore = 0;
-        private float _floatAfter = 0;
+        private float _scrollPositionBefore = 0;
+        private float _scrollPositionAfter = 0;
         #endregion
         #endregion
 
@@ -100,8 +100,8 @@ namespace Core.Objects.Scripts
             
             completedCrawling = false;
             freelyScrolling = false;
-            _floatBefore = 0;
-            _floatAfter = 0;
+            _scrollPositionBefore = 0;
+            _scrollPositionAfter = 0;
             // Foley loops started for the credits would otherwise keep playing after they close.
             Singleton<AudioManager>.Instance.StopLoopsByType(AudioSourceType.Foley);
 
@@ -129,13 +129,13 @@ namespace Core.Objects.Scripts
             }
             if (completedCrawling) return;
 
-            _floatBefore = _floatAfter;
-            _floatAfter = _scrollRect.verticalNormalizedPosition;
+            _scrollPositionBefore = _scrollPositionAfter;
+            _scrollPositionAfter = _scrollRect.verticalNormalizedPosition;
 
             _content.transform.Translate(crawlSpeed * Time.deltaTime * Vector3.up);
             // A rise in normalized position between frames means the content hit its end and the
             // scroll rect pushed it back, so crawling stops.
-            if (_floatBefore < _floatAfter && freelyScrolling)
+            if (_scrollPositionBefore < _scrollPositionAfter && freelyScrolling)
             {
                 completedCrawling = true;
             }
