@@ -113,8 +113,7 @@ namespace Core.Objects.Scripts
         {
             // Lerp closes a fixed fraction of the gap per frame, so alpha never lands exactly on
             // the target. At SmoothSpeed 5 and 60 fps that fraction is about 8%.
-            float newAlpha = Mathf.Lerp(canvasGroup.alpha, alphaTarget, SmoothSpeed * Time.deltaTime);
-            canvasGroup.alpha = newAlpha;
+            canvasGroup.alpha = Mathf.Lerp(canvasGroup.alpha, alphaTarget, SmoothSpeed * Time.deltaTime);
         }
 
     }
