@@ -41,7 +41,7 @@ namespace Core.Objects.Scripts
         [SerializeField] private Color                  visibleImageColor;
         [SerializeField] private RectTransform          rectTransform;
 
-        private Vector2                                 tv;
+        private Vector2                                 blockPosition;
 
         [HideInInspector] public JournalContentBlockData  _blockData;
         
@@ -64,9 +64,9 @@ namespace Core.Objects.Scripts
 
             _blockData = blockData;
 
-            tv = rectTransform.anchoredPosition;
-            tv.y = blockData.pageY;
-            rectTransform.anchoredPosition = tv;
+            blockPosition = rectTransform.anchoredPosition;
+            blockPosition.y = blockData.pageY;
+            rectTransform.anchoredPosition = blockPosition;
             
             // Achievement blocks carry an integer in text, and a failed parse passes 0. They
             // return before the text and image setup.
