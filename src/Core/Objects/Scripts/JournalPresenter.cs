@@ -29,7 +29,7 @@ namespace Core.Objects.Scripts
         public static ControllerStates myState = ControllerStates.Closed;
 
         RectTransform   rectTransform;
-        Vector2         tv2;
+        Vector2         startPivot;
 
         public Vector3 openingScale;
 
@@ -218,11 +218,11 @@ namespace Core.Objects.Scripts
             // Content is built before the animation so the page is already filled while it grows.
             UpdateCurrentPageInstant();
 
-            tv2 = rectTransform.pivot;
-            tv2.y = 1;
+            startPivot = rectTransform.pivot;
+            startPivot.y = 1;
             rectTransform
                 .DOPivotY(0, 0.3f)
-                    .From(tv2,true);           
+                    .From(startPivot,true);           
 
             // Starts 0.15s in and lasts 0.2s, so FinaliseOpen runs at 0.35s, after the 0.3s pivot
             // move.
