@@ -136,10 +136,10 @@ namespace Core.Objects.Scripts
 
 		public void GenerateBlockViewsForCurrentPage()
 		{
-			List<JournalContentBlockData> blocksForCurrentPage = journalPaging.GetBlocksForCurrentPage(0);
-			List<JournalContentBlockData> blocksForCurrentPage2 = journalPaging.GetBlocksForCurrentPage(1);
-			PopulateColumnFromBlockDataList(blocksForCurrentPage, containerLeft);
-			PopulateColumnFromBlockDataList(blocksForCurrentPage2, containerRight);
+			List<JournalContentBlockData> leftPageBlocks = journalPaging.GetBlocksForCurrentPage(0);
+			List<JournalContentBlockData> rightPageBlocks = journalPaging.GetBlocksForCurrentPage(1);
+			PopulateColumnFromBlockDataList(leftPageBlocks, containerLeft);
+			PopulateColumnFromBlockDataList(rightPageBlocks, containerRight);
 			SetPageTitleAndNumber(pageTitleTMP, pageNumTMP);
 		}
 
@@ -153,10 +153,10 @@ namespace Core.Objects.Scripts
 
 		public void GenerateBlockViewsForCurrentPageTempContainers()
 		{
-			List<JournalContentBlockData> blocksForCurrentPage = journalPaging.GetBlocksForCurrentPage(0);
-			List<JournalContentBlockData> blocksForCurrentPage2 = journalPaging.GetBlocksForCurrentPage(1);
-			PopulateColumnFromBlockDataList(blocksForCurrentPage, containerFGLeft);
-			PopulateColumnFromBlockDataList(blocksForCurrentPage2, containerFGRight);
+			List<JournalContentBlockData> leftPageBlocks = journalPaging.GetBlocksForCurrentPage(0);
+			List<JournalContentBlockData> rightPageBlocks = journalPaging.GetBlocksForCurrentPage(1);
+			PopulateColumnFromBlockDataList(leftPageBlocks, containerFGLeft);
+			PopulateColumnFromBlockDataList(rightPageBlocks, containerFGRight);
 			SetPageTitleAndNumber(pageTitleTMPFG, pageNumTMPFG);
 		}
 
