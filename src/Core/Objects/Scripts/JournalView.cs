@@ -262,19 +262,19 @@ namespace Core.Objects.Scripts
 				JournalContentBlockView component = sourceContainer.GetChild(i).GetComponent<JournalContentBlockView>();
 				if (component != null)
 				{
-					JournalContentBlockView component2 = UnityEngine.Object.Instantiate(component, targetContainer, false);
+					JournalContentBlockView clone = UnityEngine.Object.Instantiate(component, targetContainer, false);
 					// Instantiate does not bring over _blockData, so it is set by hand; a list
 					// view takes its setup the same way, and an item view is the clone's own.
-					component2._blockData = component._blockData;
-					if (component2._blockData.blockType == JournalContentBlockData.JournalContentBlockTypes.AchievementList)
+					clone._blockData = component._blockData;
+					if (clone._blockData.blockType == JournalContentBlockData.JournalContentBlockTypes.AchievementList)
 					{
-						component2.achievementListView.CopySetup(component.achievementListView);
+						clone.achievementListView.CopySetup(component.achievementListView);
 					}
-					else if (component2._blockData.blockType == JournalContentBlockData.JournalContentBlockTypes.AchievementItem)
+					else if (clone._blockData.blockType == JournalContentBlockData.JournalContentBlockTypes.AchievementItem)
 					{
-						component2.achievementItemView = component2.GetComponent<JournalAchievementItemView>();
+						clone.achievementItemView = clone.GetComponent<JournalAchievementItemView>();
 					}
-					component2.AddFadeListenersIfAppropriate();
+					clone.AddFadeListenersIfAppropriate();
 				}
 			}
 		}
