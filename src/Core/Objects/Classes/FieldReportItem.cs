@@ -82,7 +82,7 @@ namespace Core.Objects.Classes
             if (previousPostcardID != UniqueID)
             {
                 // Postcards after the fifth all stay in Postcard5.
-                currentPostcardType = (FieldReportItem.FieldReportOwnerTypes)(++currentPostcardType);
+                currentPostcardType = ++currentPostcardType;
                 if (currentPostcardType == FieldReportItem.FieldReportOwnerTypes.Count)
                     currentPostcardType = FieldReportItem.FieldReportOwnerTypes.Postcard5;
                 previousPostcardID = UniqueID;
