@@ -64,7 +64,7 @@ namespace Core.Objects.Classes
         public Route relatedRoute;
         public List<FieldReportItem> reportItems = new List<FieldReportItem>();
 
-        int[] stampUseByType = new int[27];
+        int[] stampUseByType = new int[(int)Core.Arch.Enums.StampTypes.Count];
 
         /// <summary>
         /// Each new UniqueID moves on to the next Postcard slot; a repeated ID adds more items to
