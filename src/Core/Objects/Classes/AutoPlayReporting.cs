@@ -185,13 +185,13 @@ namespace Core.Objects.Classes
                     {
                         // Copies j so the async callback reads the index from this iteration and
                         // not the loop's final value.
-                        var j2 = j;
+                        var entryIndex = j;
                         var load = Addressables.LoadAssetAsync<Sprite>("SketchesAtlas[" + myData[j].imageSrc + "]");
                         load.Completed += handle =>
                         {
                             if (handle.Result == null)
                             {
-                                missingJournalImages += $"{myData[j2].imageSrc}, ";
+                                missingJournalImages += $"{myData[entryIndex].imageSrc}, ";
                             }
                         };
                         // Waits for the load, so its callback has run before the check below.
