@@ -64,7 +64,7 @@ namespace Core.Objects.Classes
         public Route relatedRoute;
         public List<FieldReportItem> reportItems = new List<FieldReportItem>();
 
-        int[] stampUseByType = new int[27];
+        int[] stampUseByType = new int[(int)Core.Arch.Enums.StampTypes.Count];
 
         /// <summary>
         /// Each new UniqueID moves on to the next Postcard slot; a repeated ID adds more items to
@@ -82,7 +82,7 @@ namespace Core.Objects.Classes
             if (previousPostcardID != UniqueID)
             {
                 // Postcards after the fifth all stay in Postcard5.
-                currentPostcardType = (FieldReportItem.FieldReportOwnerTypes)(++currentPostcardType);
+                currentPostcardType = ++currentPostcardType;
                 if (currentPostcardType == FieldReportItem.FieldReportOwnerTypes.Count)
                     currentPostcardType = FieldReportItem.FieldReportOwnerTypes.Postcard5;
                 previousPostcardID = UniqueID;
